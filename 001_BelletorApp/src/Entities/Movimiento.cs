@@ -1,0 +1,74 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace Belletor.App.Entities
+{
+    public class Movimiento
+    {
+        public DateTime Fecha { get; set; }
+        public string Concepto { get; set; }
+        public decimal Monto { get; set; }
+        public decimal Cargo { get; set; }
+        public int EstatusMovimiento { get; set; }
+        public string UrlPdf { get; set; }
+        public string Estatus
+        {
+            get
+            {
+                // Codes 1 to 4 have labels; any other code gives an empty label and, below, black.
+                switch (EstatusMovimiento)
+                {
+                    case 1:
+                        return "En Proceso";
+                    case 2:
+                        return "Cancelado";
+                    case 3:
+                        return "Transferido";
+                    case 4:
+                        return "Liquidado";
+                    default:
+                        return "";
+                }
+            }
+        }
+
+        public Color ColorEstatus
+        {
+            get
+            {
+                switch (EstatusMovimiento)
+                {
+                    case 1:
+                        return Color.Goldenrod;
+                    case 2:
+                        return Color.DarkRed;
+                    case 3:
+                        return Color.DarkBlue;
+                    case 4:
+                        return Color.DarkGreen;
+                    default:
+                        return Color.Black;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Derived on read: Cargo 1,050 with Monto 1,000 gives 50. A Cargo below Monto gives a
+        /// negative value.
+        /// </summary>
+        public decimal Comision => Cargo - Monto;
+
+        /// <summary>
+        /// Currency follows the current culture while the dates are fixed to es-ES; the string ends
+        /// with a newline.
+        /// </summary>
+        public string MontosString => Monto.ToString("C") + " + " + Comision.ToString("C") + Environment.NewLine;
+
+        public string FechaHoraString => Fecha.ToString("f", CultureInfo.CreateSpecificCulture("es-Es"));
+
+        public string FechaString => Fecha.ToString("D", CultureInfo.CreateSpecificCulture("es-Es"));
+
+        public string HoraString => Fecha.ToString("HH:mm");
+    }
+}

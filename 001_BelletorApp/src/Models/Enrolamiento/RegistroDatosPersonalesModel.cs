@@ -1,0 +1,47 @@
+using Belletor.App.Entities;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Belletor.App.Models.Enrolamiento
+{
+    /// <summary>
+    /// Reads and writes the customer's personal details as a vDatosCliente through the
+    /// "RegistroDatosPersonales" controller.
+    /// </summary>
+    public class RegistroDatosPersonalesModel
+    {//Nombre del controlador
+        const string ApiController = "RegistroDatosPersonales";
+
+        //Metodo Get
+        public async Task<RootObject<vDatosCliente>> GetAsyncHoler(long idUser, long idHolder)
+        {
+            // Get returns the full vDatosCliente object.
+            var model = new ModelBase<vDatosCliente>(ApiController);
+            // Lookup is by user and holder.
+            var Query = new Dictionary<string, object>
+            {
+                { "idUser", idUser },
+                {"idHolder",idHolder }
+            };
+
+            return await model.GetAsync(Query);
+
+        }
+
+        //Metodo Post
+        public async Task<RootObject<bool>> PostAsync(vDatosCliente datosCliente)
+        {
+            // Post and Put send the whole vDatosCliente object and return only a bool.
+            var model = new ModelBase<bool>(ApiController);
+            return await model.PostAsync(datosCliente);
+        }
+
+        //Metodo Put
+        public async Task<RootObject<bool>> PutAsync(vDatosCliente datosCliente)
+        {
+            // Same payload as PostAsync.
+            var model = new ModelBase<bool>(ApiController);
+            return await model.PutAsync(datosCliente);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using Belletor.App.Entities;
+using System.Threading.Tasks;
+
+namespace Belletor.App.Models.Enrolamiento
+{
+    /// <summary>
+    /// Sends a vDatosCliente to the "ValidacionDatos" controller and receives a bool.
+    /// </summary>
+    public class ValidacionDatosModel
+    {
+        //Nombre del controlador
+        const string ApiController = "ValidacionDatos";
+
+        //Metodo Post
+        public async Task<RootObject<bool>> PostAsync(vDatosCliente datosCliente)
+        {
+            // The whole object is sent.
+            var model = new ModelBase<bool>(ApiController);
+            return await model.PostAsync(datosCliente);
+        }
+
+        //Metodo Put
+        public async Task<RootObject<bool>> PutAsync(vDatosCliente datosCliente)
+        {
+            // This method calls model.PostAsync.
+            var model = new ModelBase<bool>(ApiController);
+            return await model.PostAsync(datosCliente);
+        }
+    }
+}

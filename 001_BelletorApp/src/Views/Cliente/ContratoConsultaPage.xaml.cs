@@ -1,0 +1,41 @@
+using System.ComponentModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Belletor.App.ViewModels.Cliente;
+using Belletor.App.Entities;
+using Plugin.Media.Abstractions;
+
+namespace Belletor.App.Views.Cliente
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ContratoConsultaPage : ContentPage
+    {
+        private readonly ContratoConsultaViewModel Vm;
+
+        public ContratoConsultaPage(ClienteConfiguracion configuracion)
+        {
+            InitializeComponent();
+
+            Vm = new ContratoConsultaViewModel(configuracion);
+
+            Vm.PropertyChanged += Vm_PropertyChanged;
+
+            BindingContext = Vm;
+
+
+        }
+
+        private void Vm_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // This must match the view model's property name exactly, or the document never loads.
+            if (e.PropertyName == "ContractUrl")
+            {
+                var c = Vm.ContractUrl; ;
+
+                // The web view loads the online viewer page, with the contract address passed as
+                // its url parameter.
+                PdfView.Source = new UrlWebViewSource() { Url = "https://docs.google.com/gview?embedded=true&url=" + c };
+            }
+        }
+    }
+}

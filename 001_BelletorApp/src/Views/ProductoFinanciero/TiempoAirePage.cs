@@ -1,0 +1,64 @@
+using Syncfusion.XForms.Buttons;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Belletor.App.Views.ProductoFinanciero
+{
+	public partial class TiempoAirePage : ContentPage
+	{
+		private sealed partial class aj
+		{
+			/// <summary>
+			/// Builds a fresh view tree on every call, so each templated item gets its own buttons
+			/// and name scope; nothing is shared between instances.
+			/// </summary>
+			internal object LoadDataTemplate()
+			{
+				var btnCancelarPin = new SfButton();
+				var sfButton = new SfButton();
+				var stackLayout = new StackLayout();
+				var mainGrid = new Grid();
+
+				// The name scope is attached to the grid so the "btnCancelarPin" name resolves
+				// only within this template instance and cannot collide with other instances.
+				var nameScope = new NameScope();
+				NameScope.SetNameScope(mainGrid, nameScope);
+				((INameScope)nameScope).RegisterName("btnCancelarPin", btnCancelarPin);
+				if (btnCancelarPin.StyleId == null)
+				{
+					btnCancelarPin.StyleId = "btnCancelarPin";
+				}
+
+				mainGrid.HorizontalOptions = LayoutOptions.FillAndExpand;
+				mainGrid.VerticalOptions = LayoutOptions.FillAndExpand;
+
+				stackLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
+				stackLayout.VerticalOptions = LayoutOptions.FillAndExpand;
+				stackLayout.Orientation = StackOrientation.Horizontal;
+
+				btnCancelarPin.HorizontalOptions = LayoutOptions.FillAndExpand;
+				// Command binding resolves against the inherited BindingContext; the Clicked
+				// handler added below runs as well, not instead.
+				btnCancelarPin.SetBinding(SfButton.CommandProperty, "InformacionIncorrectaCommand");
+				btnCancelarPin.SetDynamicResource(VisualElement.StyleProperty, "SfMainButtonStyle");
+				btnCancelarPin.SetDynamicResource(SfButton.FontFamilyProperty, "FontIcons");
+				btnCancelarPin.Text = "CANCELAR";
+				// Asymmetric margins give a 5+5 gap between the buttons and 10 at the outer edges.
+				btnCancelarPin.Margin = new Thickness(10.0, 10.0, 5.0, 10.0);
+				btnCancelarPin.Clicked += root.BtnCancelarPin_OnClicked;
+				stackLayout.Children.Add(btnCancelarPin);
+
+				sfButton.HorizontalOptions = LayoutOptions.FillAndExpand;
+				sfButton.SetBinding(SfButton.CommandProperty, "SolicitarTiempoAireCommand");
+				sfButton.SetDynamicResource(VisualElement.StyleProperty, "SfMainButtonStyle");
+				sfButton.SetDynamicResource(SfButton.FontFamilyProperty, "FontIcons");
+				sfButton.Text = "ACEPTAR";
+				sfButton.Margin = new Thickness(5.0, 10.0, 10.0, 10.0);
+				stackLayout.Children.Add(sfButton);
+
+				mainGrid.Children.Add(stackLayout);
+				return mainGrid;
+			}
+		}
+	}
+}

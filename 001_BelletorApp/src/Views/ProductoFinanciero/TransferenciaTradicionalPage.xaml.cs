@@ -1,0 +1,72 @@
+using Syncfusion.XForms.Buttons;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Belletor.App.Views.ProductoFinanciero
+{
+    public partial class TransferenciaTradicionalPage : ContentPage
+    {
+        private sealed partial class PinButtonsTemplate
+        {
+            /// <summary>
+            /// Builds a fresh footer tree on each call, so template instances never share buttons.
+            /// </summary>
+            internal object LoadDataTemplate ()
+            {
+                SfButton btnCancelarPin = default;
+                StackLayout stackLayout = default;
+                Grid grid = default;
+                SfButton btnAceptarPin = default;
+                btnCancelarPin = new SfButton();
+                btnAceptarPin = new SfButton();
+                stackLayout = new StackLayout();
+                grid = new Grid();
+                NameScope nameScope = new NameScope ();
+                // Names registered below resolve within this grid only, so each popup built from
+                // the template gets its own btnCancelarPin.
+                NameScope.SetNameScope (grid, nameScope);
+                ((INameScope)nameScope).RegisterName ("btnCancelarPin", btnCancelarPin);
+                // StyleId stays the registered name unless something already set it.
+                if (btnCancelarPin.StyleId == default(string)) btnCancelarPin.StyleId = "btnCancelarPin"; 
+                grid.HorizontalOptions = LayoutOptions.FillAndExpand;
+                grid.VerticalOptions = LayoutOptions.FillAndExpand;
+                stackLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
+                stackLayout.VerticalOptions = LayoutOptions.FillAndExpand;
+                stackLayout.Orientation = StackOrientation.Horizontal;
+                btnCancelarPin.HorizontalOptions = LayoutOptions.FillAndExpand;
+                btnCancelarPin.SetBinding (SfButton.CommandProperty, new Binding ("InformacionIncorrectaCommand"));
+                // Style is applied before FontFamily, so the explicit icon font wins over any font
+                // the style sets.
+                btnCancelarPin.Style = (Style)FindResource ("SfMainButtonStyle");
+                btnCancelarPin.FontFamily = (string)FindResource ("FontIcons");
+                btnCancelarPin.Text = "CANCELAR";
+                // Cancel runs both its bound command and the page's click handler; accept relies
+                // on its command alone.
+                btnCancelarPin.Clicked += root.BtnCancelarPin_OnClicked;
+                stackLayout.Children.Add (btnCancelarPin);
+                btnAceptarPin.HorizontalOptions = LayoutOptions.FillAndExpand;
+                btnAceptarPin.SetBinding (SfButton.CommandProperty, new Binding ("EnviarSolicitudCommand"));
+                btnAceptarPin.Style = (Style)FindResource ("SfMainButtonStyle");
+                btnAceptarPin.FontFamily = (string)FindResource ("FontIcons");
+                btnAceptarPin.Text = "ACEPTAR";
+                stackLayout.Children.Add (btnAceptarPin);
+                grid.Children.Add (stackLayout);
+                return grid;
+            }
+
+            /// <summary>
+            /// Looks up the page's own resources first, then the application's, so a page-level key
+            /// overrides an app-wide one with the same name; returns null when neither has it or
+            /// either dictionary is absent.
+            /// </summary>
+            private object FindResource (string key)
+            {
+                if (root != null && root.Resources != null && root.Resources.TryGetValue (key, out object value))
+                    return value;
+                if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue (key, out value))
+                    return value;
+                return null;
+            }
+        }
+    }
+}

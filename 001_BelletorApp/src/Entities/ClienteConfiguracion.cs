@@ -16,11 +16,11 @@ namespace Belletor.App.Entities
 
         public Modalidad Modalidad { get; set; }
 
-        public vDatosPersonalesRequeridosHolder DatosPersonalesRequeridosHolder { get; set; }
-        public vDatosLaboralesRequeridosHolder DatosLaboralesRequeridosHolder { get; set; }
-        public vDatosFinancierosRequeridosHolder DatosFinancierosRequeridosHolder { get; set; }
-        public vDocumentacionRequeridaHolder DocumentacionRequeridaHolder { get; set; }
-        public vIngresosRequeridosHolder IngresosRequeridosHolder { get; set; }
+        public DatosPersonalesRequeridos DatosPersonalesRequeridosHolder { get; set; }
+        public DatosLaboralesRequeridos DatosLaboralesRequeridosHolder { get; set; }
+        public DatosFinancierosRequeridos DatosFinancierosRequeridosHolder { get; set; }
+        public DocumentacionRequeridos DocumentacionRequeridaHolder { get; set; }
+        public IngresosRequeridos IngresosRequeridosHolder { get; set; }
 
         public ClienteDatosValidados DatosValidados { get; set; }
         public UserDatosValidadosObservacione DatosValidadosObservaciones { get; set; }

@@ -25,11 +25,11 @@ namespace Belletor.App.Entities
         /// </summary>
         public Modalidad Modalidad { get; set; }
 
-        public vDatosPersonalesRequeridosHolder DatosPersonalesRequeridosPf { get; set; }
-        public vDatosLaboralesRequeridosHolder DatosLaboralesRequeridosPf { get; set; }
-        public vDatosFinancierosRequeridosHolder DatosFinancierosRequeridosPf { get; set; }
-        public vDocumentacionRequeridaHolder DocumentacionRequeridaPf { get; set; }
-        public vIngresosRequeridosHolder IngresosRequeridosPf { get; set; }
+        public DatosPersonalesRequeridos DatosPersonalesRequeridosPf { get; set; }
+        public DatosLaboralesRequeridos DatosLaboralesRequeridosPf { get; set; }
+        public DatosFinancierosRequeridos DatosFinancierosRequeridosPf { get; set; }
+        public DocumentacionRequeridos DocumentacionRequeridaPf { get; set; }
+        public IngresosRequeridos IngresosRequeridosPf { get; set; }
 
         public ClienteDatosValidados DatosValidados { get; set; }
         public UserDatosValidadosObservacione DatosValidadosObservaciones { get; set; }

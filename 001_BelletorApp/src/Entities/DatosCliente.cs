@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 
 namespace Belletor.App.Entities
 {
@@ -48,5 +49,11 @@ namespace Belletor.App.Entities
         /// IdCatPais is the only non-nullable catalog id, so an absent value reads as 0.
         /// </summary>
         public int IdCatPais { get; set; }
+        public string TelefonoSoporte { get; set; }
+        /// <summary>
+        /// The colonia picked on screen; kept out of the JSON, the server reads IdCatColonia.
+        /// </summary>
+        [JsonIgnore]
+        public CatColonia SelectedColonia { get; set; }
     }
 }

@@ -29,5 +29,11 @@ namespace Belletor.App.Entities
         public bool Selfie { get; set; }
         public bool SelfieCliente { get; set; }
         public bool SelfiePromotor { get; set; }
+        public bool ComprobanteDomicilio { get; set; }
+        public bool ComprobanteDomicilioCliente { get; set; }
+        public bool ComprobanteDomicilioPromotor { get; set; }
+        public bool ComprobanteIngresos { get; set; }
+        public bool ComprobanteIngresosCliente { get; set; }
+        public bool ComprobanteIngresosPromotor { get; set; }
     }
 }

@@ -1,6 +1,3 @@
-using Belletor.App.Common.Extensions;
-using Belletor.App.Common.Helper;
-using Belletor.App.Common.Utils;
 using Belletor.App.ViewModels;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 namespace Belletor.App.Models.Enrolamiento
 {
     /// <summary>
-    /// Reads and writes the customer's personal details as a vDatosCliente through the
+    /// Reads and writes the customer's personal details as a DatosCliente through the
     /// "RegistroDatosPersonales" controller.
     /// </summary>
     public class RegistroDatosPersonalesModel
@@ -13,10 +13,10 @@ namespace Belletor.App.Models.Enrolamiento
         const string ApiController = "RegistroDatosPersonales";
 
         //Metodo Get
-        public async Task<RootObject<vDatosCliente>> GetAsyncHoler(long idUser, long idHolder)
+        public async Task<RootObject<DatosCliente>> GetAsyncHoler(long idUser, long idHolder)
         {
-            // Get returns the full vDatosCliente object.
-            var model = new ModelBase<vDatosCliente>(ApiController);
+            // Get returns the full DatosCliente object.
+            var model = new ModelBase<DatosCliente>(ApiController);
             // Lookup is by user and holder.
             var Query = new Dictionary<string, object>
             {
@@ -29,15 +29,15 @@ namespace Belletor.App.Models.Enrolamiento
         }
 
         //Metodo Post
-        public async Task<RootObject<bool>> PostAsync(vDatosCliente datosCliente)
+        public async Task<RootObject<bool>> PostAsync(DatosCliente datosCliente)
         {
-            // Post and Put send the whole vDatosCliente object and return only a bool.
+            // Post and Put send the whole DatosCliente object and return only a bool.
             var model = new ModelBase<bool>(ApiController);
             return await model.PostAsync(datosCliente);
         }
 
         //Metodo Put
-        public async Task<RootObject<bool>> PutAsync(vDatosCliente datosCliente)
+        public async Task<RootObject<bool>> PutAsync(DatosCliente datosCliente)
         {
             // Same payload as PostAsync.
             var model = new ModelBase<bool>(ApiController);

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace Belletor.App.Models.Enrolamiento
 {
     /// <summary>
-    /// Sends a vDatosCliente to the "ValidacionDatos" controller and receives a bool.
+    /// Sends a DatosCliente to the "ValidacionDatos" controller and receives a bool.
     /// </summary>
     public class ValidacionDatosModel
     {
@@ -12,7 +12,7 @@ namespace Belletor.App.Models.Enrolamiento
         const string ApiController = "ValidacionDatos";
 
         //Metodo Post
-        public async Task<RootObject<bool>> PostAsync(vDatosCliente datosCliente)
+        public async Task<RootObject<bool>> PostAsync(DatosCliente datosCliente)
         {
             // The whole object is sent.
             var model = new ModelBase<bool>(ApiController);
@@ -20,7 +20,7 @@ namespace Belletor.App.Models.Enrolamiento
         }
 
         //Metodo Put
-        public async Task<RootObject<bool>> PutAsync(vDatosCliente datosCliente)
+        public async Task<RootObject<bool>> PutAsync(DatosCliente datosCliente)
         {
             // This method calls model.PostAsync.
             var model = new ModelBase<bool>(ApiController);

@@ -1,7 +1,6 @@
 using Belletor.App.Entities;
 using Belletor.App.Helpers;
 using Belletor.App.Models.Enrolamiento;
-using Belletor.App.Resx;
 using Belletor.App.Views.Enrolamiento;
 using System;
 using System.Text.RegularExpressions;
@@ -96,8 +95,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
             // The title depends only on Settings and the operation, so it can be set before the
             // fields below.
             SetTitle(operacion);
-            // Micuenta mode uses impersonal wording, and every other mode addresses the user.
-            if(Settings.Modalidad == (int)Modalidad.Micuenta)
+            // Promotor mode uses impersonal wording, and every other mode addresses the user.
+            if(Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 IngresaCelularLabel = "Ingresa el número de celular";
 
@@ -188,14 +187,14 @@ namespace Belletor.App.ViewModels.Enrolamiento
         }
 
         /// <summary>
-        /// Micuenta titles ignore the app. Otherwise registration names Belletor or PrinoTec by
+        /// Promotor titles ignore the app. Otherwise registration names Belletor or PrinoTec by
         /// Settings.Aplicacion, and editing shows "Celular".
         /// </summary>
         void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == (int)Modalidad.Micuenta)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
-                if (operacion == Operacion.Registro)
+                if (operacion == Operacion.Alta)
                 {
                     Title = "Registrar Cliente";
                 }
@@ -207,9 +206,9 @@ namespace Belletor.App.ViewModels.Enrolamiento
             }
             else
             {
-                if (operacion == Operacion.Registro)
+                if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == (int)Aplicaciones.Belletor)
+                    if (Settings.Aplicacion == (int)Aplicacion.Belletor)
                     {
                         Title = "Regístrate en Belletor";
                     }

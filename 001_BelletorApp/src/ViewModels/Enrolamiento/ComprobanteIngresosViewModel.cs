@@ -54,9 +54,11 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
             Navigation = navigation;
             Configuracion = configuracion;
+            Operacion = operacion;
             AtrasCommand = new Command(AtrasClicked);
             ContinuarCommand = new Command(ContinuarClicked);
             EditarCommand = new Command(EditarClicked);
+            GetObservaciones();
 
             // This starts the lookup of an earlier upload without awaiting it. Url fills in later
             // on the main thread.

@@ -41,6 +41,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         public string Observaciones { get => observaciones; set { observaciones = value; OnPropertyChanged("Observaciones"); } }
         public bool HasObservaciones { get => hasObservaciones; set { hasObservaciones = value; OnPropertyChanged("HasObservaciones"); } }
         public ClienteConfiguracion Configuracion { get => configuracion; set { configuracion = value; OnPropertyChanged("Configuracion"); } }
+        public Operacion Operacion => Operacion.Alta;
         public Command AtrasCommand { get; set; }
         public Command ContinuarCommand { get; set; }
         public Command GetTextCommand { get; set; }

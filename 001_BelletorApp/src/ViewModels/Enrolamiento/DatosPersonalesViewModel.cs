@@ -18,7 +18,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
     #region Propiedades
     
-    private vDatosCliente userDatosPersonales;
+    private DatosCliente userDatosPersonales;
     private ClienteConfiguracion configuracion;
     private bool displayPopUp;
     private Operacion operacion;
@@ -38,7 +38,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
     private decimal? savedSueldoDiario;
     private int? savedIdCatPeriodicidad;
 
-    public vDatosCliente UserDatosPersonales { get => userDatosPersonales; set { userDatosPersonales = value; OnPropertyChanged("UserDatosPersonales"); } }
+    public DatosCliente UserDatosPersonales { get => userDatosPersonales; set { userDatosPersonales = value; OnPropertyChanged("UserDatosPersonales"); } }
 
     public bool DisplayPopUp {
       get { return displayPopUp; }

@@ -299,7 +299,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         {
             if (Settings.Modalidad == 2)
             {
-                if (operacion == Operacion.ALTA)
+                if (operacion == Operacion.Alta)
                 {
                     Title = "Registrar Cliente";
                 }
@@ -310,7 +310,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             }
             else
             {
-                if (operacion == Operacion.ALTA)
+                if (operacion == Operacion.Alta)
                 {
                     if (Settings.Aplicacion == 1)
                     {

@@ -12,7 +12,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 {
     public class ValidacionDatosViewModel : BaseViewModel
     {
-        private vDatosCliente datosCliente;
+        private DatosCliente datosCliente;
         private ClienteConfiguracion configuracion;
         private Operacion operacion;
         private List<Catalogo> paises;
@@ -24,7 +24,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         private string observaciones;
         private bool hasObservaciones;
 
-        public vDatosCliente DatosCliente
+        public DatosCliente DatosCliente
         {
             get { return datosCliente; }
             set
@@ -158,7 +158,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             Generos = catalogosHelper.GetGeneros();
 
             RegistroDatosPersonalesModel modelPost = new RegistroDatosPersonalesModel();
-            RootObject<vDatosCliente> result = await modelPost.GetAsyncHoler(Configuracion.IdUser, Configuracion.IdHolder);
+            RootObject<DatosCliente> result = await modelPost.GetAsyncHoler(Configuracion.IdUser, Configuracion.IdHolder);
 
             // The alert, the navigation and the property updates bound to the view run on the main
             // thread, since the awaited call may resume elsewhere.
@@ -307,7 +307,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             // Mode 2 uses neutral titles instead of the app-specific registration text.
             if (Settings.Modalidad == 2)
             {
-                if (operacion == Operacion.Add)
+                if (operacion == Operacion.Alta)
                 {
                     Title = "Registrar Cliente";
                 }
@@ -318,7 +318,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             }
             else
             {
-                if (operacion == Operacion.Add)
+                if (operacion == Operacion.Alta)
                 {
                     if (Settings.Aplicacion == 1)
                     {

@@ -32,7 +32,7 @@ namespace Belletor.App.ViewModels.Navigation
 		/// Read and written under the key "navigationList", not the property name.
 		/// </summary>
 		[DataMember(Name = "navigationList")]
-		public ObservableCollection<NavigationModel> NavigationList
+		public ObservableCollection<Models.Navigation.NavigationModel> NavigationList
 		{
 			get;
 			set;

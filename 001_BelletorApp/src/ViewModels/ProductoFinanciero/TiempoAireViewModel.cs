@@ -2,7 +2,6 @@ using Belletor.App.Entities;
 using Belletor.App.Models;
 using Belletor.App.Models.Enrolamiento;
 using Belletor.App.Models.ProductoFinanciero;
-using Belletor.App.Views.UCipSMS;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

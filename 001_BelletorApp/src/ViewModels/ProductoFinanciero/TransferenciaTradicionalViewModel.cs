@@ -1,7 +1,6 @@
 using Belletor.App.Entities;
 using Belletor.App.Models;
 using Belletor.App.Models.ProductoFinanciero;
-using Belletor.App.Views.PantallasCipSMS;
 using Plugin.DeviceInfo;
 using System;
 using Xamarin.Forms;

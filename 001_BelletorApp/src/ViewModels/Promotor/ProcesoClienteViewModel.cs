@@ -1,10 +1,8 @@
 using Belletor.App.Entities;
-using Belletor.App.Helper;
 using Belletor.App.Models;
 using Belletor.App.Models.Promotor;
 using Belletor.App.Views.Cliente;
 using Belletor.App.Views.Common;
-using Belletor.App.Views.DepositID;
 using Belletor.App.Views.Enrolamiento;
 using Belletor.App.Views.ProductoFinanciero;
 using System;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Belletor.App.ViewModels.Cliente;
 using Belletor.App.Entities;
-using Plugin.Media.Abstractions;
 
 namespace Belletor.App.Views.Cliente
 {

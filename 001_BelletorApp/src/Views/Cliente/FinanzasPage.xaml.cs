@@ -1,13 +1,21 @@
 using Belletor.App.Converters;
+using Belletor.App.Entities;
 using Belletor.App.ViewModels.Cliente;
 using Belletor.App.Views.Common;
 using Syncfusion.ListView.XForms;
-using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.Border;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Graphics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
+using Plugin.DeviceInfo;
+using Belletor.App.Controls;
+using Belletor.App.Helpers;
+using Belletor.App.Views.Templates;
+using Xamarin.Forms.Shapes;
+using Syncfusion.XForms.ComboBox;
+using System.Net.NetworkInformation;
 
 namespace Belletor.App.Views.Cliente
 {
@@ -22,12 +30,46 @@ namespace Belletor.App.Views.Cliente
         private Grid PersonView;
         private WebView WebViewPdf;
 
+        private readonly FinanzasViewModel viewModel;
+
+        public FinanzasPage()
+        {
+            InitializeComponent();
+
+            // ImageLogo only exists after InitializeComponent.
+            ImageLogo.Source = Settings.Logo;
+
+            viewModel = new FinanzasViewModel(Navigation);
+
+            BindingContext = viewModel;
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // Runs every time the page appears, including returning from a movement, so the list
+            // is reloaded each time rather than once.
+            viewModel.BuscarCommand.Execute(null);
+
+        }
+
+        private void SfListView_OnItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
+        {
+           
+            // Taps on data that isn't a Movimiento are ignored.
+            if (e.ItemData is Movimiento movimiento)
+            {
+                viewModel.MovimientoClickedCommand.Execute(movimiento);
+            }
+
+        }
+
         private void InitializeComponent()
         {
             NavigationPage.SetHasNavigationBar(this, false);
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);
             Style = GetStaticResource<Style>("ContentPageStyle");
-            Resources.Add("VisibilityConverter", new VisibilityConverter());
+            Resources.Add("VisibilityConverter", new Converters.VisibilityConverter());
 
             var mainGrid = new Grid();
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(70) });
@@ -133,10 +175,8 @@ namespace Belletor.App.Views.Cliente
             listView.ItemTapped += SfListView_OnItemTapped;
             listView.SetBinding(IsVisibleProperty, "HasItems");
 
-            var headerTemplateLoader = new HeaderTemplateLoader { root = this };
-            listView.HeaderTemplate = new DataTemplate(headerTemplateLoader.LoadDataTemplate);
-            var itemTemplateLoader = new ItemTemplateLoader { root = this };
-            listView.ItemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
+            listView.HeaderTemplate = MovimientosHeaderTemplate;
+            listView.ItemTemplate = MovimientoItemTemplate;
             contentGrid.Children.Add(listView);
 
             var emptyLabel = new Label
@@ -222,7 +262,10 @@ namespace Belletor.App.Views.Cliente
         /// </summary>
         private static T GetStaticResource<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            // TryGetValue also looks in nested merged dictionaries, as StaticResource does.
+            var value = Application.Current.Resources.TryGetValue(key, out var found) ? found : throw new System.Collections.Generic.KeyNotFoundException(key);
+            // Fonts are OnPlatform<string> resources; a cast does not apply their conversion.
+            return value is OnPlatform<T> onPlatform ? onPlatform : (T)value;
         }
 
         private static Label CreateTitleLabel(string text, int row)
@@ -273,5 +316,88 @@ namespace Belletor.App.Views.Cliente
             label.LineBreakMode = LineBreakMode.TailTruncation;
             return label;
         }
+
+    	/// <summary>
+    	/// Each read of this property builds a new DataTemplate.
+    	/// </summary>
+    	private DataTemplate MovimientosHeaderTemplate => new DataTemplate(() => {
+    		var grid = new Grid {
+    			BackgroundColor = Color.Transparent
+    		};
+    		// Equal star weights give each column half the width.
+    		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
+    		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
+
+    		var label = new Label {
+    			FontFamily = GetStaticResource("Montserrat-SemiBold"),
+    			Padding = new Thickness(5, 0, 5, 0),
+    			Text = "Movimiento",
+    			FontAttributes = FontAttributes.Bold,
+    			FontSize = 14,
+    			HorizontalOptions = LayoutOptions.Start,
+    			VerticalOptions = LayoutOptions.End
+    		};
+    		// No column is set, so this stays in column 0.
+    		Grid.SetRow(label, 0);
+    		// A dynamic resource, so the colour follows later changes to PrimaryColor.
+    		label.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
+    		grid.Children.Add(label);
+
+    		var label0 = new Label {
+    			LineBreakMode = LineBreakMode.NoWrap,
+    			FontFamily = GetStaticResource("Montserrat-SemiBold"),
+    			Padding = new Thickness(5, 0, 5, 0),
+    			Text = "Monto + Comisión",
+    			FontAttributes = FontAttributes.Bold,
+    			FontSize = 14,
+    			HorizontalOptions = LayoutOptions.End,
+    			VerticalOptions = LayoutOptions.End
+    		};
+    		Grid.SetRow(label0, 0);
+    		Grid.SetColumn(label0, 1);
+    		label0.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
+    		grid.Children.Add(label0);
+
+    		return grid;
+    	});
+
+    	/// <summary>
+    	/// Page resources are checked before application resources, so a page-level key overrides
+    	/// the app one. A missing or non-string value gives null, and the label then keeps the
+    	/// default font.
+    	/// </summary>
+    	private string GetStaticResource(string key) {
+    		if (Resources != null && Resources.TryGetValue(key, out var value)) {
+    			return value as string;
+    		}
+    		if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value)) {
+    			return value as string;
+    		}
+    		return null;
+    	}
+
+        /// <summary>
+        /// Each read of this property builds a new DataTemplate, and the factory builds a new
+        /// border and MovimientosTemplate for every cell, so no view is shared between rows.
+        /// </summary>
+        private DataTemplate MovimientoItemTemplate => new DataTemplate(() =>
+        {
+            var border = new SfBorder
+            {
+                Margin = new Thickness(5),
+                BorderWidth = 1,
+                CornerRadius = new Thickness(10),
+                HasShadow = true,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Content = new MovimientosTemplate()
+            };
+            // Dynamic resources follow later changes to the "Gray-White" entry. Fill and border
+            // share that key, so the border matches the background.
+            border.SetDynamicResource(SfBorder.BackgroundColorProperty, "Gray-White");
+            border.SetDynamicResource(SfBorder.BorderColorProperty, "Gray-White");
+
+            return new ViewCell { View = border };
+        });
     }
 }

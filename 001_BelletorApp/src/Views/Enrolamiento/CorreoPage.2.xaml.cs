@@ -1,5 +1,3 @@
-using Belletor.App.Persistencia;
-using Belletor.App.Servicios;
 using Belletor.App.ViewModels.Enrolamiento;
 using Syncfusion.XForms.PopupLayout;
 using System;
@@ -8,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.Enrolamiento
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CorreoPage : ContentPage
     {
         /// <summary>
@@ -19,13 +16,6 @@ namespace Belletor.App.Views.Enrolamiento
         public CorreoPage()
         {
             InitializeComponent();
-        }
-
-        private void MainLabelNavigation_OnClicked(object sender, EventArgs e)
-        {
-            // The XAML binds IsOpen to DisplayPopUp, so setting it here opens the pop-up without
-            // changing the view model.
-            popUpComentarios.IsOpen = true;
         }
     }
 }

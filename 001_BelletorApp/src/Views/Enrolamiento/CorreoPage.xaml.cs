@@ -17,6 +17,7 @@ namespace Belletor.App.Views.Enrolamiento
             // this page sits in.
             viewModel = new CorreoViewModel(Navigation, configuracion, operacion);
             BindingContext = viewModel;
+            popUpComentarios.PopupView.ContentTemplate = CreateComentariosTemplate();
         }
 
         private void MainLabelNavigation_OnClicked(object sender, System.EventArgs e)

@@ -1,18 +1,6 @@
-using Belletor.App.CommonApp.CustomComponents;
-using Belletor.App.CommonApp.Exceptions;
 using Belletor.App.Controls;
-using Belletor.App.Controls.Helpers;
 using Belletor.App.Converters;
-using Belletor.App.CosmosDB;
-using Belletor.App.CosmosDB.Common;
-using Belletor.App.CosmosDB.Models;
-using Belletor.App.Services;
-using Belletor.App.Services.Cancelamiento;
-using Belletor.App.Services.CatalogosServices;
-using Belletor.App.Services.DatosPersonales;
-using Belletor.App.Services.RegistroInicialUsuario;
 using Belletor.App.Views.Common;
-using Belletor.App.ViewsModel.AETViewModel;
 using Plugin.DeviceInfo;
 using Syncfusion.XForms.ComboBox;
 using Syncfusion.XForms.PopupLayout;
@@ -23,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.Enrolamiento
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class DatosPersonalesPage : ContentPage
   {
     #region Constructor

@@ -18,6 +18,8 @@ namespace Belletor.App.Views.Enrolamiento
             // The view model receives this page's Navigation so it can push or pop pages itself.
             viewModel = new DatosPersonalesViewModel(Navigation,configuracion,operacion);
             BindingContext = viewModel;
+            popUpComentarios.PopupView.ContentTemplate = CrearPlantillaComentarios();
+            popUpSoporte.PopupView.ContentTemplate = CrearPlantillaSoporte();
         }
 
         private void MainLabelNavigation_OnClicked(object sender, EventArgs e)
@@ -32,7 +34,7 @@ namespace Belletor.App.Views.Enrolamiento
         /// previous frequency may not apply to the new one. A null or non-CatalogoPeriodicidad
         /// value leaves container visibility unchanged.
         /// </summary>
-        private void IdCatPeriodicidad_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void IdCatPeriodicidad_OnSelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
             DiaPagoEntry.SelectedItem = null;
             DiaPago2Entry.SelectedItem = null;

@@ -1,6 +1,4 @@
 using Belletor.App.Entities;
-using Belletor.App.Services;
-using Belletor.App.Utilities;
 using Belletor.App.ViewModels.Enrolamiento;
 using System;
 using Xamarin.Forms;

@@ -1,12 +1,7 @@
 using System;
-using Belletor.App.Constants;
 using Belletor.App.Converters;
-using Belletor.App.Exceptions;
-using Belletor.App.Models.Request;
 using Belletor.App.Views.Common;
-using ViewModel = Belletor.App.ViewModels.Enrolamiento.InePageViewModel;
-
-using static Belletor.App.Resources.ResourcesHelper;
+using ViewModel = Belletor.App.ViewModels.Enrolamiento.IneViewModel;
 
 using Xamarin.Forms;
 using Plugin.Media;
@@ -21,8 +16,6 @@ namespace Belletor.App.Views.Enrolamiento
 {
     public partial class InePage : ContentPage
     {
-        private readonly ViewModel _viewModel;
-
         private SfPopupLayout popUpComentarios;
         private MainLabelNavigation MainNavigation;
         private SfBorder ImagenIne;
@@ -35,10 +28,10 @@ namespace Belletor.App.Views.Enrolamiento
         public InePage()
         {
             InitializeComponent();
-            // BindingContext is never assigned in this class, so _viewModel is only non-null if a
+            // BindingContext is never assigned in this constructor, so viewModel is only non-null if a
             // style or caller sets a view model before the constructor reads it; otherwise the
             // rotation handlers throw.
-            _viewModel = BindingContext as ViewModel;
+            viewModel = BindingContext as ViewModel;
         }
 
         protected override async void OnAppearing()
@@ -48,27 +41,12 @@ namespace Belletor.App.Views.Enrolamiento
 
         private void DecreaseRotation(object sender, EventArgs e)
         {
-            _viewModel.IneAngle--;
+            viewModel.IneAngle--;
         }
 
         private void IncreaseRotation(object sender, EventArgs e)
         {
-            _viewModel.IneAngle++;
-        }
-
-        private async void MainLabelNavigation_OnClicked(object sender, EventArgs e)
-        {
-            // The sheet offers only one option; Cancelar or dismissing it returns a value no case
-            // matches, so nothing happens.
-            var selectedOption = await DisplayActionSheet(null, ViewCommonMessages.Cancelar, null, new[] { ViewMessages.VerComentarios });
-            switch (selectedOption)
-            {
-                case ViewMessages.VerComentarios:
-                    // The popup's IsOpen is also bound to DisplayPopUp, so setting it here may
-                    // push true back to the view model.
-                    popUpComentarios.IsOpen = true;
-                    break;
-            }
+            viewModel.IneAngle++;
         }
 
         private static object FindApplicationResource(string key)
@@ -89,7 +67,7 @@ namespace Belletor.App.Views.Enrolamiento
                 { "ColorConverter", new BooleanToColorConverter() },
                 { "OperacionAltaConverter", operacionAltaConverter },
                 { "OperacionEditarConverter", operacionEditarConverter },
-                { "VisibilityConverter", new VisibilityConverter() }
+                { "VisibilityConverter", new Converters.VisibilityConverter() }
             };
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
             Style = (Style)FindApplicationResource("ContentPageStyle");
@@ -106,7 +84,7 @@ namespace Belletor.App.Views.Enrolamiento
                 AutoSizeMode = AutoSizeMode.Height,
                 HeaderTitle = "Comentarios",
                 ShowFooter = false,
-                ContentTemplate = new DataTemplate(LoadComentariosTemplate)
+                ContentTemplate = CreateComentariosTemplate()
             };
             mainGrid.Children.Add(popUpComentarios);
 

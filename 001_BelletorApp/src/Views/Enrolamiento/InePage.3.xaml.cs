@@ -1,19 +1,9 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.Enrolamiento
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InePage : ContentPage
     {
-        public InePage()
-        {
-            InitializeComponent();
-            // The popup body is built in code and assigned after InitializeComponent, because
-            // popUpComentarios only exists once the XAML has loaded.
-            popUpComentarios.PopupView.ContentTemplate = CreateComentariosTemplate();
-        }
-
         private static DataTemplate CreateComentariosTemplate()
         {
             return new DataTemplate(() =>

@@ -1,7 +1,6 @@
 using Belletor.App.ViewModels.Enrolamiento;
 using Belletor.App.Entities;
 using Belletor.App.Helpers;
-using Belletor.App.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -18,6 +18,7 @@ namespace Belletor.App.Views.Enrolamiento
             InitializeComponent();
             viewModel = new ValidacionDatosViewModel(Navigation, configuracion, operacion);
             BindingContext = viewModel;
+            popUpComentarios.PopupView.ContentTemplate = ComentariosContentTemplate;
         }
 
         /// <summary>

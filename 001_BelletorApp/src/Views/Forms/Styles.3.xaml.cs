@@ -9,8 +9,6 @@ namespace Belletor.App.Views.Forms
     /// Styles class.
     /// </summary>
     /// <seealso cref="Xamarin.Forms.ResourceDictionary" />
-    [Preserve(AllMembers = true)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Styles : ResourceDictionary
     {
     }

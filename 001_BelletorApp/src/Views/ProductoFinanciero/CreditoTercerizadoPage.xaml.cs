@@ -1,7 +1,6 @@
+using System;
+using Belletor.App.Entities;
 using Belletor.App.Helpers;
-using Belletor.App.Helpers.Enums;
-using Belletor.App.Helpers.Resources;
-using Belletor.App.Models.Kyc;
 using Belletor.App.ViewModels.ProductoFinanciero;
 using Syncfusion.SfRangeSlider.XForms;
 using Xamarin.Essentials;
@@ -10,8 +9,62 @@ using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.ProductoFinanciero
 {
+    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class CreditoTercerizadoPage : ContentPage
     {
+        private global::Belletor.App.ViewModels.ProductoFinanciero.CreditoTercerizadoViewModel viewModel;
+
+        public CreditoTercerizadoPage(ClienteConfiguracion configuracion, bool editable = false, CreditoClienteConfiguracion creditoConfiguracion = null)
+        {
+            InitializeComponent();
+            popUpLayout.PopupView.ContentTemplate = PagareTemplate;
+            viewModel = new CreditoTercerizadoViewModel(Navigation, configuracion, editable, creditoConfiguracion);
+            BindingContext = viewModel;
+        }
+
+        private void SfButton_OnClicked(object sender, EventArgs e)
+        {
+        }
+
+        private void SfRangeSlider_OnValueChanging(object sender, Syncfusion.SfRangeSlider.XForms.ValueEventArgs e)
+        {
+
+            if (viewModel.ProductoFinanciero.CapacidadDeuda * (decimal)e.Value > viewModel.ProductoFinanciero.MontoDisponible)
+            {
+                viewModel.ProductoFinanciero.CapacidadDeuda =
+                    NearestTen( 
+                        viewModel.ProductoFinanciero.MontoDisponible / (decimal)e.Value );
+                if (viewModel.MontoPeriodico > viewModel.ProductoFinanciero.CapacidadDeuda)
+                {
+                    viewModel.MontoPeriodico = viewModel.ProductoFinanciero.CapacidadDeuda;
+                }
+                
+            }
+            else
+            {
+                viewModel.ProductoFinanciero.CapacidadDeuda =
+                    NearestTen(viewModel.ProductoFinanciero.MontoDisponible / (decimal)e.Value);
+                if (viewModel.ProductoFinanciero.CapacidadDeuda > viewModel.CapacidadDeudaMaxima )
+                {
+                    viewModel.ProductoFinanciero.CapacidadDeuda = NearestTen(viewModel.CapacidadDeudaMaxima);
+                }
+            }
+
+            viewModel.SolicitudTransferencia.Monto = (decimal) e.Value * viewModel.MontoPeriodico;
+
+        }
+
+        private decimal NearestTen(decimal number)
+        {
+            number = Math.Round(number, 0, MidpointRounding.ToEven);
+            if (number % 10 == 0)
+            {
+                return number;
+            }
+
+            return NearestTen(number - 1); 
+        }
+
         /// <summary>
         /// Expression-bodied property: every read builds a new DataTemplate, so each pop-up showing
         /// it gets its own WebView rather than sharing one.

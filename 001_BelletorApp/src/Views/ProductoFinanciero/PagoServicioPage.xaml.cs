@@ -1,6 +1,4 @@
 using System;
-using Belletor.App.Security;
-using Belletor.App.Services;
 using Belletor.App.ViewModels;
 using Microsoft.AppCenter.Crashes;
 using Syncfusion.XForms.Buttons;
@@ -20,6 +18,7 @@ namespace Belletor.App.Views.ProductoFinanciero
             try
             {
                 InitializeComponent();
+                popUpPin.PopupView.FooterTemplate = new DataTemplate(new af { root = this }.LoadDataTemplate);
                 // The as-cast yields null if the XAML sets no PagoServicioPageViewModel as
                 // BindingContext. The next line then throws, and the catch below only logs it,
                 // leaving the page without navigation.
@@ -31,15 +30,25 @@ namespace Belletor.App.Views.ProductoFinanciero
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
-                // The error is reported twice, once to App Center and once to the local register,
-                // tagged with page and constructor name.
-                RegisterService.CreateRegister(ex.ToString(), "PagoServicioPage - PagoServicioPage", 0);
             }
         }
         #endregion
 
+        private void BtnSolicitar_OnClicked(object sender, EventArgs e)
+        {
+            popUpPin.IsOpen = true;
+        }
+
+        private void BtnCancelarPin_OnClicked(object sender, EventArgs e)
+        {
+            popUpPin.IsOpen = false;
+        }
+
         private sealed partial class af
         {
+            internal object[] parentValues;
+            internal PagoServicioPage root;
+
             internal object LoadDataTemplate()
             {
                 // The grid holds a single horizontal row: cancel on the left, accept on the right,
@@ -110,7 +119,7 @@ namespace Belletor.App.Views.ProductoFinanciero
                     return pageResource;
 
                 if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out var appResource))
-                    return appResource;
+                    return appResource is OnPlatform<string> font ? (string)font : appResource;
 
                 return null;
             }

@@ -1,13 +1,39 @@
+using System;
+using Belletor.App.ViewModels.ProductoFinanciero;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.ProductoFinanciero
 {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TiempoAirePage : ContentPage
 	{
+		public TiempoAirePage(long id, long idUser)
+		{
+			InitializeComponent();
+			popUpPin.PopupView.FooterTemplate = new DataTemplate(new aj { root = this }.LoadDataTemplate);
+			BindingContext = new TiempoAireViewModel(Navigation, id, idUser);
+		}
+
+		/// <summary>
+		/// The top-up is sent from the PIN pop-up, which opens once the payment order is accepted.
+		/// </summary>
+		private void BtnSolicitar_OnClicked(object sender, EventArgs e)
+		{
+			popUpPin.IsOpen = true;
+		}
+
+		private void BtnCancelarPin_OnClicked(object sender, EventArgs e)
+		{
+			popUpPin.IsOpen = false;
+		}
+
 		private sealed partial class aj
 		{
+			internal TiempoAirePage root;
+
 			/// <summary>
 			/// Builds a fresh view tree on every call, so each templated item gets its own buttons
 			/// and name scope; nothing is shared between instances.

@@ -1,3 +1,5 @@
+using System;
+using Belletor.App.ViewModels.ProductoFinanciero;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -8,6 +10,26 @@ namespace Belletor.App.Views.ProductoFinanciero
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TransferenciaPage : ContentPage
 	{
+		public TransferenciaPage(long id, long idUser)
+		{
+			InitializeComponent();
+			popUpPin.PopupView.FooterTemplate = CrearPlantillaBotonesPin();
+			BindingContext = new TransferenciaViewModel(Navigation, id, idUser);
+		}
+
+		/// <summary>
+		/// The request is sent from the PIN pop-up, which opens once the payment order is accepted.
+		/// </summary>
+		private void BtnSolicitar_OnClicked(object sender, EventArgs e)
+		{
+			popUpPin.IsOpen = true;
+		}
+
+		private void BtnCancelarPin_OnClicked(object sender, EventArgs e)
+		{
+			popUpPin.IsOpen = false;
+		}
+
 		private DataTemplate CrearPlantillaBotonesPin()
 		{
 			// The factory runs once for each content it creates, so every content gets its own
@@ -70,7 +92,7 @@ namespace Belletor.App.Views.ProductoFinanciero
 			if (Resources != null && Resources.TryGetValue(clave, out var valor))
 				return valor;
 			if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(clave, out valor))
-				return valor;
+				return valor is OnPlatform<string> fuente ? (string)fuente : valor;
 			return null;
 		}
 	}

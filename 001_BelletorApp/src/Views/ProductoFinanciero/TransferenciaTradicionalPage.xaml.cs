@@ -1,13 +1,39 @@
+using System;
+using Belletor.App.ViewModels.ProductoFinanciero;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.ProductoFinanciero
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TransferenciaTradicionalPage : ContentPage
     {
+        public TransferenciaTradicionalPage(long id, long idUser)
+        {
+            InitializeComponent();
+            popUpPin.PopupView.FooterTemplate = new DataTemplate(new PinButtonsTemplate { root = this }.LoadDataTemplate);
+            BindingContext = new TransferenciaTradicionalViewModel(Navigation, id, idUser);
+        }
+
+        /// <summary>
+        /// The request is sent from the PIN pop-up, which opens once the payment order is accepted.
+        /// </summary>
+        private void BtnSolicitar_OnClicked(object sender, EventArgs e)
+        {
+            popUpPin.IsOpen = true;
+        }
+
+        private void BtnCancelarPin_OnClicked(object sender, EventArgs e)
+        {
+            popUpPin.IsOpen = false;
+        }
+
         private sealed partial class PinButtonsTemplate
         {
+            internal TransferenciaTradicionalPage root;
+
             /// <summary>
             /// Builds a fresh footer tree on each call, so template instances never share buttons.
             /// </summary>
@@ -64,7 +90,7 @@ namespace Belletor.App.Views.ProductoFinanciero
                 if (root != null && root.Resources != null && root.Resources.TryGetValue (key, out object value))
                     return value;
                 if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue (key, out value))
-                    return value;
+                    return value is OnPlatform<string> font ? (string)font : value;
                 return null;
             }
         }

@@ -10,6 +10,8 @@ namespace Belletor.App.Views.Promotor
     {
         private sealed partial class HistorialItemTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one history card in code; called once per cell, so each cell gets its own
             /// elements and its own name scope.
@@ -17,7 +19,7 @@ namespace Belletor.App.Views.Promotor
             internal object LoadDataTemplate()
             {
                 var viewCell = new ViewCell();
-                var nameScope = new NameScope();
+                INameScope nameScope = new NameScope();
                 // The scope is attached to the cell so the "ProfilePicture" name registered below
                 // is looked up per cell and does not clash between rows.
                 NameScope.SetNameScope(viewCell, nameScope);
@@ -218,7 +220,7 @@ namespace Belletor.App.Views.Promotor
                             && element.Resources != null
                             && element.Resources.TryGetValue(key, out object value))
                         {
-                            return value;
+                            return value is OnPlatform<string> font ? (string)font : value;
                         }
                     }
                 }
@@ -226,7 +228,7 @@ namespace Belletor.App.Views.Promotor
                 if (Application.Current?.Resources != null
                     && Application.Current.Resources.TryGetValue(key, out object appValue))
                 {
-                    return appValue;
+                    return appValue is OnPlatform<string> appFont ? (string)appFont : appValue;
                 }
 
                 return null;

@@ -1,7 +1,4 @@
-using Belletor.App.Constantes;
-using Belletor.App.Domain.Resources;
 using Belletor.App.Entities;
-using Belletor.App.ViewModels.Localizacion;
 using Belletor.App.ViewModels.Promotor;
 using Syncfusion.ListView.XForms;
 using System;

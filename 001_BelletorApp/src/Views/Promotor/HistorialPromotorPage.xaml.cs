@@ -1,33 +1,21 @@
 using System;
 using System.Threading.Tasks;
 using Belletor.App.Controls;
-using Belletor.App.Controls.HybridWebView;
-using Belletor.App.Globals;
-using Belletor.App.Helpers.Collections;
 using Belletor.App.Models;
-using Belletor.App.Models.Credito.Enums;
-using Belletor.App.Properties;
-using Belletor.App.Services.Creditos;
-using Belletor.App.ViewModels.Ajustes;
-using Belletor.App.ViewModels.Creditos;
-using Belletor.App.ViewModels.Pagos;
 using Belletor.App.Views.Common;
 using Syncfusion.XForms.Border;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Graphics;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
+using iOSSpecific = Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using GridLength = Xamarin.Forms.GridLength;
 using View = Xamarin.Forms.View;
 
 namespace Belletor.App.Views.Promotor
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistorialPromotorPage : ContentPage
     {
-        private HistorialViewModel viewModel;
-
         private StackLayout TitleStack;
         private new StackLayout Title;
         private StackLayout Search;
@@ -36,12 +24,6 @@ namespace Belletor.App.Views.Promotor
         private SfButton DoSearch;
         private SfButton SearchButton;
         
-        public HistorialPromotorPage()
-        {
-            InitializeComponent();
-            this.SetValue(iOSSpecific.Page.UseSafeAreaProperty, true);
-        }
-
         private void InitializeComponent()
         {
             var resources = Application.Current.Resources;
@@ -89,7 +71,7 @@ namespace Belletor.App.Views.Promotor
             var titleLabel = new Label
             {
                 Margin = new Thickness(16, 0),
-                FontFamily = (string) resources["Montserrat-Medium"],
+                FontFamily = (OnPlatform<string>) resources["Montserrat-Medium"],
                 FontSize = 16,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 LineHeight = 1.25,
@@ -138,7 +120,7 @@ namespace Belletor.App.Views.Promotor
 
             DoSearch = new SfButton
             {
-                FontFamily = (string) resources["FontIcons"],
+                FontFamily = (OnPlatform<string>) resources["FontIcons"],
                 CornerRadius = new Thickness(5),
                 FontSize = 20,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -152,7 +134,7 @@ namespace Belletor.App.Views.Promotor
             SearchButton = new SfButton
             {
                 IsVisible = true,
-                FontFamily = (string) resources["FontIcons"],
+                FontFamily = (OnPlatform<string>) resources["FontIcons"],
                 CornerRadius = new Thickness(5),
                 FontSize = 20,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -179,7 +161,7 @@ namespace Belletor.App.Views.Promotor
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 LoadMorePosition = Syncfusion.ListView.XForms.LoadMorePosition.Bottom,
                 LoadMoreOption = Syncfusion.ListView.XForms.LoadMoreOption.AutoOnScroll,
-                ItemTemplate = new DataTemplate(LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new HistorialItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate)
             };
             listView.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 0, 10, 0));
             listView.SetBinding(Syncfusion.ListView.XForms.SfListView.ItemsSourceProperty, "CreditosPromotor");
@@ -199,111 +181,6 @@ namespace Belletor.App.Views.Promotor
             root.Children.Add(activityIndicator);
 
             Content = root;
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-
-            // A new view model is created on every appearance, so returning from a pushed page
-            // reloads the list and drops any search text or loaded pages.
-            BindingContext = viewModel = new HistorialViewModel();
-        }
-        
-        #region SearchView Methods
-        public async void SearchButton_Clicked(object sender, EventArgs e)
-        {
-            // The search bar replaces the title in the same row; only one of the two is visible at
-            // a time.
-            Title.IsVisible = false;
-            Search.IsVisible = true;
-
-            await DoSearchAsync();
-        }
-
-        public async void BackToTitle_Clicked(object sender, EventArgs e)
-        {
-            // The refresh runs before the search text is cleared, so it uses the text that was
-            // typed and the cleared text is only used by the next search.
-            await DoSearchAsync();
-            Search.IsVisible = false;
-            Title.IsVisible = true;
-            viewModel.Busqueda = string.Empty;
-        }
-
-        public async void DoSearch_OnClicked(object sender, EventArgs e)
-        {
-            await DoSearchAsync();
-            Search.IsVisible = false;
-            Title.IsVisible = true;
-        }
-
-        /// <summary>
-        /// Button searches all go through the view model's state refresh; the entry's return key
-        /// calls BuscarCommand directly instead.
-        /// </summary>
-        async Task DoSearchAsync()
-        {
-            await viewModel.RefreshContratosByState();
-        }
-        #endregion
-        
-        public void SfListView_OnItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
-        {
-            if (sender is Syncfusion.ListView.XForms.SfListView listView)
-            {
-                if (listView.SelectedItem != null)
-                {
-                    var procesoCreditosViewModel = new ProcesoCreditosViewModel();
-                    // The cast yields null for any item that is not a CreditoModel, and the next
-                    // line reads its state.
-                    var selectedItem = listView.SelectedItem as CreditoModel;
-                    if (selectedItem.Estado.Equals(nameof(ECreditoEstado.activo)))
-                    {
-                        procesoCreditosViewModel.CurrentCredit = CreditocCajerosMethods.GetCajero(selectedItem.Id);
-                        procesoCreditosViewModel.Itermediario = new DatosRegionales();
-                        procesoCreditosViewModel.BindingContext = this;
-                        EUResultadosDesembolsoPage cajeroModel =
-                            new EUResultadosDesembolsoPage(procesoCreditosViewModel);
-                        procesoCreditosViewModel.BackToSearch = () => Navigation.PushAsync(new SearchPromotorPage());
-
-                        // A credit started on this device resumes the disbursement in place;
-                        // otherwise the disbursement results page is opened.
-                        if (selectedItem.EsMismoDispositivo)
-                        {
-                            procesoCreditosViewModel.Desembolso();
-                            procesoCreditosViewModel.IsBusy = false;
-                        }
-                        else
-                        {
-                            procesoCreditosViewModel.IsBusy = false;
-                            Navigation.PushAsync(cajeroModel);
-                        }
-                    }
-                    else
-                    {
-                        Navigation.PushAsync(
-                            new EUDetailsPromotor(selectedItem, (int) ModalAdvertenciaType.Consulta));
-                    }
-
-                    // Clearing the selection lets the same item be tapped again; this runs only
-                    // when an item was selected.
-                    listView.SelectedItem = null;
-                }
-            }
-        }
-
-        public class Hybridview_OnNavigationRequested : HybridWebViewNavigationEventArgs
-        {
-            public Hybridview_OnNavigationRequested(string uri) : base(uri)
-            {
-            }
-
-            /// <summary>
-            /// This hides the base Uri and is separate from the value passed to the base
-            /// constructor.
-            /// </summary>
-            public new string Uri { get; set; }
         }
     }
 }

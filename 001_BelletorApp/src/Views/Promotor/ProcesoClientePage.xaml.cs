@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Belletor.App.Behaviors;
 using Belletor.App.ViewModels.Enrolamiento;
 using Belletor.App.ViewModels.Promotor;
 using Xamarin.Forms;
@@ -22,6 +21,8 @@ namespace Belletor.App.Views.Promotor
             // Hooked before BindingContext is set so a Configuracion change raised during binding
             // still repaints the steps.
             viewModel.PropertyChanged += ViewModelOnPropertyChanged;
+            // After logout the app shows its signed-out start page, as the promoter tabs do.
+            viewModel.CerrarSesion += (sender, e) => MessagingCenter.Send((App)Application.Current, "Ingresar");
             BindingContext = viewModel;
             // Each "EditarCredito" message from a DatosPersonalesViewModel is forwarded to this
             // page's view model; the subscription lives as long as the page subscribed with this

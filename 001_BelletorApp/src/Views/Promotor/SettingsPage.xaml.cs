@@ -25,6 +25,13 @@ namespace Belletor.App.Views.Promotor
             BindingContext = viewModel;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // "Cambiar Contraseña" edits the loaded Configuracion.
+            viewModel.BuscarInformacionCliente();
+        }
+
         private void OnCerrarSesion(object sender, EventArgs e)
         {
             // Re-raised with the page as sender, so the opener handles logout without touching the

@@ -1,0 +1,8 @@
+namespace Belletor.App.Entities
+{
+    public enum Operacion
+    {
+        Alta,
+        Edicion
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using Xamarin.Forms;
+
+namespace Belletor.App.Views.Navigation
+{
+    /// <summary>
+    /// Pestañas del cliente. Cerrar sesión en Ajustes se avisa con esta página como sender.
+    /// </summary>
+    public class BottomNavigationPage : TabbedPage
+    {
+        public event EventHandler CerrarSesion;
+
+        public BottomNavigationPage()
+        {
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            var settingsPage = new SettingsPage { Title = "Ajustes" };
+            settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
+            Children.Add(settingsPage);
+        }
+    }
+}

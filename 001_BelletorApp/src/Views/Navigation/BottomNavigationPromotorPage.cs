@@ -1,0 +1,22 @@
+using System;
+using Xamarin.Forms;
+
+namespace Belletor.App.Views.Navigation
+{
+    /// <summary>
+    /// Pestañas del promotor. Cerrar sesión en Ajustes se avisa con esta página como sender.
+    /// </summary>
+    public class BottomNavigationPromotorPage : TabbedPage
+    {
+        public event EventHandler CerrarSesion;
+
+        public BottomNavigationPromotorPage()
+        {
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
+            settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
+            Children.Add(settingsPage);
+        }
+    }
+}

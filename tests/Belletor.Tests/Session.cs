@@ -36,6 +36,17 @@ namespace Belletor.Tests
             return session;
         }
 
+        /// <summary>The server's state: what it holds and what it "sent".</summary>
+        public ApiState Server => (ApiState)server.Services.GetService(typeof(ApiState));
+
+        /// <summary>Quits the phone and starts it again with the same preferences.</summary>
+        public void Restart()
+        {
+            Phone.Dispose();
+            Phone = Phone.Start();
+            Screen = Phone.Screen;
+        }
+
         /// <summary>Runs one phone command and answers the screen after it.</summary>
         public string Run(string command) => Screen = Phone.Run(command);
 

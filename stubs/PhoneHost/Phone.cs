@@ -82,7 +82,7 @@ namespace PhoneHost
         }
 
         /// <summary>Waits until the main queue is empty and no HTTP request is in flight for a short quiet time.</summary>
-        public bool WaitIdle(int timeoutMs = 15000, int quietMs = 100)
+        public bool WaitIdle(int timeoutMs = 15000, int quietMs = 250)
         {
             var total = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();

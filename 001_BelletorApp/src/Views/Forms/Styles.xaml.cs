@@ -4,6 +4,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.Forms
 {
+    /// <summary>
+    /// Styles class.
+    /// </summary>
+    /// <seealso cref="Xamarin.Forms.ResourceDictionary" />
     [Preserve(AllMembers = true)]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Styles : ResourceDictionary

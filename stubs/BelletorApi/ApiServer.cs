@@ -16,7 +16,7 @@ public record TokenResult(string AccessToken, DateTime Expires, long IdUser, lon
 
 public record UserHolder(long IdHolder, string Holder, int IdRole);
 
-public static class ApiServer
+public static partial class ApiServer
 {
     public const string DefaultUrl = "http://127.0.0.1:5080";
 
@@ -45,8 +45,25 @@ public static class ApiServer
     static string FileUrl(HttpRequest req, string name) =>
         string.IsNullOrWhiteSpace(name) ? "" : $"{req.Scheme}://{req.Host}{req.PathBase}/files/{Uri.EscapeDataString(name)}";
 
+    // Each area of the app maps its endpoints in its own file.
+    static partial void MapProducts(WebApplication app, ApiState state);
+    static partial void MapPayments(WebApplication app, ApiState state);
+    static partial void MapStatement(WebApplication app, ApiState state);
+    static partial void MapEnrolment(WebApplication app, ApiState state);
+    static partial void MapDocuments(WebApplication app, ApiState state);
+    static partial void MapPromoter(WebApplication app, ApiState state);
+    static partial void MapOutsourcedCredit(WebApplication app, ApiState state);
+
     static void Map(WebApplication app, ApiState state)
     {
+        MapProducts(app, state);
+        MapPayments(app, state);
+        MapStatement(app, state);
+        MapEnrolment(app, state);
+        MapDocuments(app, state);
+        MapPromoter(app, state);
+        MapOutsourcedCredit(app, state);
+
         app.MapPost("Authenticate/login", async (HttpRequest req) =>
         {
             LoginRequest? body = null;

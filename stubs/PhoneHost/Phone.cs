@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.ComboBox;
+using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -159,6 +160,12 @@ namespace PhoneHost
                     return Answer(command, Number(1));
                 case "back":
                     if (alerts.Count > 0) return Answer("cancel", 0);
+                    // Like a tap outside it, the back button closes an open pop-up that does not stay open.
+                    if (items.Select(i => i.Target).OfType<SfPopupLayout>().LastOrDefault(p => p.IsOpen && !p.StaysOpen) is SfPopupLayout popup)
+                    {
+                        popup.IsOpen = false;
+                        return null;
+                    }
                     var top = modals.Stack.LastOrDefault();
                     if (top != null && !top.SendBackButtonPressed()) modals.Stack.Remove(top);
                     if (top == null && App.MainPage?.SendBackButtonPressed() != true) return "nothing to go back to: the app would close";

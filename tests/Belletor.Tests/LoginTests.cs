@@ -24,7 +24,8 @@ namespace Belletor.Tests
 
             LogIn(session, "cliente@belletor.test", "1234");
 
-            Assert.Contains("tab: Ajustes (current)", session.Screen);
+            Assert.Contains("tab: Inicio (current)", session.Screen);
+            session.Run($"tap {session.Number("tab: Ajustes")}");
             Assert.Contains("tap: Datos Personales | Validado", session.Screen);
             Assert.Contains("button: CERRAR SESIÓN", session.Screen);
         }
@@ -71,7 +72,7 @@ namespace Belletor.Tests
             var choice = Regex.Match(session.Screen, @"\((\d+)\) Comercializadora PrinoTec").Groups[1].Value;
             session.Run($"choose {choice}");
 
-            Assert.Contains("tab: Ajustes (current)", session.Screen);
+            Assert.Contains("tab: Inicio (current)", session.Screen);
             Assert.Equal("2", Settings.IdHolder);
         }
 
@@ -92,6 +93,7 @@ namespace Belletor.Tests
         {
             await using var session = await Session.StartAsync();
             LogIn(session, "cliente@belletor.test", "1234");
+            session.Run($"tap {session.Number("tab: Ajustes")}");
             session.Run($"tap {session.Number("CERRAR SESIÓN")}");
             session.Run("ok");
 
@@ -110,7 +112,7 @@ namespace Belletor.Tests
             session.Run($"type {session.Number("Correo Electrónico")} cliente@belletor.test");
             session.Run($"type {session.Number("Pin de seguridad")} {pin}");
             session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
-            Assert.Contains("tap: Datos Personales", session.Screen);
+            Assert.Contains("(InicioPage)", session.Screen);
 
             // A PIN changed elsewhere makes the stored session fail at the next start: signed out, home page.
             lock (session.Server.Gate)
@@ -130,6 +132,7 @@ namespace Belletor.Tests
             await using var session = await Session.StartAsync();
             LogIn(session, email, pin);
             var token = Settings.Token;
+            session.Run($"tap {session.Number("tab: Ajustes")}");
 
             session.Run($"tap {session.Number("CERRAR SESIÓN")}");
             Assert.Contains("-- alert: Cerrar Sesión", session.Screen);

@@ -14,6 +14,8 @@ namespace Belletor.App.Views.Navigation
         {
             NavigationPage.SetHasNavigationBar(this, false);
 
+            Children.Add(new Cliente.FinanzasPage { Title = "Finanzas" });
+            Children.Add(new NotificacionesPage { Title = "Notificaciones" });
             var settingsPage = new SettingsPage { Title = "Ajustes" };
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
             Children.Add(settingsPage);

@@ -9,12 +9,19 @@ namespace Belletor.Tests
 {
     public class LoginTests
     {
-        static void LogIn(Session session, string email, string pin)
+        internal static void LogIn(Session session, string email, string pin)
         {
             session.Run($"tap {session.Number("INICIAR SESIÓN")}");
             session.Run($"type {session.Number("Correo Electrónico")} {email}");
             session.Run($"type {session.Number("Pin de seguridad")} {pin}");
             session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            ToSettings(session);
+        }
+
+        /// <summary>Opens the Ajustes tab, when the tabs are on screen.</summary>
+        static void ToSettings(Session session)
+        {
+            if (session.Screen.Contains("tab: Ajustes")) session.Run($"tap {session.Number("tab: Ajustes")}");
         }
 
         [Fact]
@@ -70,6 +77,7 @@ namespace Belletor.Tests
             Assert.Contains("-- choose: Selecciona la empresa", session.Screen);
             var choice = Regex.Match(session.Screen, @"\((\d+)\) Comercializadora PrinoTec").Groups[1].Value;
             session.Run($"choose {choice}");
+            ToSettings(session);
 
             Assert.Contains("tab: Ajustes (current)", session.Screen);
             Assert.Equal("2", Settings.IdHolder);
@@ -82,6 +90,7 @@ namespace Belletor.Tests
             LogIn(session, "promotor@belletor.test", "4321");
 
             session.Restart();
+            ToSettings(session);
 
             Assert.Contains("Cambiar Contraseña", session.Screen);
             Assert.Contains("button: CERRAR SESIÓN", session.Screen);
@@ -110,6 +119,7 @@ namespace Belletor.Tests
             session.Run($"type {session.Number("Correo Electrónico")} cliente@belletor.test");
             session.Run($"type {session.Number("Pin de seguridad")} {pin}");
             session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            ToSettings(session);
             Assert.Contains("tap: Datos Personales", session.Screen);
 
             // A PIN changed elsewhere makes the stored session fail at the next start: signed out, home page.

@@ -18,6 +18,16 @@ namespace Belletor.App.Views.Navigation
             var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
             Children.Add(settingsPage);
+
+            // A tapped notification opens the page it names.
+            MessagingCenter.Subscribe<App, Entities.Notificaciones>(this, "OpenFromNotificationBar", (app, item) =>
+            {
+                if (item.PageToOpen == Entities.PagesToOpen.CreditoPendiente)
+                {
+                    var parameters = Newtonsoft.Json.JsonConvert.DeserializeObject<Entities.ParametersCreditoPendiente>(item.Parameters);
+                    Navigation.PushAsync(new Promotor.ProcesoClientePage(parameters.IdCredito));
+                }
+            });
         }
     }
 }

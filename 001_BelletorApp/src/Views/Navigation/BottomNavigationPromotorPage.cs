@@ -19,10 +19,10 @@ namespace Belletor.App.Views.Navigation
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
             Children.Add(settingsPage);
 
-            // A tapped notification opens the page it names.
+            // A tapped notification opens the page it names (in these tabs only while they are shown).
             MessagingCenter.Subscribe<App, Entities.Notificaciones>(this, "OpenFromNotificationBar", (app, item) =>
             {
-                if (item.PageToOpen == Entities.PagesToOpen.CreditoPendiente)
+                if (item.PageToOpen == Entities.PagesToOpen.CreditoPendiente && app.MainPage == Parent)
                 {
                     var parameters = Newtonsoft.Json.JsonConvert.DeserializeObject<Entities.ParametersCreditoPendiente>(item.Parameters);
                     Navigation.PushAsync(new Promotor.ProcesoClientePage(parameters.IdCredito));

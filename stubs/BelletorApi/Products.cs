@@ -1,5 +1,4 @@
 // Stand-in of the app's server: the client's financial products, their limits and commission, the pagaré and transfers.
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace BelletorApi;
@@ -47,12 +46,12 @@ public partial class ApiState
     public static int DiasPeriodo(int? idCatPeriodicidad) => idCatPeriodicidad switch { 1 => 7, 3 => 14, 4 => 30, _ => 15 };
 
     /// <summary>What the client may owe in one pay period: half of the pay of the period.</summary>
-    public static decimal Capacidad(Membership m) =>
-        Math.Round((m.Datos?["sueldoDiario"]?.GetValue<decimal>() ?? 0) * DiasPeriodo(m.Datos?["idCatPeriodicidad"]?.GetValue<int>()) * 0.5m, 2);
+    public static decimal Capacidad(Membership? m) =>
+        Math.Round((m?.Datos?["sueldoDiario"]?.GetValue<decimal>() ?? 0) * DiasPeriodo(m?.Datos?["idCatPeriodicidad"]?.GetValue<int>()) * 0.5m, 2);
 
     /// <summary>The capacity less the charges (amount plus commission) of the movements not cancelled nor settled.</summary>
-    public decimal Disponible(long idUser, Membership m) => Capacidad(m) - Movements
-        .Where(x => x.IdUser == idUser && x.IdHolder == m.IdHolder && x.Estatus is 1 or 3).Sum(x => x.Monto + x.Comision);
+    public decimal Disponible(long idUser, Membership? m) => Capacidad(m) - Movements
+        .Where(x => x.IdUser == idUser && x.IdHolder == m?.IdHolder && x.Estatus is 1 or 3).Sum(x => x.Monto + x.Comision);
 
     /// <summary>The session's client membership, or null for a promoter or another holder.</summary>
     public static Membership? ClientOf(Session s) => s.User.Holders.FirstOrDefault(m => m.IdHolder == s.Holder.Id && m.IdRole == 1);
@@ -74,9 +73,9 @@ public partial class ApiState
             return "El producto financiero no está disponible.";
         if (r.Plazo < product.PlazoMinimo || r.Plazo > product.PlazoMaximo)
             return $"El plazo debe estar entre {product.PlazoMinimo} y {product.PlazoMaximo}.";
-        if (r.Monto < product.MontoMinimo) return $"El monto mínimo es de {product.MontoMinimo:C2}.";
+        if (r.Monto < product.MontoMinimo) return $"El monto mínimo es de {product.MontoMinimo.ToString("C2", ApiServer.Mx)}.";
         if (r.Monto + product.Comision(r.Monto) > Disponible(s.User.Id, m))
-            return $"El monto más la comisión supera tu disponible de {Disponible(s.User.Id, m):C2}.";
+            return $"El monto más la comisión supera tu disponible de {Disponible(s.User.Id, m).ToString("C2", ApiServer.Mx)}.";
         return null;
     }
 
@@ -84,7 +83,7 @@ public partial class ApiState
     public static DateTime Vencimiento(Membership m, int plazo) =>
         DateTime.Today.AddDays(DiasPeriodo(m.Datos?["idCatPeriodicidad"]?.GetValue<int>()) * Math.Max(plazo, 1));
 
-    /// <summary>Checks the PIN and the limits, then adds the movement "En Proceso" with its document; null when refused.</summary>
+    /// <summary>Checks the PIN and the limits, then adds the movement "En Proceso"; null when refused.</summary>
     public Movement? Cargar(Session s, Solicitud r, string concepto, out string? rechazo)
     {
         rechazo = s.User.Pin != (r.Pin ?? "").Trim() ? "El PIN de seguridad no es correcto." : Rechazo(s, r, out var product, out var m);
@@ -95,17 +94,9 @@ public partial class ApiState
             IdProductoFinanciero = r.IdProductoFinanciero, Fecha = DateTime.Now, Concepto = concepto, Monto = r.Monto,
             Comision = ProductOf(s, r.IdProductoFinanciero)!.Comision(r.Monto), Estatus = 1,
         };
-        movement.Documento = $"movimiento-{movement.Id}.txt";
-        Files[movement.Documento] = Documento($"Comprobante de movimiento {movement.Id}", s,
-            $"Concepto: {concepto}", $"Fecha: {movement.Fecha:dd/MM/yyyy HH:mm}", $"Monto: {movement.Monto:C2}",
-            $"Comisión: {movement.Comision:C2}", $"Total: {movement.Monto + movement.Comision:C2}", "Estatus: En Proceso");
         Movements.Add(movement);
         return movement;
     }
-
-    /// <summary>A plain-text document with the holder, the client and the lines given.</summary>
-    public static byte[] Documento(string titulo, Session s, params string[] lineas) => Encoding.UTF8.GetBytes(string.Join("\n",
-        new[] { titulo, s.Holder.Name, $"Cliente: {s.User.NombreCompleto} ({s.User.Email})", "" }.Concat(lineas)) + "\n");
 }
 
 public static partial class ApiServer
@@ -145,7 +136,7 @@ public static partial class ApiServer
                     return Fail<string>("El producto financiero no está disponible.");
                 var disponible = state.Disponible(s.User.Id, m);
                 if (ApiState.MontoMaximo(p, disponible) < Math.Max(p.MontoMinimo, 1))
-                    return Fail<string>($"Tu disponible de {disponible:C2} no alcanza el monto mínimo de {p.Nombre}.");
+                    return Fail<string>($"Tu disponible de {disponible.ToString("C2", ApiServer.Mx)} no alcanza el monto mínimo de {p.Nombre}.");
                 return Ok("OK");
             }
         });
@@ -196,11 +187,11 @@ public static partial class ApiServer
                 if (s == null || r == null) return Results.Unauthorized();
                 var rechazo = state.Rechazo(s, r, out var p, out _);
                 if (rechazo != null) return Fail<string>(rechazo);
-                var name = $"pagare-{ApiState.NewToken()[..12].ToLowerInvariant()}.txt";
+                var name = $"pagare-{ApiState.NewToken()[..12].ToLowerInvariant()}.pdf";
                 var comision = p!.Comision(r.Monto);
-                state.Files[name] = ApiState.Documento("PAGARÉ", s,
-                    $"Debo y pagaré incondicionalmente a la orden de {s.Holder.Name} la cantidad de {r.Monto + comision:C2}",
-                    $"({r.Monto:C2} de principal y {comision:C2} de comisión) por {p.Nombre},",
+                state.Files[name] = Pdf($"PAGARÉ - {s.Holder.Name}", $"Cliente: {s.User.NombreCompleto}",
+                    $"Debo y pagaré incondicionalmente a la orden de {s.Holder.Name} la cantidad de {(r.Monto + comision).ToString("C2", ApiServer.Mx)}",
+                    $"({r.Monto.ToString("C2", ApiServer.Mx)} de principal y {comision.ToString("C2", ApiServer.Mx)} de comisión) por {p.Nombre},",
                     $"en {r.Plazo} pago(s), con vencimiento el {r.FechaVencimiento:dd/MM/yyyy}.");
                 return Ok(FileUrl(req, name));
             }

@@ -49,7 +49,7 @@ namespace Belletor.Tests
             session.Run("ok");
 
             Assert.Contains("(InicioPage)", session.Screen);
-            var movement = session.Server.Movements.Single();
+            var movement = session.Server.Movements.Last();
             Assert.Equal(("Tiempo aire MOVISTAR 5598765432", 200m, 5m), (movement.Concepto, movement.Monto, movement.Comision));
         }
 
@@ -66,7 +66,7 @@ namespace Belletor.Tests
             Assert.Contains("Tu pago de servicio se realizó con éxito.", session.Screen);
             session.Run("ok");
 
-            var movement = session.Server.Movements.Single();
+            var movement = session.Server.Movements.Last();
             Assert.Equal(("Pago de servicio CFE (referencia 0123456789)", 350m, 10m), (movement.Concepto, movement.Monto, movement.Comision));
         }
 
@@ -102,7 +102,7 @@ namespace Belletor.Tests
             Pin(session, "1234");
             Assert.Contains("Debes ingresar la referencia", session.Screen);
             session.Run("ok");
-            Assert.Empty(session.Server.Movements);
+            Assert.Equal(4, session.Server.Movements.Count); // the seeded ones
         }
     }
 }

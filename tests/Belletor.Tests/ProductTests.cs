@@ -46,23 +46,23 @@ namespace Belletor.Tests
             await using var session = await ClientHomeAsync();
             session.Run($"tap {session.Number("Adelanto de Nómina")}");
             Assert.Contains("(TransferenciaPage)", session.Screen);
-            Assert.Matches(@"Monto máximo: \D*4,465\.00", session.Screen); // 600 a day × 15 days × 0.5, less the 35 commission
+            Assert.Matches(@"Monto máximo: \D*3,520\.00", session.Screen); // 600 a day × 15 days × 0.5, less 945 in process and the 35 commission
 
             session.Run($"type {session.Number("entry \"\"")} 1000");
             session.Run($"tap {session.Number("Continuar")}");
             Assert.Matches(@"Total: \D*1,035\.00", session.Screen);
             session.Run($"tap {session.Number("Ver Pagaré")}");
-            Assert.Matches(@"web: .*/files/pagare-\w+\.txt", session.Screen);
+            Assert.Matches(@"web: .*/files/pagare-\w+\.pdf", session.Screen);
             session.Run("back");
             Request(session, "1234");
             Assert.Contains("-- alert: Correcto", session.Screen);
             session.Run("ok");
 
             Assert.Contains("(InicioPage)", session.Screen);
-            var movement = session.Server.Movements.Single();
+            var movement = session.Server.Movements.Last();
             Assert.Equal((1000m, 35m, 1), (movement.Monto, movement.Comision, movement.Estatus));
             session.Run($"tap {session.Number("Adelanto de Nómina")}");
-            Assert.Matches(@"Monto máximo: \D*3,430\.00", session.Screen);
+            Assert.Matches(@"Monto máximo: \D*2,485\.00", session.Screen);
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace Belletor.Tests
             Request(session, "1234");
             session.Run("ok");
 
-            var movement = session.Server.Movements.Single();
+            var movement = session.Server.Movements.Last();
             Assert.Equal((3000m, 75m), (movement.Monto, movement.Comision));
         }
 
@@ -89,9 +89,9 @@ namespace Belletor.Tests
             await using var session = await ClientHomeAsync();
             session.Run($"tap {session.Number("Adelanto de Nómina")}");
 
-            session.Run($"type {session.Number("entry \"\"")} 4466");
+            session.Run($"type {session.Number("entry \"\"")} 3521");
             session.Run($"tap {session.Number("Continuar")}");
-            Assert.Matches(@"El monto más la comisión supera tu disponible de \D*4,500\.00\.", session.Screen);
+            Assert.Matches(@"El monto más la comisión supera tu disponible de \D*3,555\.00\.", session.Screen);
             session.Run("ok");
 
             session.Run($"type {session.Number("entry \"\"")} 100");
@@ -99,12 +99,12 @@ namespace Belletor.Tests
             Request(session, "9999");
             Assert.Contains("El PIN de seguridad no es correcto.", session.Screen);
             session.Run("ok");
-            Assert.Empty(session.Server.Movements);
+            Assert.Equal(4, session.Server.Movements.Count); // the seeded ones
 
             // With what is available below a product's minimum, the product does not open.
             lock (session.Server.Gate)
             {
-                session.Server.Movements.Add(new Movement { IdUser = 1, IdHolder = 1, Monto = 4450, Estatus = 1, Fecha = DateTime.Now });
+                session.Server.Movements.Add(new Movement { IdUser = 1, IdHolder = 1, Monto = 3505, Estatus = 1, Fecha = DateTime.Now });
             }
             session.Run("back");
             session.Run($"tap {session.Number("Crédito Tradicional")}");

@@ -14,6 +14,7 @@ namespace Belletor.App.Views.Navigation
         {
             NavigationPage.SetHasNavigationBar(this, false);
 
+            Children.Add(new Promotor.InicioPromotorPage { Title = "Inicio" });
             var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
             Children.Add(settingsPage);

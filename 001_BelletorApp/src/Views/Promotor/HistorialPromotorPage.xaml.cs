@@ -24,9 +24,16 @@ namespace Belletor.App.Views.Promotor
         private SfButton DoSearch;
         private SfButton SearchButton;
         
+        // The indexer of Application.Current.Resources skips the dictionary merged by Source (Views/Styles.xaml);
+        // TryGetValue, as {StaticResource} does, looks into it.
+        private sealed class AppResourceLookup
+        {
+            public object this[string key] => Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
+        }
+
         private void InitializeComponent()
         {
-            var resources = Application.Current.Resources;
+            var resources = new AppResourceLookup();
 
             this.SetValue(iOSSpecific.Page.UseSafeAreaProperty, true);
 

@@ -77,9 +77,9 @@ namespace Belletor.App.Views.Promotor
                 ComprobanteIngresosBorder.IsVisible = GetVisible(viewModel.Configuracion.ValidacionComprobanteIngresos);
                 ComprobanteIngresosText.Text = GetText(viewModel.Configuracion.ValidacionComprobanteIngresos);
                 //Creditos
-                CreditosBorder.BackgroundColor = GetColor(3);
-                CreditosBorder.IsVisible = GetVisible(3);
-                CreditoText.Text = GetText(3);
+                CreditosBorder.BackgroundColor = GetColor(viewModel.ConfiguracionCredito.ValidacionCredito);
+                CreditosBorder.IsVisible = GetVisible(viewModel.ConfiguracionCredito.ValidacionCredito);
+                CreditoText.Text = GetText(viewModel.ConfiguracionCredito.ValidacionCredito);
                 //Solicitud de Credito
                 SolicitudCreditoBorder.BackgroundColor =
                     GetColor(viewModel.ConfiguracionCredito.ValidacionSolicitudCredito);

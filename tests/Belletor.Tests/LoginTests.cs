@@ -15,6 +15,13 @@ namespace Belletor.Tests
             session.Run($"type {session.Number("Correo Electrónico")} {email}");
             session.Run($"type {session.Number("Pin de seguridad")} {pin}");
             session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            OpenSettingsTab(session);
+        }
+
+        /// <summary>The tabs open on their first tab; these tests work on Ajustes.</summary>
+        static void OpenSettingsTab(Session session)
+        {
+            if (session.Screen.Contains("tab: Ajustes\n")) session.Run($"tap {session.Number("tab: Ajustes")}");
         }
 
         [Fact]
@@ -82,6 +89,7 @@ namespace Belletor.Tests
             LogIn(session, "promotor@belletor.test", "4321");
 
             session.Restart();
+            OpenSettingsTab(session);
 
             Assert.Contains("Cambiar Contraseña", session.Screen);
             Assert.Contains("button: CERRAR SESIÓN", session.Screen);

@@ -17,16 +17,14 @@ namespace Belletor.App.Views.Navigation
             var inicioPage = new Promotor.InicioPromotorPage { Title = "Inicio" };
             Children.Add(inicioPage);
             var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
-            settingsPage.CerrarSesion += (sender, e) =>
-            {
-                MessagingCenter.Unsubscribe<App>(this, "GoToCreditosPendientes");
-                CerrarSesion?.Invoke(this, EventArgs.Empty);
-            };
+            settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
             Children.Add(settingsPage);
 
             // The end of a client's enrolment by the promoter opens the pending credits on the home tab.
             MessagingCenter.Subscribe<App>(this, "GoToCreditosPendientes", app =>
             {
+                // Tabs left behind by a log out stay subscribed until collected: only the shown ones answer.
+                if ((app.MainPage as NavigationPage)?.RootPage != this) return;
                 CurrentPage = inicioPage;
                 ((ViewModels.Promotor.InicioPromotorViewModel)inicioPage.BindingContext).CreditosPendientesCommand.Execute(null);
             });

@@ -14,6 +14,8 @@ namespace Belletor.App.Views.Navigation
         {
             NavigationPage.SetHasNavigationBar(this, false);
 
+            var inicioPage = new Promotor.InicioPromotorPage { Title = "Inicio" };
+            Children.Add(inicioPage);
             Children.Add(new NotificacionesPage { Title = "Notificaciones" });
             var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);
@@ -27,6 +29,15 @@ namespace Belletor.App.Views.Navigation
                     var parameters = Newtonsoft.Json.JsonConvert.DeserializeObject<Entities.ParametersCreditoPendiente>(item.Parameters);
                     Navigation.PushAsync(new Promotor.ProcesoClientePage(parameters.IdCredito));
                 }
+            });
+
+            // The end of a client's enrolment by the promoter opens the pending credits on the home tab.
+            MessagingCenter.Subscribe<App>(this, "GoToCreditosPendientes", app =>
+            {
+                // Tabs left behind by a log out stay subscribed until collected: only the shown ones answer.
+                if ((app.MainPage as NavigationPage)?.RootPage != this) return;
+                CurrentPage = inicioPage;
+                ((ViewModels.Promotor.InicioPromotorViewModel)inicioPage.BindingContext).CreditosPendientesCommand.Execute(null);
             });
         }
     }

@@ -11,10 +11,7 @@ namespace Belletor.Tests
     {
         internal static void LogIn(Session session, string email, string pin)
         {
-            session.Run($"tap {session.Number("INICIAR SESIÓN")}");
-            session.Run($"type {session.Number("Correo Electrónico")} {email}");
-            session.Run($"type {session.Number("Pin de seguridad")} {pin}");
-            session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            session.LogIn(email, pin);
             ToSettings(session);
         }
 

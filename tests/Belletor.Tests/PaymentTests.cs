@@ -10,10 +10,7 @@ namespace Belletor.Tests
         static async Task<Session> OpenAsync(string product)
         {
             var session = await Session.StartAsync();
-            session.Run($"tap {session.Number("INICIAR SESIÓN")}");
-            session.Run($"type {session.Number("Correo Electrónico")} cliente@belletor.test");
-            session.Run($"type {session.Number("Pin de seguridad")} 1234");
-            session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            session.LogIn("cliente@belletor.test", "1234");
             session.Run($"tap {session.Number(product)}");
             return session;
         }

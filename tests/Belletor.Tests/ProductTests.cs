@@ -12,10 +12,7 @@ namespace Belletor.Tests
         static async Task<Session> ClientHomeAsync()
         {
             var session = await Session.StartAsync();
-            session.Run($"tap {session.Number("INICIAR SESIÓN")}");
-            session.Run($"type {session.Number("Correo Electrónico")} cliente@belletor.test");
-            session.Run($"type {session.Number("Pin de seguridad")} 1234");
-            session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            session.LogIn("cliente@belletor.test", "1234");
             return session;
         }
 
@@ -63,6 +60,9 @@ namespace Belletor.Tests
             Assert.Equal((1000m, 35m, 1), (movement.Monto, movement.Comision, movement.Estatus));
             session.Run($"tap {session.Number("Adelanto de Nómina")}");
             Assert.Matches(@"Monto máximo: \D*2,485\.00", session.Screen);
+            session.Run("back");
+            session.Run($"tap {session.Number("tab: Finanzas")}");
+            Assert.Matches(@"item: Transferencia Adelanto de Nómina \| \D*1,000\.00 \+ \D*35\.00 .*\| En Proceso", session.Screen);
         }
 
         [Fact]

@@ -12,10 +12,7 @@ namespace Belletor.Tests
         static async Task<Session> StartAsPromoterAsync()
         {
             var session = await Session.StartAsync();
-            session.Run($"tap {session.Number("INICIAR SESIÓN")}");
-            session.Run($"type {session.Number("Correo Electrónico")} promotor@belletor.test");
-            session.Run($"type {session.Number("Pin de seguridad")} 4321");
-            session.Run($"tap {session.Number("button: INICIAR SESIÓN")}");
+            session.LogIn("promotor@belletor.test", "4321");
             return session;
         }
 

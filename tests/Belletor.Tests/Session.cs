@@ -50,6 +50,15 @@ namespace Belletor.Tests
         /// <summary>Runs one phone command and answers the screen after it.</summary>
         public string Run(string command) => Screen = Phone.Run(command);
 
+        /// <summary>Logs in from the home page; the tabs open on their first tab.</summary>
+        public void LogIn(string email, string pin)
+        {
+            Run($"tap {Number("INICIAR SESIÓN")}");
+            Run($"type {Number("Correo Electrónico")} {email}");
+            Run($"type {Number("Pin de seguridad")} {pin}");
+            Run($"tap {Number("button: INICIAR SESIÓN")}");
+        }
+
         /// <summary>The number of the first element on the screen whose line contains this text.</summary>
         public int Number(string text)
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -36,6 +37,8 @@ namespace PhoneHost
             current?.Dispose();
             var phone = current = new Phone();
             HttpWatch.Start();
+            // The phone's locale: Mexico's Spanish, as the app's users have it (amounts in pesos, "$").
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.GetCultureInfo("es-MX");
             phone.loop.Invoke(() =>
             {
                 Device.PlatformServices = new Services(phone.loop, phone.Note);

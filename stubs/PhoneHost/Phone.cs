@@ -164,7 +164,7 @@ namespace PhoneHost
                     if (top == null && App.MainPage?.SendBackButtonPressed() != true) return "nothing to go back to: the app would close";
                     return null;
             }
-            if (!new[] { "tap", "type", "pick", "check", "sign", "more" }.Contains(command)) return $"unknown command: {line}";
+            if (!new[] { "tap", "type", "pick", "check", "sign", "more", "date" }.Contains(command)) return $"unknown command: {line}";
             if (item == null) return $"no element [{(words.Length > 1 ? words[1] : "")}] on the screen";
             switch (command, item.Target)
             {
@@ -194,6 +194,9 @@ namespace PhoneHost
                     var k = Number(2);
                     if (k < 1 || k > combo.ItemTexts.Count) return $"no item {k} in [{words[1]}]";
                     combo.Select(k - 1);
+                    return null;
+                case ("date", DatePicker picker) when picker.IsEnabled && DateTime.TryParse(words.Length > 2 ? words[2] : "", out var date):
+                    picker.Date = date;
                     return null;
                 case ("more", SfListView list):
                     list.LoadMore();

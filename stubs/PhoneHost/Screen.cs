@@ -81,6 +81,9 @@ namespace PhoneHost
                 case Editor editor:
                     Add("editor", editor, $"editor \"{editor.Placeholder}\": \"{editor.Text}\"");
                     return;
+                case DatePicker picker:
+                    Add("date", picker, $"date: {picker.Date:yyyy-MM-dd}");
+                    return;
                 case Button button:
                     Add("button", button, $"button: {Flat(button.Text)}{(button.IsEnabled ? "" : " (disabled)")}");
                     return;

@@ -51,7 +51,9 @@ namespace Belletor.App.Views.Enrolamiento
 
         private static object FindApplicationResource(string key)
         {
-            return Application.Current.Resources[key];
+            // TryGetValue also looks in nested merged dictionaries (the styles of Views/Forms), the indexer does not;
+            // fonts are OnPlatform<string>, read as this platform's value.
+            return !Application.Current.Resources.TryGetValue(key, out var value) ? null : value is OnPlatform<string> font ? (string)font : value;
         }
 
         /// <summary>

@@ -1,0 +1,195 @@
+// Tests: a pre-loaded employee's self-enrolment from the home page's REGÍSTRATE, step by step.
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Belletor.App.Entities;
+using BelletorApi;
+using Xunit;
+
+namespace Belletor.Tests
+{
+    public class EnrolmentTests
+    {
+        // Pedro's seeded data is complete; María lacks her CURP, address and birth date.
+        const string Pedro = "GOPP920315HM4", Maria = "RUSM950822KL7";
+
+        static void Type(Session s, string label, string text, int after = 1) => s.Run($"type {s.Number(label) + after} {text}");
+
+        static void Lookup(Session s, string rfc)
+        {
+            s.Run($"tap {s.Number("REGÍSTRATE")}");
+            Type(s, "Ingresa tu R.F.C.", rfc, 0);
+            s.Run($"tap {s.Number("Buscar")}");
+        }
+
+        static void SetPin(Session s, string pin, string confirm)
+        {
+            Type(s, "Elige un PIN", pin);
+            Type(s, "Confirma el PIN", confirm);
+            s.Run($"tap {s.Number("Siguiente")}");
+        }
+
+        static void SetEmail(Session s, string email, string confirm)
+        {
+            Type(s, "Ingresa tu correo", email);
+            Type(s, "Confirma tu correo", confirm);
+            s.Run($"tap {s.Number("Enviar correo")}");
+        }
+
+        /// <summary>Pedro's run up to the e-mail page, accepting his seeded data.</summary>
+        static void ToEmail(Session s)
+        {
+            Lookup(s, Pedro);
+            s.Run($"tap {s.Number("button: Sí")}");
+            SetPin(s, "2468", "2468");
+            s.Run($"tap {s.Number("Siguiente")}");
+        }
+
+        static Membership Enrolling(Session s, long idUser) => s.Server.Seed.Employees.Single(e => e.User.Id == idUser).Membership;
+
+        [Fact]
+        public async Task RfcLookupOpensThePersonalDataAndAnUnknownRfcAlerts()
+        {
+            await using var session = await Session.StartAsync();
+
+            Lookup(session, "XAXX010101000");
+            Assert.Contains("No se encontró un empleado con el RFC XAXX010101000.", session.Screen);
+            session.Run("ok");
+            Type(session, "Ingresa tu R.F.C.", Pedro, 0);
+            session.Run($"tap {session.Number("Buscar")}");
+
+            Assert.Contains("(DatosPersonalesPage)", session.Screen);
+            Assert.Contains("entry \"\": \"GOPP920315HDFNRD09\"", session.Screen);
+            Assert.Contains("combo: Quincenal", session.Screen);
+            Assert.Contains("Día de Pago 2", session.Screen);
+        }
+
+        [Fact]
+        public async Task PersonalDataWithTheSecondPayDayOnlyForItsPeriodsAndAFullCurp()
+        {
+            await using var session = await Session.StartAsync();
+            Lookup(session, Maria);
+            Assert.Contains("combo: Semanal", session.Screen);
+            Assert.DoesNotContain("Día de Pago 2", session.Screen);
+
+            session.Run($"pick {session.Number("combo: Semanal")} 2");
+            session.Run($"pick {session.Number("Día de Pago") + 1} 15");
+            session.Run($"pick {session.Number("Día de Pago 2") + 1} 15");
+            session.Run($"tap {session.Number("button: No")}");
+            Assert.Contains("pop-up: Soporte", session.Screen);
+            Assert.Contains("comunicarte a soporte al 5555550101", session.Screen);
+            Type(session, "CURP", "RUSM950822MPLZNR0");
+            session.Run($"tap {session.Number("button: Sí")}");
+            Assert.Contains("El CURP no es valido", session.Screen);
+            session.Run("ok");
+            Type(session, "CURP", "RUSM950822MPLZNR04");
+            session.Run($"tap {session.Number("button: Sí")}");
+
+            Assert.Contains("(PasswordPage)", session.Screen);
+            var membership = Enrolling(session, 102);
+            Assert.Equal("RUSM950822MPLZNR04", membership.Datos["curp"].ToString());
+            Assert.Equal("30", membership.Datos["diaPago2"].ToString());
+            Assert.Equal(3, (int)membership.Configuracion["validacionDatosPersonales"]);
+        }
+
+        [Fact]
+        public async Task PinMustBeFourDigitsTwiceAndIsKeptForTheLogin()
+        {
+            await using var session = await Session.StartAsync();
+            Lookup(session, Pedro);
+            session.Run($"tap {session.Number("button: Sí")}");
+
+            SetPin(session, "24", "24");
+            Assert.Contains("Los 4 dígitos son requeridos.", session.Screen);
+            session.Run("ok");
+            SetPin(session, "2468", "2469");
+            Assert.Contains("El PIN y la confirmación del PIN no coinciden.", session.Screen);
+            session.Run("ok");
+            Type(session, "Confirma el PIN", "2468");
+            session.Run($"tap {session.Number("Siguiente")}");
+
+            Assert.Contains("(ValidacionDatosPage)", session.Screen);
+            Assert.Equal("2468", Settings.Password);
+            Assert.Equal("2468", session.Server.Seed.Employees.Single(e => e.User.Id == 101).User.Pin);
+        }
+
+        [Fact]
+        public async Task AddressFromThePostalCodeAndAnAdultBirthDate()
+        {
+            await using var session = await Session.StartAsync();
+            Lookup(session, Maria);
+            Type(session, "CURP", "RUSM950822MPLZNR04");
+            session.Run($"tap {session.Number("button: Sí")}");
+            SetPin(session, "1357", "1357");
+
+            Type(session, "Código Postal", "99999");
+            Assert.Contains("No se encontró el código postal 99999.", session.Screen);
+            session.Run("ok");
+            Type(session, "Código Postal", "72000");
+            Assert.Contains("entry \"\": \"Puebla\"", session.Screen);
+            session.Run($"pick {session.Number("combo: Selecciona -- 1) Centro")} 2");
+            session.Run($"pick {session.Number("Sexo") + 1} 2");
+            Type(session, "Calle", "Reforma");
+            Type(session, "Número Exterior", "15");
+            session.Run($"tap {session.Number("Siguiente")}");
+            Assert.Contains("Faltan datos: Fecha de Nacimiento.", session.Screen);
+            session.Run("ok");
+            session.Run($"date {session.Number("Fecha de Nacimiento") + 1} 2015-01-01");
+            session.Run($"tap {session.Number("Siguiente")}");
+            Assert.Contains("Debes ser mayor de edad", session.Screen);
+            session.Run("ok");
+            session.Run($"date {session.Number("Fecha de Nacimiento") + 1} 1995-08-22");
+            session.Run($"tap {session.Number("Siguiente")}");
+
+            Assert.Contains("(CorreoPage)", session.Screen);
+            var datos = Enrolling(session, 102).Datos;
+            Assert.Equal("3", datos["idCatColonia"].ToString());
+            Assert.StartsWith("1995-08-22", datos["fechaNacimiento"].ToString());
+        }
+
+        [Fact]
+        public async Task EmailMustMatchAndGetsAVerificationLink()
+        {
+            await using var session = await Session.StartAsync();
+            ToEmail(session);
+
+            SetEmail(session, "pedro", "pedro");
+            Assert.Contains("El correo no tiene el formato correcto", session.Screen);
+            session.Run("ok");
+            SetEmail(session, "pedro@belletor.test", "pedro@belletor.tes");
+            Assert.Contains("Los correos no coinciden", session.Screen);
+            session.Run("ok");
+            Type(session, "Confirma tu correo", "pedro@belletor.test");
+            session.Run($"tap {session.Number("Enviar correo")}");
+            Assert.Contains("El correo tiene que ser validado", session.Screen);
+            Assert.Matches("pedro@belletor.test.*/ValidarCorreo\\?token=", session.Server.Outbox.Last());
+            session.Run($"tap {session.Number("Siguiente")}");
+
+            Assert.Contains("(CelularPage)", session.Screen);
+            Assert.Equal("pedro@belletor.test", Settings.Correo);
+        }
+
+        [Fact]
+        public async Task PhoneCodeFromTheSmsOpensTheFirstDocumentAndAWrongOneStays()
+        {
+            await using var session = await Session.StartAsync();
+            ToEmail(session);
+            SetEmail(session, "pedro@belletor.test", "pedro@belletor.test");
+            session.Run($"tap {session.Number("Siguiente")}");
+
+            Type(session, "Ingresa tu número", "5512340000");
+            session.Run($"tap {session.Number("Enviar código")}");
+            var code = Regex.Match(session.Server.Outbox.Last(), @"\d{6}\.$").Value.TrimEnd('.');
+            Type(session, "Ingresa el código", code == "000000" ? "000001" : "000000");
+            session.Run($"tap {session.Number("Siguiente")}");
+            Assert.Contains("El código no es válido.", session.Screen);
+            session.Run("ok");
+            Assert.Contains("(CelularPage)", session.Screen);
+            Type(session, "Ingresa el código", code);
+            session.Run($"tap {session.Number("Siguiente")}");
+
+            Assert.Contains("(InePage)", session.Screen);
+            Assert.Equal("5512340000", Enrolling(session, 101).Datos["telefono"].ToString());
+        }
+    }
+}

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.ComboBox;
+using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -159,6 +160,11 @@ namespace PhoneHost
                     return Answer(command, Number(1));
                 case "back":
                     if (alerts.Count > 0) return Answer("cancel", 0);
+                    if (items.FirstOrDefault(i => i.Kind == "popup")?.Target is SfPopupLayout popup)
+                    {
+                        popup.IsOpen = false; // an open pop-up closes first
+                        return null;
+                    }
                     var top = modals.Stack.LastOrDefault();
                     if (top != null && !top.SendBackButtonPressed()) modals.Stack.Remove(top);
                     if (top == null && App.MainPage?.SendBackButtonPressed() != true) return "nothing to go back to: the app would close";
@@ -179,6 +185,9 @@ namespace PhoneHost
                     return null;
                 case ("tap", Page tab):
                     ((MultiPage<Page>)tab.Parent).CurrentPage = tab;
+                    return null;
+                case ("tap", Span span):
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(null);
                     return null;
                 case ("tap", View view) when item.Kind == "tap":
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(view);

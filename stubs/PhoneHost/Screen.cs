@@ -74,6 +74,8 @@ namespace PhoneHost
             {
                 case Label label:
                     if (!inTappable && TextOf(label) is string text && text.Length > 0) Add("label", label, text);
+                    foreach (var span in label.FormattedText?.Spans.Where(p => p.GestureRecognizers.Count > 0) ?? Enumerable.Empty<Span>())
+                        Add("tap", span, "tap: " + Flat(span.Text));
                     return;
                 case Entry entry:
                     Add("entry", entry, $"entry \"{entry.Placeholder}\": \"{(entry.IsPassword ? new string('•', entry.Text?.Length ?? 0) : entry.Text)}\"");
@@ -136,6 +138,8 @@ namespace PhoneHost
                 Button button => button.Text,
                 InputView input => input.Text,
                 Image { Source: FileImageSource file } => $"({file.File})",
+                Image { Source: UriImageSource uri } => $"({uri.Uri})",
+                Image { Source: StreamImageSource } => "(picture)",
                 _ => null,
             };
             var children = ((IElementController)element).LogicalChildren.SelectMany(Texts);

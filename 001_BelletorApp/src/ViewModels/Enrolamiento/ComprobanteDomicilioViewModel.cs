@@ -72,7 +72,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         #region Métodos
         /// <summary>
         /// Fetches any earlier proof of address. On success Url points to it and HasNoImage turns
-        /// false, so Continuar can skip the upload.
+        /// false when there is one, so Continuar can skip the upload.
         /// </summary>
         public async void BuscarComprobante()
         {
@@ -85,7 +85,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (rootObject.Error) { await Application.Current.MainPage.DisplayAlert("Error", rootObject.ErrorDescription, "Ok"); }
-                else { Url = rootObject.Result; HasNoImage = false; }
+                else { Url = rootObject.Result; HasNoImage = string.IsNullOrEmpty(Url); }
             });
             IsBusy = false;
 

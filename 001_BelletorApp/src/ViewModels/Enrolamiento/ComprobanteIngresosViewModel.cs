@@ -68,8 +68,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
         #region Métodos
         /// <summary>
-        /// Fetches any earlier proof of income. On success Url is set and HasNoImage turns false,
-        /// which lets Continuar skip the upload.
+        /// Fetches any earlier proof of income. On success Url is set and HasNoImage turns false
+        /// when there is one, which lets Continuar skip the upload.
         /// </summary>
         public async void BuscarComprobante()
         {
@@ -80,7 +80,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (rootObject.Error) { await Application.Current.MainPage.DisplayAlert("Error", rootObject.ErrorDescription, "Ok"); }
-                else { Url = rootObject.Result; HasNoImage = false; }
+                else { Url = rootObject.Result; HasNoImage = string.IsNullOrEmpty(Url); }
             });
             IsBusy = false;
 

@@ -148,7 +148,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 else
                 {
                     Url = result.Result;
-                    HasNoImage = false;
+                    HasNoImage = string.IsNullOrEmpty(Url);
                 }
             });
 

@@ -91,11 +91,10 @@ namespace Belletor.App.ViewModels.Enrolamiento
 				}
 				else
 				{
-					// A successful lookup counts as having an image, even when the returned URL is
-					// empty. The checks in EditarClicked and ContinuarClicked depend on
-					// HasNoImage.
+					// A successful lookup counts as having an image only when the returned URL is
+					// set. The checks in EditarClicked and ContinuarClicked depend on HasNoImage.
 					SelfieUrl = resultIncretementaEnrolamiento.Result;
-					HasNoImage = false;
+					HasNoImage = string.IsNullOrEmpty(SelfieUrl);
 				}
 			});
 

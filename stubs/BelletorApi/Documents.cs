@@ -7,6 +7,8 @@ public partial class ApiState
 {
     /// <summary>The name under files/ of each document a client stored, by membership and kind (ine, ineBack, pasaporte, …, firma).</summary>
     public Dictionary<(Membership, string), string> Documents { get; } = new();
+    /// <summary>Where and from which IP each client signed last: the latitude, longitude and IP the app sent.</summary>
+    public Dictionary<Membership, (string Latitude, string Longitude, string Ip)> Signatures { get; } = new();
 }
 
 public static partial class ApiServer
@@ -58,6 +60,16 @@ public static partial class ApiServer
 
     static partial void MapDocuments(WebApplication app, ApiState state)
     {
+        // The seeded clients' documents under review or validated: a placeholder picture each.
+        foreach (var user in state.Users)
+            foreach (var membership in user.Holders)
+                foreach (var (field, kind) in new[] { ("ine", "ine"), ("ine", "ineBack"), ("pasaporte", "pasaporte"), ("selfie", "selfie"),
+                    ("comprobanteDomicilio", "comprobanteDomicilio"), ("comprobanteIngresos", "comprobanteIngresos"), ("firmaDigital", "firma") })
+                    if (membership.Configuracion?["datosValidados"]?[field]?.GetValue<int>() is 3 or 4)
+                    {
+                        state.Files[state.Documents[(membership, kind)] = $"{kind}-{user.Id}-{membership.IdHolder}.png"] = ApiState.BlankPng;
+                    }
+
         // Each document: its path, the body keys of its pictures with their kinds, its validation and status field.
         foreach (var (path, pictures, validacion, field) in new[]
         {
@@ -102,12 +114,7 @@ public static partial class ApiServer
                             return Fail<string>("Falta la foto o no es una imagen válida.");
                     }
                     if (path == "Selfie") user.Foto = state.Documents[(membership, "selfie")];
-                    if (path == "Firma")
-                    {
-                        var conf = membership.Configuracion ??= new JsonObject();
-                        conf["firmaUbicacion"] = $"{Text(body, "latitude")},{Text(body, "longitude")}";
-                        conf["firmaIp"] = Text(body, "IP");
-                    }
+                    if (path == "Firma") state.Signatures[membership] = (Text(body, "latitude"), Text(body, "longitude"), Text(body, "IP"));
                     Mark(membership, validacion, 3, field);
                     FinishEnrolment(state, membership);
                     return Ok(DocumentUrl(state, req, membership, Kind(pictures[0].Item2, Text(body, "ineFront"))));

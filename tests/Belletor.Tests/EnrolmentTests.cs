@@ -10,8 +10,9 @@ namespace Belletor.Tests
 {
     public class EnrolmentTests
     {
-        // Pedro's seeded data is complete; María lacks her CURP, address and birth date.
-        const string Pedro = "GOPP920315HM4", Maria = "RUSM950822KL7";
+        // Pedro's seeded data is complete; María lacks her CURP, address and birth date; Sofía's documents are a passport and a
+        // proof of income, with no signature.
+        const string Pedro = "GOPP920315HM4", Maria = "RUSM950822KL7", Sofia = "TOVS900101AB3";
 
         static void Type(Session s, string label, string text, int after = 1) => s.Run($"type {s.Number(label) + after} {text}");
 
@@ -43,6 +44,42 @@ namespace Belletor.Tests
             s.Run($"tap {s.Number("button: Sí")}");
             SetPin(s, "2468", "2468");
             s.Run($"tap {s.Number("Siguiente")}");
+        }
+
+        static void Tap(Session s, string text) => s.Run($"tap {s.Number(text)}");
+
+        /// <summary>An employee's run from REGÍSTRATE to the INE page, accepting the seeded data.</summary>
+        static void ToIne(Session s, string rfc, string email)
+        {
+            Lookup(s, rfc);
+            Tap(s, "button: Sí");
+            SetPin(s, "2468", "2468");
+            Tap(s, "Siguiente");
+            SetEmail(s, email, email);
+            Tap(s, "Siguiente");
+            Type(s, "Ingresa tu número", "5512340000");
+            Tap(s, "Enviar código");
+            Type(s, "Ingresa el código", Regex.Match(s.Server.Outbox.Last(), @"(\d{6})\.$").Groups[1].Value);
+            Tap(s, "Siguiente");
+        }
+
+        /// <summary>Takes the picture that this placeholder shows (on the INE page, through its camera page).</summary>
+        static void Photo(Session s, string placeholder)
+        {
+            Tap(s, placeholder);
+            if (s.Screen.Contains("(IneCameraPage)")) Tap(s, "Tomar foto");
+        }
+
+        /// <summary>Both INE sides, then each document page up to the contract.</summary>
+        static void ToContract(Session s)
+        {
+            Photo(s, "(ine.png)");
+            Photo(s, "(ine_back.png)");
+            while (!s.Screen.Contains("(ContratoPage)"))
+            {
+                if (s.Screen.Contains("(camera.png)")) Photo(s, "(camera.png)");
+                Tap(s, "Siguiente");
+            }
         }
 
         static Membership Enrolling(Session s, long idUser) => s.Server.Seed.Employees.Single(e => e.User.Id == idUser).Membership;
@@ -190,6 +227,157 @@ namespace Belletor.Tests
 
             Assert.Contains("(InePage)", session.Screen);
             Assert.Equal("5512340000", Enrolling(session, 101).Datos["telefono"].ToString());
+        }
+
+        [Fact]
+        public async Task InePhotosOfBothSidesShowAndArePosted()
+        {
+            await using var session = await Session.StartAsync();
+            ToIne(session, Pedro, "pedro@belletor.test");
+
+            Tap(session, "Siguiente");
+            Assert.Contains("Debes tomar una foto de ambos lados de tu INE", session.Screen);
+            session.Run("ok");
+            Photo(session, "(ine.png)");
+            Photo(session, "(ine_back.png)");
+            Assert.Equal(2, Regex.Matches(session.Screen, @"tap: .*\(picture\)").Count);
+            Tap(session, "Siguiente");
+
+            Assert.Contains("(ComprobanteDomicilioPage)", session.Screen);
+            var membership = Enrolling(session, 101);
+            Assert.EndsWith(".jpg", session.Server.Documents[(membership, "ineBack")]);
+            Assert.Equal(3, (int)membership.Configuracion["validacionIne"]);
+        }
+
+        [Fact]
+        public async Task DocumentPhotosArePostedAndRefusedWithoutOne()
+        {
+            await using var session = await Session.StartAsync();
+            ToIne(session, Sofia, "sofia@prinotec.test");
+            Photo(session, "(ine.png)");
+            Photo(session, "(ine_back.png)");
+            Tap(session, "Siguiente");
+
+            Assert.Contains("(PasaportePage)", session.Screen);
+            Tap(session, "Siguiente");
+            Assert.Contains("Debes tomar una foto de tu pasaporte para continuar.", session.Screen);
+            session.Run("ok");
+            foreach (var next in new[] { "(ComprobanteIngresosPage)", "(SelfiePage)", "(ContratoPage)" })
+            {
+                Photo(session, "(camera.png)");
+                Assert.Contains("(picture)", session.Screen);
+                Tap(session, "Siguiente");
+                Assert.Contains(next, session.Screen);
+            }
+
+            var membership = Enrolling(session, 103);
+            Assert.All(new[] { "pasaporte", "comprobanteIngresos", "selfie" }, kind => Assert.Contains((membership, kind), session.Server.Documents.Keys));
+            Assert.Equal(session.Server.Documents[(membership, "selfie")], session.Server.Seed.Employees.Single(e => e.User.Id == 103).User.Foto);
+        }
+
+        [Fact]
+        public async Task ContractShowsItsDocumentsAndGoesOnOnceAllAreAccepted()
+        {
+            await using var session = await Session.StartAsync();
+            ToIne(session, Pedro, "pedro@belletor.test");
+            ToContract(session);
+
+            Assert.Contains("web: Contrato de adelanto de nómina Contrato que celebran Industrias Belletor y Pedro González Pérez", session.Screen);
+            Tap(session, "tap: Aviso de Privacidad");
+            Assert.Contains("pop-up: Aviso de Privaciadad", session.Screen);
+            Assert.Contains("escriba desde pedro@belletor.test", session.Screen);
+            session.Run("back");
+            Tap(session, "tap: Términos y Condiciones");
+            Assert.Contains("web: Términos y Condiciones Pedro González Pérez usa los servicios de Industrias Belletor", session.Screen);
+            session.Run("back");
+            Assert.DoesNotContain("Siguiente", session.Screen);
+            session.Run($"check {session.Number("Aceptar Contrato") - 1}");
+            session.Run($"check {session.Number("Aceptar Aviso") - 1}");
+            Assert.DoesNotContain("Siguiente", session.Screen);
+            session.Run($"check {session.Number("Aceptar Términos") - 1}");
+            Tap(session, "Siguiente");
+
+            Assert.Contains("(FirmaPage)", session.Screen);
+        }
+
+        [Fact]
+        public async Task SignaturePostsItsPictureWithTheLocationAndIp()
+        {
+            await using var session = await Session.StartAsync();
+            ToIne(session, Pedro, "pedro@belletor.test");
+            ToContract(session);
+            session.Run($"check {session.Number("Aceptar Todo") - 1}");
+            Tap(session, "Siguiente");
+
+            Tap(session, "Guardar");
+            Assert.Contains("No ha ingresado su firma.", session.Screen);
+            session.Run("ok");
+            session.Run($"sign {session.Number("signature pad")}");
+            Tap(session, "Guardar");
+
+            Assert.Contains("-- alert: ¡Felicidades!", session.Screen);
+            var membership = Enrolling(session, 101);
+            Assert.EndsWith(".png", session.Server.Documents[(membership, "firma")]);
+            var (latitude, longitude, ip) = session.Server.Signatures[membership];
+            Assert.Equal(("19.4326", "-99.1332"), (latitude, longitude));
+            Assert.NotEmpty(ip);
+        }
+
+        [Fact]
+        public async Task FinishLogsTheNewUserInWithTheRegisteredEmailAndPin()
+        {
+            await using var session = await Session.StartAsync();
+            ToIne(session, Sofia, "sofia@prinotec.test");
+            ToContract(session);
+            session.Run($"check {session.Number("Aceptar Todo") - 1}");
+            Tap(session, "Siguiente");
+            Assert.Contains("Ya terminaste el registro", session.Screen);
+            session.Run("ok");
+
+            Assert.Contains("tab: Ajustes (current)", session.Screen);
+            Assert.Contains("tap: INE | En proceso", session.Screen);
+            Assert.Equal("2468", session.Server.FindUser("sofia@prinotec.test").Pin);
+            session.Restart();
+            Assert.Contains("tap: Pasaporte | En proceso", session.Screen);
+        }
+
+        [Fact]
+        public async Task AjustesEditsPutTheirPageAndTheNewPinLogsIn()
+        {
+            await using var session = await Session.StartAsync();
+            Tap(session, "INICIAR SESIÓN");
+            Type(session, "Correo Electrónico", "cliente@belletor.test", 0);
+            Type(session, "Pin de seguridad", "1234", 0);
+            Tap(session, "button: INICIAR SESIÓN");
+
+            Tap(session, "Datos Personales");
+            Type(session, "Sueldo Diario", "650");
+            Tap(session, "Guardar");
+            Assert.Contains("La información se guardó correctamente.", session.Screen);
+            session.Run("ok");
+            session.Run("back");
+            Assert.Contains("tap: Datos Personales | En proceso", session.Screen);
+            Tap(session, "INE");
+            session.Run("ok");
+            Photo(session, "tap: (http");
+            Tap(session, "Guardar");
+            Assert.Contains("La foto se guardo correctamente", session.Screen);
+            session.Run("ok");
+            session.Run("back");
+            Assert.Contains("tap: INE | En proceso", session.Screen);
+            Tap(session, "Cambiar Contraseña");
+            Type(session, "Elige un PIN", "9753");
+            Type(session, "Confirma el PIN", "9753");
+            Tap(session, "Guardar");
+            session.Run("ok");
+            Tap(session, "CERRAR SESIÓN");
+            session.Run("ok");
+
+            Tap(session, "INICIAR SESIÓN");
+            Type(session, "Correo Electrónico", "cliente@belletor.test", 0);
+            Type(session, "Pin de seguridad", "9753", 0);
+            Tap(session, "button: INICIAR SESIÓN");
+            Assert.Contains("tab: Ajustes (current)", session.Screen);
         }
     }
 }

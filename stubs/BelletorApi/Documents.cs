@@ -21,7 +21,7 @@ public static partial class ApiServer
         catch (FormatException) { return false; }
         var png = bytes.Length > 8 && bytes[0] == 0x89 && bytes[1] == (byte)'P';
         if (!png && !(bytes.Length > 3 && bytes[0] == 0xFF && bytes[1] == 0xD8)) return false;
-        var name = $"{kind}-{user.Id}-{membership.IdHolder}-{state.Files.Count + 1}.{(png ? "png" : "jpg")}";
+        var name = $"{kind}-{user.Id}-{membership.IdHolder}-{Guid.NewGuid():N}.{(png ? "png" : "jpg")}";
         state.Files[name] = bytes;
         state.Documents[(membership, kind)] = name;
         return true;
@@ -65,7 +65,7 @@ public static partial class ApiServer
             foreach (var membership in user.Holders)
                 foreach (var (field, kind) in new[] { ("ine", "ine"), ("ine", "ineBack"), ("pasaporte", "pasaporte"), ("selfie", "selfie"),
                     ("comprobanteDomicilio", "comprobanteDomicilio"), ("comprobanteIngresos", "comprobanteIngresos"), ("firmaDigital", "firma") })
-                    if (membership.Configuracion?["datosValidados"]?[field]?.GetValue<int>() is 3 or 4)
+                    if (membership.Configuracion?["datosValidados"]?[field]?.GetValue<int>() is 3 or 4 && !state.Documents.ContainsKey((membership, kind)))
                     {
                         state.Files[state.Documents[(membership, kind)] = $"{kind}-{user.Id}-{membership.IdHolder}.png"] = ApiState.BlankPng;
                     }

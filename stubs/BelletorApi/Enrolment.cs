@@ -10,8 +10,21 @@ public class Employee
 {
     public string Rfc { get; set; } = "";
     public User User { get; set; } = new();
+    [System.Text.Json.Serialization.JsonIgnore]
     public Membership Membership => User.Holders[0];
 }
+
+/// <summary>What the server keeps between runs in the file that BELLETOR_API_STATE names: the employees as they
+/// enrolled, which of them are users, every user's PIN and the enrolment documents.</summary>
+public class SavedEnrolments
+{
+    public List<Employee> Employees { get; set; } = new();
+    public List<long> Enrolled { get; set; } = new();
+    public Dictionary<long, string> Pins { get; set; } = new();
+    public List<SavedDocument> Documents { get; set; } = new();
+}
+
+public record SavedDocument(long IdUser, long IdHolder, string Kind, string Name, byte[] Bytes);
 
 /// <summary>A colonia of a postal code, CatColonia's camelCase JSON.</summary>
 public record ColoniaRow(long IdCatColonia, string Colonia, string CodigoPostal, long IdCatMunicipio, string Municipio,
@@ -130,8 +143,62 @@ public static partial class ApiServer
         ("ValidacionDatos", "numeroExterior", "datosPersonalesRequeridosHolder", "numeroExteriorCliente", "Número Exterior"),
     };
 
+    static void LoadEnrolments(ApiState state, string path)
+    {
+        if (!File.Exists(path)) return;
+        var saved = System.Text.Json.JsonSerializer.Deserialize<SavedEnrolments>(File.ReadAllText(path), System.Text.Json.JsonSerializerOptions.Web);
+        foreach (var employee in saved?.Employees ?? new())
+        {
+            state.Seed.Employees.RemoveAll(e => e.User.Id == employee.User.Id);
+            state.Seed.Employees.Add(employee);
+            if (saved!.Enrolled.Contains(employee.User.Id)) state.Users.Add(employee.User);
+        }
+        foreach (var user in state.Users)
+            if (saved!.Pins.TryGetValue(user.Id, out var pin)) user.Pin = pin;
+        var users = state.Seed.Employees.Select(e => e.User).Concat(state.Users).ToList();
+        foreach (var document in saved!.Documents)
+            if (users.FirstOrDefault(u => u.Id == document.IdUser)?.Holders.FirstOrDefault(m => m.IdHolder == document.IdHolder && m.IdRole == 1) is Membership membership)
+            {
+                state.Files[document.Name] = document.Bytes;
+                state.Documents[(membership, document.Kind)] = document.Name;
+            }
+    }
+
+    static void SaveEnrolments(ApiState state, string path)
+    {
+        var owners = state.Seed.Employees.Select(e => e.User).Concat(state.Users).Distinct()
+            .SelectMany(u => u.Holders.Select(m => (User: u, Membership: m))).ToList();
+        var saved = new SavedEnrolments
+        {
+            Employees = state.Seed.Employees,
+            Enrolled = state.Seed.Employees.Where(e => state.Users.Contains(e.User)).Select(e => e.User.Id).ToList(),
+            Pins = state.Users.ToDictionary(u => u.Id, u => u.Pin),
+        };
+        foreach (var ((membership, kind), name) in state.Documents)
+            if (owners.FirstOrDefault(o => o.Membership == membership) is { User: not null } owner && state.Files.TryGetValue(name, out var bytes))
+                saved.Documents.Add(new SavedDocument(owner.User.Id, membership.IdHolder, kind, name, bytes));
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))!);
+        File.WriteAllText(path, System.Text.Json.JsonSerializer.Serialize(saved, System.Text.Json.JsonSerializerOptions.Web));
+    }
+
     static partial void MapEnrolment(WebApplication app, ApiState state)
     {
+        // Enrolments outlive the run when BELLETOR_API_STATE names a file (./start does): loaded now, saved after each enrolment call.
+        var statePath = Environment.GetEnvironmentVariable("BELLETOR_API_STATE");
+        if (!string.IsNullOrWhiteSpace(statePath))
+        {
+            lock (state.Gate) LoadEnrolments(state, statePath);
+            var paths = new[] { "BusquedaRfc", "RegistroDatosPersonales", "ValidacionDatos", "Pin", "Colonia", "Correo", "ValidarCorreo", "Celular",
+                "Ine", "Pasaporte", "ComprobanteDomicilio", "ComprobanteIngresos", "Selfie", "Contrato", "Firma" };
+            app.Use(async (context, next) =>
+            {
+                await next();
+                if (context.Request.Method != "GET" || context.Request.Path.StartsWithSegments("/Contrato") || context.Request.Path.StartsWithSegments("/ValidarCorreo"))
+                    if (paths.Any(p => context.Request.Path.StartsWithSegments("/" + p)))
+                        lock (state.Gate) SaveEnrolments(state, statePath);
+            });
+        }
+
         app.MapGet("BusquedaRfc", (string? rfc) =>
         {
             lock (state.Gate)

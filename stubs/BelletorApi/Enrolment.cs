@@ -241,9 +241,9 @@ public static partial class ApiServer
                 {
                     var client = Long(Text(body, "idUser")) is long u ? ClientOf(state, req, u) : null;
                     if (body == null || client == null) return Fail<bool>("No se encontró el cliente.");
-                    var requeridos = state.FindHolder(client.Value.Membership.IdHolder)?.Requeridos;
+                    var requeridos = Configuration(state, client.Value.User, client.Value.Membership);
                     var missing = Required.Where(r => r.Path == path && Text(body, r.Key) == ""
-                        && requeridos?[r.Group]?[r.Flag]?.GetValue<bool>() == true).Select(r => r.Label).ToList();
+                        && requeridos[r.Group]?[r.Flag]?.GetValue<bool>() == true).Select(r => r.Label).ToList();
                     if (missing.Count > 0) return Fail<bool>("Faltan datos: " + string.Join(", ", missing) + ".");
                     if (path == "ValidacionDatos" && DateTime.TryParse(Text(body, "fechaNacimiento"), out var nacimiento)
                         && nacimiento.Date > DateTime.Today.AddYears(-18))

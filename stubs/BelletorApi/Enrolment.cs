@@ -269,12 +269,15 @@ public static partial class ApiServer
             var body = await BodyAsync(req);
             lock (state.Gate)
             {
-                var client = Long(Text(body, "idUser")) is long u ? ClientOf(state, req, u, Long(Text(body, "idHolder"))) : null;
-                if (client == null) return Fail<bool>("No se encontró el cliente.");
+                var id = Long(Text(body, "idUser"));
+                var client = id is long u ? ClientOf(state, req, u, Long(Text(body, "idHolder"))) : null;
+                // A promoter changes its own PIN too.
+                var user = client?.User ?? (state.SessionOf(req)?.User is User own && own.Id == id ? own : null);
+                if (user == null) return Fail<bool>("No se encontró el cliente.");
                 var pin = Text(body, "pin");
                 if (!Regex.IsMatch(pin, @"^\d{4,}$")) return Fail<bool>("El PIN debe tener al menos 4 dígitos.");
-                client.Value.User.Pin = pin;
-                FinishEnrolment(state, client.Value.Membership);
+                user.Pin = pin;
+                if (client != null) FinishEnrolment(state, client.Value.Membership);
                 return Ok(true);
             }
         }

@@ -1,6 +1,4 @@
 // Stand-in of the app's server: airtime top-ups and service payments, charged like transfers.
-using System.Text.Json.Nodes;
-
 namespace BelletorApi;
 
 /// <summary>What the app sends to TiempoAire (SolicitudTiempoAire) and PagoServicio (SolicitudPagoServicio).</summary>
@@ -11,17 +9,6 @@ public static partial class ApiServer
 {
     static partial void MapPayments(WebApplication app, ApiState state)
     {
-        app.MapGet("RegistroDatosPersonales", (HttpRequest req, long idUser, long idHolder) =>
-        {
-            lock (state.Gate)
-            {
-                var s = state.SessionOf(req);
-                if (s == null) return Results.Unauthorized();
-                var m = state.Users.FirstOrDefault(u => u.Id == idUser)?.Holders.FirstOrDefault(h => h.IdHolder == idHolder && h.Datos != null);
-                return m == null ? Fail<JsonObject>("No se encontraron los datos personales.") : Ok(m.Datos);
-            }
-        });
-
         app.MapPost("TiempoAire", async (HttpRequest req) =>
         {
             var r = await req.ReadFromJsonAsync<SolicitudPago>();

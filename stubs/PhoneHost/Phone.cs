@@ -113,7 +113,7 @@ namespace PhoneHost
             if (!IsOn) return;
             IsOn = false;
             // The old app's subscriptions would answer the next app's messages.
-            loop.Invoke(() => typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(MessagingCenter.Instance, null));
+            loop.Invoke(() => typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null));
             loop.Stop();
             if (current == this) current = null;
         }
@@ -163,8 +163,8 @@ namespace PhoneHost
                     return Answer(command, Number(1));
                 case "back":
                     if (alerts.Count > 0) return Answer("cancel", 0);
-                    // Like a tap outside it, the back button closes an open pop-up that does not stay open.
-                    if (items.Select(i => i.Target).OfType<SfPopupLayout>().LastOrDefault(p => p.IsOpen && !p.StaysOpen) is SfPopupLayout popup)
+                    // The back button closes an open pop-up first (StaysOpen only keeps it open on a tap outside).
+                    if (items.LastOrDefault(i => i.Kind == "popup")?.Target is SfPopupLayout popup)
                     {
                         popup.IsOpen = false;
                         return null;
@@ -174,7 +174,7 @@ namespace PhoneHost
                     if (top == null && App.MainPage?.SendBackButtonPressed() != true) return "nothing to go back to: the app would close";
                     return null;
             }
-            if (!new[] { "tap", "type", "pick", "check", "sign", "more" }.Contains(command)) return $"unknown command: {line}";
+            if (!new[] { "tap", "type", "pick", "check", "sign", "more", "date" }.Contains(command)) return $"unknown command: {line}";
             if (item == null) return $"no element [{(words.Length > 1 ? words[1] : "")}] on the screen";
             switch (command, item.Target)
             {
@@ -190,6 +190,9 @@ namespace PhoneHost
                 case ("tap", Page tab):
                     ((MultiPage<Page>)tab.Parent).CurrentPage = tab;
                     return null;
+                case ("tap", Span span):
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(null);
+                    return null;
                 case ("tap", View view) when item.Kind == "tap":
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(view);
                     return null;
@@ -204,6 +207,9 @@ namespace PhoneHost
                     var k = Number(2);
                     if (k < 1 || k > combo.ItemTexts.Count) return $"no item {k} in [{words[1]}]";
                     combo.Select(k - 1);
+                    return null;
+                case ("date", DatePicker picker) when picker.IsEnabled && DateTime.TryParse(words.Length > 2 ? words[2] : "", out var date):
+                    picker.Date = date;
                     return null;
                 case ("more", SfListView list):
                     list.LoadMore();

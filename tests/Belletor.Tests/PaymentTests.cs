@@ -91,6 +91,7 @@ namespace Belletor.Tests
             Assert.Contains("Debes ingresar un telefono", session.Screen);
             session.Run("ok");
 
+            session.Run("back"); // the PIN pop-up
             session.Run("back");
             session.Run($"tap {session.Number("Pago de Servicios")}");
             session.Run($"type {session.Number("] Servicio") + 1} CFE");

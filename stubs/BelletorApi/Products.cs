@@ -166,7 +166,7 @@ public static partial class ApiServer
             var r = await req.ReadFromJsonAsync<Solicitud>();
             lock (state.Gate)
             {
-                var s = state.SessionOf(req);
+                var s = r == null ? null : AsClient(state, req, state.SessionOf(req), r.IdUser); // a promoter asks for its client
                 if (s == null || r == null) return Results.Unauthorized();
                 var rechazo = state.Rechazo(s, r, out var p, out var m);
                 if (rechazo != null) return Fail<object>(rechazo);
@@ -183,7 +183,7 @@ public static partial class ApiServer
             var r = await req.ReadFromJsonAsync<Solicitud>();
             lock (state.Gate)
             {
-                var s = state.SessionOf(req);
+                var s = r == null ? null : AsClient(state, req, state.SessionOf(req), r.IdUser);
                 if (s == null || r == null) return Results.Unauthorized();
                 var rechazo = state.Rechazo(s, r, out var p, out _);
                 if (rechazo != null) return Fail<string>(rechazo);

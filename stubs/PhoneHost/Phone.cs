@@ -174,7 +174,7 @@ namespace PhoneHost
                     if (top == null && App.MainPage?.SendBackButtonPressed() != true) return "nothing to go back to: the app would close";
                     return null;
             }
-            if (!new[] { "tap", "type", "pick", "check", "sign", "more", "date" }.Contains(command)) return $"unknown command: {line}";
+            if (!new[] { "tap", "type", "pick", "check", "sign", "more", "date", "slide" }.Contains(command)) return $"unknown command: {line}";
             if (item == null) return $"no element [{(words.Length > 1 ? words[1] : "")}] on the screen";
             switch (command, item.Target)
             {
@@ -210,6 +210,9 @@ namespace PhoneHost
                     return null;
                 case ("date", DatePicker picker) when picker.IsEnabled && DateTime.TryParse(words.Length > 2 ? words[2] : "", out var date):
                     picker.Date = date;
+                    return null;
+                case ("slide", Syncfusion.SfRangeSlider.XForms.SfRangeSlider slider) when slider.IsEnabled && double.TryParse(words.Length > 2 ? words[2] : "", NumberStyles.Float, CultureInfo.InvariantCulture, out var value):
+                    slider.Value = value;
                     return null;
                 case ("more", SfListView list):
                     list.LoadMore();

@@ -104,6 +104,9 @@ namespace PhoneHost
                         if (views[i].IsVisible) Add("item", list, "item: " + string.Join(" | ", Texts(views[i])), i);
                     }
                     return;
+                case Syncfusion.SfRangeSlider.XForms.SfRangeSlider slider:
+                    Add("slider", slider, $"slider: {slider.Value} ({slider.Minimum} a {slider.Maximum}){(slider.IsEnabled ? "" : " (disabled)")}");
+                    return;
                 case WebView web:
                     Add("web", web, "web: " + web.Source switch
                     {

@@ -16,7 +16,7 @@ namespace Belletor.Tests
         // proof of income, with no signature.
         const string Pedro = "GOPP920315HM4", Maria = "RUSM950822KL7", Sofia = "TOVS900101AB3";
 
-        static void Type(Session s, string label, string text, int after = 1) => s.Run($"type {s.Number(label) + after} {text}");
+        internal static void Type(Session s, string label, string text, int after = 1) => s.Run($"type {s.Number(label) + after} {text}");
 
         static void Lookup(Session s, string rfc)
         {
@@ -32,7 +32,7 @@ namespace Belletor.Tests
             s.Run($"tap {s.Number("Siguiente")}");
         }
 
-        static void SetEmail(Session s, string email, string confirm)
+        internal static void SetEmail(Session s, string email, string confirm)
         {
             Type(s, "Ingresa tu correo", email);
             Type(s, "Confirma tu correo", confirm);
@@ -48,7 +48,7 @@ namespace Belletor.Tests
             s.Run($"tap {s.Number("Siguiente")}");
         }
 
-        static void Tap(Session s, string text) => s.Run($"tap {s.Number(text)}");
+        internal static void Tap(Session s, string text) => s.Run($"tap {s.Number(text)}");
 
         /// <summary>An employee's run from REGÍSTRATE to the INE page, accepting the seeded data.</summary>
         static void ToIne(Session s, string rfc, string email)
@@ -66,7 +66,7 @@ namespace Belletor.Tests
         }
 
         /// <summary>Takes the picture that this placeholder shows (on the INE page, through its camera page).</summary>
-        static void Photo(Session s, string placeholder)
+        internal static void Photo(Session s, string placeholder)
         {
             Tap(s, placeholder);
             if (s.Screen.Contains("(IneCameraPage)")) Tap(s, "Tomar foto");

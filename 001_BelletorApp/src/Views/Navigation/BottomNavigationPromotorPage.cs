@@ -16,6 +16,7 @@ namespace Belletor.App.Views.Navigation
 
             var inicioPage = new Promotor.InicioPromotorPage { Title = "Inicio" };
             Children.Add(inicioPage);
+            Children.Add(new Enrolamiento.RegistroPage { Title = "Registro" });
             Children.Add(new NotificacionesPage { Title = "Notificaciones" });
             var settingsPage = new Promotor.SettingsPage { Title = "Ajustes" };
             settingsPage.CerrarSesion += (sender, e) => CerrarSesion?.Invoke(this, EventArgs.Empty);

@@ -109,8 +109,6 @@ public static partial class ApiServer
                 credit.Fecha = DateTime.Now;
                 credit.ValidacionSolicitudCredito = 3;
                 state.Seed.PromoterCredits.Add(credit);
-                // The enrolled employee is now the promoter's client, listed by name with the credit.
-                if (!state.Users.Contains(user)) state.Users.Add(user);
                 state.Notify(session.User.Id, session.Holder.Id, "Crédito pendiente",
                     $"El crédito {credit.IdCredito} de {user.NombreCompleto} está pendiente de enviar a revisión.", "CreditoPendiente",
                     $"{{\"IdCredito\":{credit.IdCredito}}}");

@@ -58,9 +58,9 @@ public static partial class ApiServer
         Membership? Promoter(Session? session) => session?.IdRole != 2 ? null
             : session.User.Holders.FirstOrDefault(m => m.IdHolder == session.Holder.Id && m.IdRole == 2);
 
-        // The credit's client and their client membership (empty ones when the seed names none).
+        // The credit's client (a user, or an employee a promoter enrolled) and their client membership (empty ones when the seed names none).
         (User user, Membership membership) ClientOf(PromoterCredit credit) =>
-            state.Users.SelectMany(u => u.Holders.Select(m => (u, m))).FirstOrDefault(x => x.m.Id == credit.IdUserHolderCliente) is var c
+            state.Users.Concat(state.Seed.Employees.Select(e => e.User)).SelectMany(u => u.Holders.Select(m => (u, m))).FirstOrDefault(x => x.m.Id == credit.IdUserHolderCliente) is var c
             && c.u != null ? c : (new User(), new Membership());
 
         string Rfc(Membership m) => m.Datos?["rfc"]?.GetValue<string>() ?? "";

@@ -124,6 +124,15 @@ namespace Belletor.Tests
             var membership = session.Server.Seed.Employees.Single(e => e.User.Id == 201).Membership;
             Assert.Equal(2, session.Server.Documents.Keys.Count(k => k.Item1 == membership && k.Item2.StartsWith("solicitudCredito")));
             Assert.Contains(session.Server.Notifications, n => n.IdUser == 2 && n.Parameters == "{\"IdCredito\":1024}");
+
+            // The new credit's client process opens the stored application (GET) and saves it changed (PUT).
+            Tap(session, "| 1024 |");
+            Tap(session, "Solicitud de Crédito");
+            Assert.Contains("list: 3 items", session.Screen);
+            session.Run($"tap {session.Number("button: ") + 1}");
+            Tap(session, "Guardar");
+            Assert.Contains("La solicitud se guardo correctamente", session.Screen);
+            Assert.Single(session.Server.Documents.Keys, k => k.Item1 == membership && k.Item2.StartsWith("solicitudCredito"));
         }
 
         [Fact]

@@ -59,14 +59,7 @@ public static partial class ApiServer
                 var (user, membership) = client.Value;
                 var p = ProductFor(user, membership);
                 if (p == null) return Fail<object>("El cliente no tiene un crédito disponible.");
-                var disponible = state.Disponible(user.Id, membership);
-                var maximo = ApiState.MontoMaximo(p, disponible);
-                return Ok<object>(new
-                {
-                    IdUser = user.Id, membership.IdHolder, IdProductoFinanciero = p.Id, p.IdModalidadProducto, p.ModalidadProducto,
-                    MontoDisponible = disponible, p.MontoMinimo, MontoMaximo = maximo, p.PlazoMinimo, p.PlazoMaximo,
-                    CapacidadDeuda = Math.Floor(maximo / p.PlazoMaximo), SueldoDiario = Dato(membership, "sueldoDiario"),
-                });
+                return Ok(Limites(state, p, user.Id, membership));
             }
         });
 

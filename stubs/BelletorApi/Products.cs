@@ -101,6 +101,20 @@ public partial class ApiState
 
 public static partial class ApiServer
 {
+    /// <summary>The product's limits for the client (ProductoFinancieroCliente): what is available, the largest amount
+    /// and the largest payment per period.</summary>
+    static object Limites(ApiState state, Product p, long idUser, Membership m)
+    {
+        var disponible = state.Disponible(idUser, m);
+        var maximo = ApiState.MontoMaximo(p, disponible);
+        return new
+        {
+            IdUser = idUser, m.IdHolder, IdProductoFinanciero = p.Id, p.IdModalidadProducto, p.ModalidadProducto,
+            MontoDisponible = disponible, p.MontoMinimo, MontoMaximo = maximo, p.PlazoMinimo, p.PlazoMaximo,
+            CapacidadDeuda = Math.Floor(maximo / p.PlazoMaximo), SueldoDiario = Dato(m, "sueldoDiario"),
+        };
+    }
+
     static partial void MapProducts(WebApplication app, ApiState state)
     {
         app.MapGet("ProductoFinanciero", (HttpRequest req) =>
@@ -150,14 +164,7 @@ public static partial class ApiServer
                 var p = state.ProductOf(s, id);
                 var m = ApiState.ClientOf(s);
                 if (p == null || m == null || p.IdModalidadAsignacion != 1) return Fail<object>("El producto financiero no está disponible.");
-                var disponible = state.Disponible(s.User.Id, m);
-                var maximo = ApiState.MontoMaximo(p, disponible);
-                return Ok<object>(new
-                {
-                    IdUser = s.User.Id, IdHolder = s.Holder.Id, IdProductoFinanciero = p.Id, p.IdModalidadProducto, p.ModalidadProducto,
-                    MontoDisponible = disponible, MontoMinimo = p.MontoMinimo, MontoMaximo = maximo, p.PlazoMinimo, p.PlazoMaximo,
-                    CapacidadDeuda = Math.Floor(maximo / p.PlazoMaximo), SueldoDiario = m.Datos?["sueldoDiario"]?.GetValue<decimal>() ?? 0,
-                });
+                return Ok(Limites(state, p, s.User.Id, m));
             }
         });
 

@@ -115,14 +115,14 @@ public static partial class ApiServer
                 if (promoter == null) return Results.Unauthorized();
                 var pending = string.Equals(pendientes, "true", StringComparison.OrdinalIgnoreCase);
                 var words = (busqueda ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                var size = Math.Max(1, pageSize ?? 20);
                 var rows = state.Seed.PromoterCredits
                     .Where(c => c.IdUserHolderPromotor == promoter.Id && (c.IdEstatusCredito == 4) == pending)
                     .Where(c => words.All(w => SearchText(c).Contains(w, StringComparison.CurrentCultureIgnoreCase)))
                     .OrderByDescending(c => c.Fecha).ThenByDescending(c => c.IdCredito)
                     .Select(c => Row(req, c))
                     .ToList();
-                return Ok(rows.Skip(Math.Max(0, page ?? 0) * size).Take(size).ToList(), (rows.Count + size - 1) / size);
+                var (items, totalPages) = PageOf(rows, page, pageSize);
+                return Ok(items, totalPages);
             }
         });
 
@@ -180,7 +180,6 @@ public static partial class ApiServer
             {
                 var promoter = Promoter(state.SessionOf(req));
                 if (promoter == null) return Results.Unauthorized();
-                var size = Math.Max(1, pageSize ?? 20);
                 var rows = state.Seed.PromoterCommissions
                     .Where(c => c.IdUserHolderPromotor == promoter.Id
                                 && (filtro switch { 1 => c.IdCatEstatusMovimiento != 3, 2 => c.IdCatEstatusMovimiento == 3, _ => true }))
@@ -191,7 +190,8 @@ public static partial class ApiServer
                         Estatus = EstatusComision.ElementAtOrDefault(c.IdCatEstatusMovimiento) ?? "", c.Descripcion,
                     })
                     .ToList();
-                return Ok(rows.Skip(Math.Max(0, page ?? 0) * size).Take(size).ToList(), (rows.Count + size - 1) / size);
+                var (items, totalPages) = PageOf(rows, page, pageSize);
+                return Ok(items, totalPages);
             }
         });
     }

@@ -21,10 +21,10 @@ public static partial class ApiServer
         s.User.Holders.FirstOrDefault(m => m.IdHolder == s.Holder.Id && m.IdRole == s.IdRole);
 
     /// <summary>One 0-based page of the items and the number of pages; past the end the page is empty.</summary>
-    static (List<T> Items, int TotalPages) PageOf<T>(List<T> all, string? page, string? pageSize)
+    static (List<T> Items, int TotalPages) PageOf<T>(List<T> all, int? page, int? pageSize)
     {
-        var size = int.TryParse(pageSize, out var z) && z > 0 ? z : 20;
-        var p = int.TryParse(page, out var n) && n > 0 ? n : 0;
+        var size = pageSize > 0 ? pageSize.Value : 20;
+        var p = Math.Max(0, page ?? 0);
         return (all.Skip(p * size).Take(size).ToList(), (all.Count + size - 1) / size);
     }
 
@@ -91,7 +91,7 @@ public static partial class ApiServer
             }
         });
 
-        app.MapGet("Movimientos", (HttpRequest req, string? page, string? pageSize) =>
+        app.MapGet("Movimientos", (HttpRequest req, int? page, int? pageSize) =>
         {
             lock (state.Gate)
             {
@@ -108,7 +108,7 @@ public static partial class ApiServer
             }
         });
 
-        app.MapGet("Notificacion", (HttpRequest req, string? id, string? page, string? pageSize) =>
+        app.MapGet("Notificacion", (HttpRequest req, string? id, int? page, int? pageSize) =>
         {
             lock (state.Gate)
             {

@@ -50,8 +50,8 @@ public static partial class ApiServer
     static partial void MapPayments(WebApplication app, ApiState state);
     static partial void MapStatement(WebApplication app, ApiState state);
     static partial void MapEnrolment(WebApplication app, ApiState state);
-    static partial void MapDocuments(WebApplication app, ApiState state);
     static partial void MapPromoter(WebApplication app, ApiState state);
+    static partial void MapDocuments(WebApplication app, ApiState state);
     static partial void MapOutsourcedCredit(WebApplication app, ApiState state);
 
     static void Map(WebApplication app, ApiState state)
@@ -60,8 +60,8 @@ public static partial class ApiServer
         MapPayments(app, state);
         MapStatement(app, state);
         MapEnrolment(app, state);
-        MapDocuments(app, state);
         MapPromoter(app, state);
+        MapDocuments(app, state);
         MapOutsourcedCredit(app, state);
 
         app.MapPost("Authenticate/login", async (HttpRequest req) =>
@@ -76,28 +76,21 @@ public static partial class ApiServer
                 if (body == null || user == null || holder == null || user.Pin != (body.Password ?? "").Trim()
                     || !user.Holders.Any(m => m.IdHolder == holder.Id && m.IdRole == body.IdRole))
                     return Results.Unauthorized();
-                var session = new Session(ApiState.NewToken(), user, holder, body.IdRole, body.DeviceId ?? "", DateTime.UtcNow.AddDays(1));
+                var session = new Session(ApiState.NewToken(), user, holder, body.IdRole, DateTime.UtcNow.AddDays(1));
                 state.Sessions[session.Token] = session;
-                if (!string.IsNullOrWhiteSpace(body.DeviceId))
-                    state.Devices[body.DeviceId] = new Device(user.Id, holder.Id, body.IdRole, body.DevicePlatform,
-                        body.DeviceToken, body.DevicePhoneModel, body.DevicePhoneVersion);
                 return Results.Json(new TokenResult(session.Token, session.Expires, user.Id, holder.Id, user.NombreCompleto,
                     holder.Name, user.Email, user.Banco, user.Cuenta, FileUrl(req, user.Foto), FileUrl(req, holder.Logo),
                     holder.ColorPrimario, holder.ColorSecundario));
             }
         });
 
-        app.MapPost("Authenticate/logout", (HttpRequest req, string? deviceId) =>
+        app.MapPost("Authenticate/logout", (HttpRequest req) =>
         {
             lock (state.Gate)
             {
                 var session = state.SessionOf(req);
                 if (session == null) return Results.Unauthorized();
                 state.Sessions.Remove(session.Token);
-                // The app logs in with one device id and logs out with another: drop both if they are this user's.
-                foreach (var id in new[] { session.DeviceId, deviceId?.Trim() ?? "" })
-                    if (state.Devices.TryGetValue(id, out var device) && device.IdUser == session.User.Id)
-                        state.Devices.Remove(id);
                 return Ok(true);
             }
         });
@@ -137,15 +130,7 @@ public static partial class ApiServer
                     return Fail<JsonObject>("La sesión no corresponde al usuario solicitado.");
                 var membership = session.User.Holders.FirstOrDefault(m => m.IdHolder == h && m.IdRole == session.IdRole);
                 if (membership?.Configuracion == null) return Fail<JsonObject>("No se encontró la configuración del cliente.");
-                var conf = new JsonObject();
-                foreach (var part in new[] { session.Holder.Requeridos, membership.Configuracion })
-                    foreach (var (key, value) in part ?? new JsonObject()) conf[key] = value?.DeepClone();
-                conf["idUser"] = u;
-                conf["idHolder"] = h;
-                conf["nombre"] = session.User.NombreCompleto;
-                conf["email"] = session.User.Email;
-                conf["modalidad"] = session.IdRole;
-                return Ok(conf);
+                return Ok(Configuration(state, session.User, membership));
             }
         });
 

@@ -89,6 +89,9 @@ public static partial class ApiServer
         if (validacion != null) conf[validacion] = status;
     }
 
+    /// <summary>The banks the app offers (its Data/bancos.json): Id and Nombre.</summary>
+    static readonly JsonArray Bancos = (JsonArray)JsonNode.Parse(typeof(ApiServer).Assembly.GetManifestResourceStream("bancos.json")!)!;
+
     /// <summary>An employee whose PIN, e-mail and every required step (no status left at 1) are in becomes a user.</summary>
     static void FinishEnrolment(ApiState state, Membership membership)
     {
@@ -100,6 +103,7 @@ public static partial class ApiServer
         var datos = membership.Datos ?? new JsonObject();
         employee.User.NombreCompleto = $"{datos["nombre"]} {datos["apellidoPaterno"]} {datos["apellidoMaterno"]}".Trim();
         employee.User.Cuenta = datos["clabe"]?.ToString() ?? employee.User.Cuenta;
+        employee.User.Banco = Bancos.FirstOrDefault(b => b?["Id"]?.ToString() == datos["idCatBanco"]?.ToString())?["Nombre"]?.ToString() ?? employee.User.Banco;
         state.Users.Add(employee.User);
         state.Notify(employee.User.Id, membership.IdHolder, "Registro terminado", "Tu registro está en validación.");
     }

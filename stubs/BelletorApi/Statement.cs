@@ -108,7 +108,7 @@ public static partial class ApiServer
             }
         });
 
-        app.MapGet("Notificacion", (HttpRequest req, string? id, int? page, int? pageSize) =>
+        app.MapGet("Notificacion", (HttpRequest req, int? page, int? pageSize) =>
         {
             lock (state.Gate)
             {
@@ -120,11 +120,6 @@ public static partial class ApiServer
                     {
                         IdNotificacion = n.Id, n.Titulo, n.Descripcion, n.Fecha, Imagen = (string?)null, n.PageToOpen, n.Parameters,
                     }).ToList();
-                if (id != null)
-                {
-                    var one = mine.FirstOrDefault(n => n.IdNotificacion.ToString() == id.Trim());
-                    return one == null ? Fail<object>("No se encontró la notificación.") : Ok<object>(one);
-                }
                 var (items, totalPages) = PageOf(mine, page, pageSize);
                 return Ok(items, totalPages);
             }

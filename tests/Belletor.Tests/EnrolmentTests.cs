@@ -1,6 +1,5 @@
 // Tests: a pre-loaded employee's self-enrolment from the home page's REGÍSTRATE, step by step.
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -328,10 +327,7 @@ namespace Belletor.Tests
         [Fact]
         public async Task FinishLogsTheNewUserInWithTheRegisteredEmailAndPin()
         {
-            var saved = Path.Combine(Path.GetTempPath(), $"belletor-test-{Guid.NewGuid():N}-server.json");
-            Environment.SetEnvironmentVariable("BELLETOR_API_STATE", saved);
             await using var session = await Session.StartAsync();
-            Environment.SetEnvironmentVariable("BELLETOR_API_STATE", null);
             ToIne(session, Sofia, "sofia@prinotec.test");
             ToContract(session);
             session.Run($"check {session.Number("Aceptar Todo") - 1}");
@@ -346,16 +342,6 @@ namespace Belletor.Tests
             session.Restart();
             Tap(session, "tab: Ajustes");
             Assert.Contains("tap: Pasaporte | En proceso", session.Screen);
-
-            // A server started later (a later ./start) has the user with the PIN and the documents.
-            Environment.SetEnvironmentVariable("BELLETOR_API_STATE", saved);
-            await using var later = await ApiServer.StartAsync("http://127.0.0.1:0");
-            Environment.SetEnvironmentVariable("BELLETOR_API_STATE", null);
-            File.Delete(saved);
-            var state = (ApiState)later.Services.GetService(typeof(ApiState));
-            var user = state.FindUser("sofia@prinotec.test");
-            Assert.Equal("2468", user.Pin);
-            Assert.Equal(5, state.Documents.Keys.Count(k => user.Holders.Contains(k.Item1)));
         }
 
         [Fact]

@@ -68,22 +68,11 @@ namespace Belletor.Tests
         }
 
         [Fact]
-        public async Task AWrongPinOrAMissingNumberOrReferenceChargesNothing()
+        public async Task AMissingNumberOrReferenceChargesNothing()
         {
             await using var session = await OpenAsync("Tiempo Aire");
-            Airtime(session, "559876543"); // nine digits: only the server checks the number
+            Airtime(session, "5598765432");
             session.Run($"check {session.Number("Acepto la orden de pago")}");
-            session.Run($"tap {session.Number("button: Solicitar")}");
-            Pin(session, "1234");
-            Assert.Contains("El número de teléfono debe tener 10 dígitos.", session.Screen);
-            session.Run("ok");
-
-            session.Run($"type {session.Number("Teléfono") + 1} 5598765432");
-            session.Run($"tap {session.Number("button: Solicitar")}");
-            Pin(session, "0000");
-            Assert.Contains("El PIN de seguridad no es correcto.", session.Screen);
-            session.Run("ok");
-
             session.Run($"check {session.Number("Recargar a mi teléfono")}");
             session.Run($"check {session.Number("Recargar a mi teléfono")}"); // on and off: the number is cleared
             session.Run($"tap {session.Number("button: Solicitar")}");

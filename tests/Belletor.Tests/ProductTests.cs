@@ -73,14 +73,15 @@ namespace Belletor.Tests
             Assert.Contains("(TransferenciaTradicionalPage)", session.Screen);
 
             session.Run($"type {session.Number("Pago por periodo")+1} 500");
-            Assert.Matches(@"Monto total: \D*3,000\.00", session.Screen);
+            session.Run($"type {session.Number("Plazos (de")+1} 4");
+            Assert.Matches(@"Monto total: \D*2,000\.00", session.Screen);
             session.Run($"tap {session.Number("Continuar")}");
-            Assert.Matches(@"Comisión: \D*75\.00", session.Screen); // 2.5 %
+            Assert.Matches(@"Comisión: \D*50\.00", session.Screen); // 2.5 %
             Request(session, "1234");
             session.Run("ok");
 
             var movement = session.Server.Movements.Last();
-            Assert.Equal((3000m, 75m), (movement.Monto, movement.Comision));
+            Assert.Equal((2000m, 50m), (movement.Monto, movement.Comision));
         }
 
         [Fact]

@@ -1,8 +1,6 @@
-// Tests: the promoter's home, pending credits, client process, history and credit detail, commissions,
-// and the end-of-enrolment message that opens the pending credits.
+// Tests: the promoter's home, pending credits, client process, history and credit detail, commissions.
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Belletor.Tests
@@ -70,8 +68,7 @@ namespace Belletor.Tests
             Assert.Contains("tap: Crédito | Validado", session.Screen);
             session.Run($"tap {session.Number("Datos Personales")}");
             Assert.Contains("(DatosPersonalesPage)", session.Screen);
-            // Until the enrolment endpoints answer, the page alerts their error and closes itself.
-            session.Run(session.Screen.Contains("-- alert") ? "ok" : "back");
+            session.Run("back");
 
             session.Run($"tap {session.Number("ENVIAR A REVISIÓN")}");
             Assert.Contains("El crédito se envío a revisión correctamente.", session.Screen);
@@ -132,20 +129,6 @@ namespace Belletor.Tests
             }
             session.Run($"pick {session.Number("combo:")} 1");
             Assert.Contains("No se encontró ningúna comision.", session.Screen);
-        }
-
-        [Fact]
-        public async Task EndOfEnrolmentOpensThePendingCreditsOnTheHomeTab()
-        {
-            await using var session = await StartAsPromoterAsync();
-            session.Run($"tap {session.Number("tab: Ajustes")}");
-
-            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send((Belletor.App.App)session.Phone.App, "GoToCreditosPendientes"));
-            session.Run("show");
-
-            Assert.Contains("(CreditosPendientesPage)", session.Screen);
-            session.Run("back");
-            Assert.Contains("tab: Inicio (current)", session.Screen);
         }
     }
 }

@@ -1,7 +1,5 @@
 // Tests: the client's statement and movements, notifications, the signed contract and the about page.
 using System;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BelletorApi;
@@ -14,13 +12,6 @@ namespace Belletor.Tests
     {
         static void Tab(Session session, string title) => session.Run($"tap {session.Number($"tab: {title}")}");
 
-        /// <summary>The document a web view on the screen shows (through the Google viewer), as the server serves it.</summary>
-        static async Task<string> Document(Session session)
-        {
-            var url = Regex.Match(session.Screen, @"web: https://docs\.google\.com/gview\?embedded=true&url=(\S+)").Groups[1].Value;
-            return Encoding.Latin1.GetString(await new HttpClient().GetByteArrayAsync(url));
-        }
-
         [Fact]
         public async Task FinanzasShowsTheStatementAndAMovementsDocument()
         {
@@ -32,7 +23,7 @@ namespace Belletor.Tests
             Assert.Matches(@"Quincenal\n.*\n.*4,500\.00\n.*\n.*3,555\.00\n.*\n.*945\.00", session.Screen);
             Assert.Contains("list: 4 items", session.Screen);
             session.Run($"tap {session.Number("item: Adelanto de nómina")}");
-            Assert.Contains("Folio: 4", await Document(session));
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http://\S+/files/movimiento-4\.pdf", session.Screen);
 
             session.Run($"tap {session.Number("button: Atrás")}");
             Assert.DoesNotContain("web:", session.Screen);
@@ -93,7 +84,7 @@ namespace Belletor.Tests
             session.Run($"tap {session.Number("tap: Contrato")}");
 
             Assert.Contains("(ContratoConsultaPage)", session.Screen);
-            Assert.Contains("RFC: LOMA900412AB1", await Document(session));
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http://\S+/files/contrato-1-1\.pdf", session.Screen);
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Estado de cada paso de la configuración del cliente (los campos Validacion*).
+    /// The state of each step of the client's configuration (the Validacion* fields).
     /// </summary>
     public enum EstadoConfiguracion
     {

@@ -1,7 +1,7 @@
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Respuesta común del servidor: el resultado, o el error con su descripción.
+    /// The server's common answer: the result, or the error with its description.
     /// </summary>
     public class RootObject<T>
     {

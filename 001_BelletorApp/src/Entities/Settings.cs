@@ -4,8 +4,7 @@ using Xamarin.Essentials;
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Datos de la sesión y de la aplicación, guardados en las preferencias del dispositivo para
-    /// que sobrevivan a un reinicio.
+    /// Session and app data, kept in the device's preferences so that they survive a restart.
     /// </summary>
     public static class Settings
     {

@@ -3,7 +3,7 @@ using System;
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Respuesta del inicio de sesión: el token y los datos del usuario y de su holder.
+    /// The log-in answer: the token and the data of the user and of its holder.
     /// </summary>
     public class TokenResult
     {

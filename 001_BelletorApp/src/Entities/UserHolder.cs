@@ -1,7 +1,7 @@
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Un holder al que pertenece un correo, con el rol que el usuario tiene en él.
+    /// A holder that an e-mail belongs to, with the role the user has in it.
     /// </summary>
     public class UserHolder
     {

@@ -7,8 +7,8 @@ using Xamarin.Forms;
 namespace Belletor.App.ViewModels
 {
     /// <summary>
-    /// Inicio de sesión: busca los holders y roles del correo, deja elegir uno cuando hay varios y
-    /// autentica; al entrar avisa a App con el mensaje "Ingresar".
+    /// Log in: looks up the holders and roles of the e-mail, lets the user pick one when there are
+    /// several, and authenticates; on entering it tells App with the "Ingresar" message.
     /// </summary>
     public class LoginViewModel : BaseViewModel
     {

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace Belletor.App.ViewModels
 {
     /// <summary>
-    /// Recuperación del PIN: pide al servidor que envíe uno nuevo al correo.
+    /// PIN recovery: asks the server to send a new one to the e-mail.
     /// </summary>
     public class RecuperarPasswordViewModel : BaseViewModel
     {

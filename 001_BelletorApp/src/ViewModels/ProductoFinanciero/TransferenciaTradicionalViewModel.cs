@@ -94,7 +94,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 OnPropertyChanged(nameof(MontoPeriodico));
                 // SolicitudTransferencia must be non-null here, which holds after the constructor.
                 // Example: 500 per period over a term of 6 gives a Monto of 3000. A later change
-                // to Plazo does not recalculate Monto.
+                // to Plazo recalculates Monto too (see the constructor).
                 SolicitudTransferencia.Monto = value * SolicitudTransferencia.Plazo;
             }
         }
@@ -171,6 +171,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             // The request object is created here before Buscar runs, because the Buscar callback
             // and the MontoPeriodico setter write into it.
             SolicitudTransferencia = new SolicitudTransferencia();
+            SolicitudTransferencia.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(SolicitudTransferencia.Plazo)) SolicitudTransferencia.Monto = MontoPeriodico * SolicitudTransferencia.Plazo; };
             PagareCommand = new Command(Pagare);
 
             IdProductoFinanciero = id;

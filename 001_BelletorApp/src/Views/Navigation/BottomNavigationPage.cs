@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace Belletor.App.Views.Navigation
 {
     /// <summary>
-    /// Pestañas del cliente. Cerrar sesión en Ajustes se avisa con esta página como sender.
+    /// The client's tabs. Logging out from Ajustes is announced with this page as the sender.
     /// </summary>
     public class BottomNavigationPage : TabbedPage
     {

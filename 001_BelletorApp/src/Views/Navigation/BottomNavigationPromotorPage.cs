@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace Belletor.App.Views.Navigation
 {
     /// <summary>
-    /// Pestañas del promotor. Cerrar sesión en Ajustes se avisa con esta página como sender.
+    /// The promoter's tabs. Logging out from Ajustes is announced with this page as the sender.
     /// </summary>
     public class BottomNavigationPromotorPage : TabbedPage
     {

@@ -1,4 +1,5 @@
 using System;
+using Belletor.App.Services;
 using Belletor.App.ViewModels;
 using Microsoft.AppCenter.Crashes;
 using Syncfusion.XForms.Buttons;
@@ -30,6 +31,9 @@ namespace Belletor.App.Views.ProductoFinanciero
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                // The error is reported twice, once to App Center and once to the local register,
+                // tagged with page and constructor name.
+                RegisterService.CreateRegister(ex.ToString(), "PagoServicioPage - PagoServicioPage", 0);
             }
         }
         #endregion

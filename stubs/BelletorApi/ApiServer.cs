@@ -7,8 +7,7 @@ namespace BelletorApi;
 /// <summary>The app's common answer, RootObject&lt;T&gt;.</summary>
 public record RootObject<T>(T? Result, bool Error, string? ErrorDescription, int TotalPages);
 
-public record LoginRequest(string? User, string? Password, long IdHolder, string? DevicePlatform, string? DeviceToken,
-    string? DeviceId, string? DevicePhoneModel, string? DevicePhoneVersion, int IdRole);
+public record LoginRequest(string? User, string? Password, long IdHolder, int IdRole);
 
 public record TokenResult(string AccessToken, DateTime Expires, long IdUser, long IdHolder, string NombreCompleto,
     string Empresa, string Correo, string Banco, string Cuenta, string ProfilePicture, string HolderLogo,

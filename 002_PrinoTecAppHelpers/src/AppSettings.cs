@@ -11,7 +11,7 @@ namespace PrinoTec.App.Helpers
         /// </summary>
         public static void Init()
         {
-            Settings.ApiUri = "http://203.0.113.10/";
+            Settings.ApiUri = "https://203.0.113.10/";
             Settings.Ambiente = "prod";
 
             // Generate an identifier only when none is stored, so the device keeps the same id

@@ -229,7 +229,7 @@ public static partial class ApiServer
         });
 
         // Personal, payroll and bank data (DatosPersonalesPage) and birth and address data (ValidacionDatosPage):
-        // the whole DatosCliente, PascalCase; the app's edit of the address also POSTs.
+        // the whole DatosCliente, PascalCase; POSTed in the enrolment, PUT from an edit.
         foreach (var (path, validacion, fields) in new[]
         {
             ("RegistroDatosPersonales", "validacionDatosPersonales", new[] { "nombre", "apellidoPaterno", "apellidoMaterno", "rfc", "curp",
@@ -265,7 +265,7 @@ public static partial class ApiServer
                 }
             }
             app.MapPost(path, Save);
-            if (path == "RegistroDatosPersonales") app.MapPut(path, Save);
+            app.MapPut(path, Save);
         }
 
         async Task<IResult> SavePin(HttpRequest req)

@@ -296,6 +296,10 @@ namespace Belletor.Tests
             session.Run($"check {session.Number("Aceptar Aviso") - 1}");
             Assert.DoesNotContain("Siguiente", session.Screen);
             session.Run($"check {session.Number("Aceptar Términos") - 1}");
+            // Unticking one box leaves the others ticked.
+            session.Run($"check {session.Number("Aceptar Aviso") - 1}");
+            Assert.DoesNotContain("Siguiente", session.Screen);
+            session.Run($"check {session.Number("Aceptar Aviso") - 1}");
             Tap(session, "Siguiente");
 
             Assert.Contains("(FirmaPage)", session.Screen);
@@ -369,6 +373,13 @@ namespace Belletor.Tests
             session.Run("ok");
             session.Run("back");
             Assert.Contains("tap: INE | En proceso", session.Screen);
+            // An edit with no new photo sends nothing.
+            Tap(session, "Comprobante de Domicilio");
+            Tap(session, "Guardar");
+            Assert.Contains("Debes tomar una foto de tu comprobante de domicilio para continuar.", session.Screen);
+            session.Run("ok");
+            session.Run("back");
+            Assert.Contains("tap: Comprobante de Domicilio | Validado", session.Screen);
             Tap(session, "Cambiar Contraseña");
             Type(session, "Elige un PIN", "9753");
             Type(session, "Confirma el PIN", "9753");

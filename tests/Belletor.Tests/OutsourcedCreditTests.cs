@@ -90,7 +90,7 @@ namespace Belletor.Tests
             Tap(session, "Siguiente");
             Assert.Contains("Comisión: $54.00", session.Screen);
             Tap(session, "Ver Pagaré");
-            Assert.Matches("web: .*/files/pagare-.*\\.pdf", session.Screen);
+            Assert.Matches("web: .*%2Ffiles%2Fpagare-.*\\.pdf", session.Screen);
             session.Run("back");
             Tap(session, "Acepto la orden de pago");
             Tap(session, "Continuar");

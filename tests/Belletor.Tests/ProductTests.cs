@@ -49,7 +49,7 @@ namespace Belletor.Tests
             session.Run($"tap {session.Number("Continuar")}");
             Assert.Matches(@"Total: \D*1,035\.00", session.Screen);
             session.Run($"tap {session.Number("Ver Pagaré")}");
-            Assert.Matches(@"web: .*/files/pagare-\w+\.pdf", session.Screen);
+            Assert.Matches(@"web: .*%2Ffiles%2Fpagare-\w+\.pdf", session.Screen);
             session.Run("back");
             Request(session, "1234");
             Assert.Contains("-- alert: Correcto", session.Screen);

@@ -23,7 +23,7 @@ namespace Belletor.Tests
             Assert.Matches(@"Quincenal\n.*\n.*4,500\.00\n.*\n.*3,555\.00\n.*\n.*945\.00", session.Screen);
             Assert.Contains("list: 4 items", session.Screen);
             session.Run($"tap {session.Number("item: Adelanto de nómina")}");
-            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http://\S+/files/movimiento-4\.pdf", session.Screen);
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http%3A%2F%2F\S+%2Ffiles%2Fmovimiento-4\.pdf", session.Screen);
 
             session.Run($"tap {session.Number("button: Atrás")}");
             Assert.DoesNotContain("web:", session.Screen);
@@ -84,7 +84,7 @@ namespace Belletor.Tests
             session.Run($"tap {session.Number("tap: Contrato")}");
 
             Assert.Contains("(ContratoConsultaPage)", session.Screen);
-            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http://\S+/files/contrato-1-1\.pdf", session.Screen);
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http%3A%2F%2F\S+%2Ffiles%2Fcontrato-1-1\.pdf", session.Screen);
         }
 
         [Fact]

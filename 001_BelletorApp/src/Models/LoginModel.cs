@@ -20,7 +20,7 @@ namespace Belletor.App.Models
 
             var res = new RootObject<int>();
 
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             var parameters = new
             {
                 user = userName,
@@ -94,7 +94,7 @@ namespace Belletor.App.Models
         public async Task<RootObject<bool>> LogOutAsync()
         {
             var res = new RootObject<bool>();
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Settings.Token);
 
             try

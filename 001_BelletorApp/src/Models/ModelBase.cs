@@ -26,7 +26,7 @@ namespace Belletor.App.Models
         public async Task<RootObject<T>> GetAsync(Dictionary<string, object> parameters)
         {
             var res = new RootObject<T>();
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 MaxResponseContentBufferSize = this.MaxResponseContentBufferSize
             };
@@ -76,7 +76,7 @@ namespace Belletor.App.Models
         public async Task<RootObject<T>> PostAsync(object data, Dictionary<string, object> parameters = null)
         {
             var res = new RootObject<T>();
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 MaxResponseContentBufferSize = this.MaxResponseContentBufferSize
             };
@@ -127,7 +127,7 @@ namespace Belletor.App.Models
         public async Task<RootObject<T>> PutAsync(object data, Dictionary<string, object> parameters = null)
         {
             var res = new RootObject<T>();
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 MaxResponseContentBufferSize = this.MaxResponseContentBufferSize
             };
@@ -173,7 +173,7 @@ namespace Belletor.App.Models
         public async Task<RootObject<T>> DeleteAsync(Dictionary<string, object> parameters)
         {
             var res = new RootObject<T>();
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 MaxResponseContentBufferSize = this.MaxResponseContentBufferSize
             };

@@ -22,9 +22,8 @@ namespace Belletor.App.Models.Enrolamiento
         //Metodo Put
         public async Task<RootObject<bool>> PutAsync(DatosCliente datosCliente)
         {
-            // This method calls model.PostAsync.
             var model = new ModelBase<bool>(ApiController);
-            return await model.PostAsync(datosCliente);
+            return await model.PutAsync(datosCliente);
         }
     }
 }

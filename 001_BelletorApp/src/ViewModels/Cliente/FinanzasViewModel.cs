@@ -151,7 +151,7 @@ namespace Belletor.App.ViewModels.Cliente
         {
             UrlPdf = new UrlWebViewSource
             {
-                Url = "https://docs.google.com/gview?embedded=true&url=" + movimiento.UrlPdf
+                Url = "https://docs.google.com/gview?embedded=true&url=" + System.Uri.EscapeDataString(movimiento.UrlPdf)
             };
             ShowModal = true;
         }

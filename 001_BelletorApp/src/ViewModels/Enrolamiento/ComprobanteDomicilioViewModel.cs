@@ -98,9 +98,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
         private async void EditarClicked(object obj)
         {
             IsBusy = true;
-            // Blocks only when there is no photo of any kind: no earlier upload and no new
-            // capture.
-            if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(Url))
+            // Blocks when no new photo was taken: an earlier upload alone leaves nothing to replace.
+            if (FotoBytes == null)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de tu comprobante de domicilio para continuar.", "Ok");
                 IsBusy = false; return;
@@ -189,7 +188,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
             // The photo is kept out of the album and taken at 40% size and quality 40, which keeps
             // the upload small.
-            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 SaveToAlbum = false,
                 DefaultCamera = CameraDevice.Rear,
@@ -213,7 +212,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
                 // Reads the rotated stream first so the stored bytes match the on-screen
                 // orientation.
-                file.GetStreamWithImageRotatedForExternalStorage().CopyTo(localStream);
+                using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(localStream);
                 bytesImg = localStream.ToArray();
 
                 // If the first read is empty, it tries the raw stream again, waiting one second
@@ -224,7 +223,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                     {
                         // A retry appends to the same stream. This is harmless here because it
                         // runs only while the stream is still empty.
-                        file.GetStream().CopyTo(localStream);
+                        using (var raw = file.GetStream()) raw.CopyTo(localStream);
                         bytesImg = localStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -235,10 +234,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
             FotoBytes = bytesImg;
 
             // Displaying the Image view in XAML
-            Stream imageStream = new MemoryStream(bytesImg);
-            // The preview reads its own copy of the bytes, apart from the using block above, which
-            // has already disposed its stream.
-            Image = ImageSource.FromStream(() => { return imageStream; });
+            // Each load of the preview reads a new stream over the bytes.
+            Image = ImageSource.FromStream(() => new MemoryStream(bytesImg));
             HasNoImage = false;
         }
 

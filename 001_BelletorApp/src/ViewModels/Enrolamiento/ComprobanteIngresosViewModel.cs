@@ -93,8 +93,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
         private async void EditarClicked(object obj)
         {
             IsBusy = true;
-            // Blocks only when there is neither an earlier upload nor a new capture.
-            if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(Url))
+            // Blocks when no new photo was taken: an earlier upload alone leaves nothing to replace.
+            if (FotoBytes == null)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de tu comprobante de ingresos para continuar.", "Ok");
                 IsBusy = false; return;
@@ -176,7 +176,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 return;
             }
 
-            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 SaveToAlbum = false,
                 DefaultCamera = CameraDevice.Rear,
@@ -200,7 +200,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
                 // The rotated stream is read first so the saved image keeps its correct
                 // orientation.
-                file.GetStreamWithImageRotatedForExternalStorage().CopyTo(localStream);
+                using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(localStream);
                 bytesImg = localStream.ToArray();
 
                 // Up to 10 passes. Each empty read retries the raw stream and waits one second, so
@@ -209,7 +209,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 {
                     if (bytesImg.Count() == 0)
                     {
-                        file.GetStream().CopyTo(localStream);
+                        using (var raw = file.GetStream()) raw.CopyTo(localStream);
                         bytesImg = localStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -220,10 +220,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
             FotoBytes = bytesImg;
 
             // Displaying the Image view in XAML
-            Stream imageStream = new MemoryStream(bytesImg);
-            // The preview reads from a separate copy of the bytes, which is still open after the
-            // using block.
-            Image = ImageSource.FromStream(() => { return imageStream; });
+            // Each load of the preview reads a new stream over the bytes.
+            Image = ImageSource.FromStream(() => new MemoryStream(bytesImg));
             HasNoImage = false;
         }
 

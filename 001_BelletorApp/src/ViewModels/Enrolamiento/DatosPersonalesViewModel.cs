@@ -113,8 +113,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
                     await Navigation.PopAsync();
                 } else {
                     UserDatosPersonales = result.Result;
-                    // The snapshot is taken only here, at load time. A later save does not refresh
-                    // it.
+                    // The snapshot is taken here, at load time, and again when a save changes it.
                     savedSueldoDiario = UserDatosPersonales.SueldoDiario;
                     savedIdCatPeriodicidad = UserDatosPersonales.IdCatPeriodicidad;
                 }
@@ -187,6 +186,8 @@ namespace Belletor.App.ViewModels.Enrolamiento {
         }
 
         private async void ContinuarClicked(object obj) {
+            // Nothing to send until Buscar has loaded the data.
+            if (UserDatosPersonales == null) return;
             IsBusy = true;
 
             // A null RFC or CURP passes the check. A value that is present must be exactly 13 or
@@ -233,6 +234,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
         }
 
         private async void EditarClicked(object obj) {
+            if (UserDatosPersonales == null) return;
             IsBusy = true;
             RegistroDatosPersonalesModel model = new RegistroDatosPersonalesModel();
             Configuracion.Nombre = UserDatosPersonales.Nombre + " "
@@ -249,6 +251,8 @@ namespace Belletor.App.ViewModels.Enrolamiento {
                     // A change to the daily salary or the periodicity sends "EditarCredito" and
                     // keeps this page open. Other edits just close the page.
                     if (savedSueldoDiario != UserDatosPersonales.SueldoDiario || savedIdCatPeriodicidad != UserDatosPersonales.IdCatPeriodicidad) {
+                        savedSueldoDiario = UserDatosPersonales.SueldoDiario;
+                        savedIdCatPeriodicidad = UserDatosPersonales.IdCatPeriodicidad;
                         MessagingCenter.Send(this, "EditarCredito");
                     } else {
                         await Navigation.PopAsync();

@@ -95,9 +95,12 @@ namespace Belletor.App.ViewModels.Enrolamiento {
             FirmaModel model = new FirmaModel();
             if (imgFirma != null) {
                 byte[] fileBytes = GetBytes();
-                // The location request waits up to 10 seconds. If no fix comes back, the
-                // coordinates are sent as 0,0.
-                Location gps = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best, TimeSpan.FromSeconds(10)));
+                // The location request waits up to 10 seconds. If no fix comes back, or the location
+                // is denied or turned off, the coordinates are sent as 0,0.
+                Location gps = null;
+                try {
+                    gps = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best, TimeSpan.FromSeconds(10)));
+                } catch (Exception) { }
                 double latitud = 0.0d;
                 double longitud = 0.0d;
                 if (gps != null) {
@@ -157,7 +160,10 @@ namespace Belletor.App.ViewModels.Enrolamiento {
             // therefore never reaches the server.
             if (imgFirma != null) {
                 byte[] fileBytes = GetBytes();
-                Location gps = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best, TimeSpan.FromSeconds(10)));
+                Location gps = null;
+                try {
+                    gps = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Best, TimeSpan.FromSeconds(10)));
+                } catch (Exception) { }
                 double latitud = 0.0d;
                 double longitud = 0.0d;
                 if (gps != null) {
@@ -186,14 +192,14 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
         /// <summary>
         /// The signature must be a StreamImageSource, because any other ImageSource makes the cast
-        /// throw. The stream is read synchronously through .Result.
+        /// throw. The stream is read synchronously through .Result, and closed once read.
         /// </summary>
         private byte[] GetBytes() {
             if (imgFirma != null) {
                 StreamImageSource streamImageSource_ = (StreamImageSource)ImgFirma;
                 CancellationToken cancellationToken_ = CancellationToken.None;
                 System.Threading.Tasks.Task<Stream> task_ = streamImageSource_.Stream(cancellationToken_);
-                Stream stream_ = task_.Result;
+                using Stream stream_ = task_.Result;
                 MemoryStream memory = new MemoryStream();
                 stream_.CopyTo(memory);
                 return memory.ToArray();

@@ -159,7 +159,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         {
             IsBusy = true;
 
-            if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(Url))
+            if (FotoBytes == null)
             {
                 await App.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de tu pasaporte para continuar.", "Ok");
                 IsBusy = false;
@@ -244,7 +244,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             }
 
 
-            var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+            using var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
             {
                 SaveToAlbum = false,
                 DefaultCamera = Plugin.Media.Abstractions.CameraDevice.Rear,
@@ -264,7 +264,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             using (var memoryStream = new MemoryStream())
             {
                 int count = 0;
-                file.GetStreamWithImageRotatedForExternalStorage().CopyTo(memoryStream);
+                using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(memoryStream);
                 byteArray = memoryStream.ToArray();
 
 
@@ -272,7 +272,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 {
                     if (byteArray.Count() == 0)
                     {
-                        file.GetStream().CopyTo(memoryStream);
+                        using (var raw = file.GetStream()) raw.CopyTo(memoryStream);
                         byteArray = memoryStream.ToArray();
                         await Task.Delay(1000);
                     }
@@ -280,10 +280,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 }
             }
 
-            Stream ms = new MemoryStream(byteArray);
-
             FotoBytes = byteArray;
-            Image = ImageSource.FromStream(() => ms);
+            Image = ImageSource.FromStream(() => new MemoryStream(byteArray));
             HasNoImage = false;
         }
 

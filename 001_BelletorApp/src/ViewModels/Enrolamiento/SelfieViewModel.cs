@@ -92,7 +92,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 				else
 				{
 					// A successful lookup counts as having an image only when the returned URL is
-					// set. The checks in EditarClicked and ContinuarClicked depend on HasNoImage.
+					// set. The check in ContinuarClicked depends on HasNoImage.
 					SelfieUrl = resultIncretementaEnrolamiento.Result;
 					HasNoImage = string.IsNullOrEmpty(SelfieUrl);
 				}
@@ -105,9 +105,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
 		{
 			IsBusy = true;
 
-			// A photo exists when any source is present: a taken photo, a stored URL, or
-			// HasNoImage being cleared.
-			if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(SelfieUrl))
+			// Blocks when no new photo was taken: a stored selfie alone leaves nothing to replace.
+			if (FotoBytes == null)
 			{
 				await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de tu rostro para continuar.", "Ok");
 				IsBusy = false;
@@ -116,8 +115,6 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
 			SelfieModel selfieModel = new SelfieModel();
 
-			// FotoBytes may still be null here when only a stored URL exists, and that null is
-			// posted as it is.
 			var result = await selfieModel.PostAsync(Configuracion.IdUser, Configuracion.IdHolder, FotoBytes);
 
 			Device.BeginInvokeOnMainThread(async () =>
@@ -213,7 +210,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 				CustomPhotoSize = 40
 			};
 
-			MediaFile file = await CrossMedia.Current.TakePhotoAsync(options);
+			using MediaFile file = await CrossMedia.Current.TakePhotoAsync(options);
 
 			if (file == null)
 				return;
@@ -225,7 +222,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 				var count = 0;
 				// The rotated stream is read first, so the bytes keep the orientation the photo
 				// was taken in.
-				file.GetStreamWithImageRotatedForExternalStorage().CopyTo(memStream);
+				using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(memStream);
 				myContent = memStream.ToArray();
 				// The loop always runs 10 times. Only the passes that find an empty buffer re-read
 				// the plain stream and wait 1 s, so the worst case adds about 10 s. If every pass
@@ -234,7 +231,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 				{
 					if (myContent.Count() == 0)
 					{
-						file.GetStream().CopyTo(memStream);
+						using (var raw = file.GetStream()) raw.CopyTo(memStream);
 						myContent = memStream.ToArray();
 						await Task.Delay(1000);
 					}
@@ -244,11 +241,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
 			FotoBytes = myContent;
 
-			// The stream is created once, outside the lambda, and returned each time the image
-			// source asks for it. A second read starts at the end of the stream.
-			Stream stream = new MemoryStream(myContent);
-
-			Image = ImageSource.FromStream(() => { return stream; });
+			// Each load of the preview reads a new stream over the bytes.
+			Image = ImageSource.FromStream(() => new MemoryStream(myContent));
 
 			HasNoImage = false;
 		}

@@ -213,7 +213,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 return null;
             }
 
-            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            using MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 SaveToAlbum = false,
                 DefaultCamera = CameraDevice.Rear,
@@ -230,7 +230,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
             using (var memoryStream = new MemoryStream())
             {
-                file.GetStreamWithImageRotatedForExternalStorage().CopyTo(memoryStream);
+                using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(memoryStream);
                 return memoryStream.ToArray();
             }
         }

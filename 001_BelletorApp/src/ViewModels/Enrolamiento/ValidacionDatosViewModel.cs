@@ -209,9 +209,10 @@ namespace Belletor.App.ViewModels.Enrolamiento
                 {
                     this.Colonias = result.Result;
                     // Estado and Municipio come from the first colonia only, since every colonia
-                    // returned for one postal code is expected to share them.
-                    this.Estado = this.Colonias.FirstOrDefault().Estado;
-                    this.Municipio = this.Colonias.FirstOrDefault().Municipio;
+                    // returned for one postal code is expected to share them; an empty list leaves
+                    // them empty.
+                    this.Estado = this.Colonias.FirstOrDefault()?.Estado;
+                    this.Municipio = this.Colonias.FirstOrDefault()?.Municipio;
                     // Matches the stored IdCatColonia against the freshly loaded list so the
                     // picker shows the customer's saved neighbourhood; it stays null when no entry
                     // has that id.

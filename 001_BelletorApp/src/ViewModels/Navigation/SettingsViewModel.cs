@@ -100,6 +100,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void DatosPersonalesTapped(object obj)
         {
+            if (Configuracion == null) return;
             // A page of this exact type already on the modal stack blocks the push, so repeated
             // taps don't stack duplicates.
             if (!Navigation.ModalStack.All(x => x.GetType() != typeof(DatosPersonalesPage)))
@@ -117,6 +118,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void ValidacionDatosTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (!Navigation.ModalStack.All(x => x.GetType() != typeof(ValidacionDatosPage)))
             {
                 return;
@@ -132,8 +134,9 @@ namespace Belletor.App.ViewModels.Navigation
         private async void CorreoTapped(object obj)
         {
             // Reads Configuracion.DatosValidados, so it needs BuscarInformacionCliente to have set
-            // Configuracion. A null here throws. Status 4 means already validated, and no page
-            // opens.
+            // Configuracion; until then (or after a failed load) no option opens. Status 4 means
+            // already validated, and no page opens.
+            if (Configuracion == null) return;
             if(Configuracion.DatosValidados.Email == 4)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "El correo electrónico ya se encuentra validado", "Ok");
@@ -155,6 +158,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private async void IneTapped(object obj)
         {
+            if (Configuracion == null) return;
 
             // Status 3 means the document is under review. The page stays closed until the review
             // ends.
@@ -189,6 +193,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private async void SelfieTapped(object obj)
         {
+            if (Configuracion == null) return;
             // Uses the same status codes as IneTapped: 3 blocks, 5 skips the confirmation.
             if (Configuracion.DatosValidados.Selfie == 3)
             {
@@ -219,6 +224,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void PasaporteTapped(object obj)
         {
+            if (Configuracion == null) return;
 			if (!Navigation.ModalStack.All(x => x.GetType() != typeof(PasaportePage)))
 			{
 				return;
@@ -234,6 +240,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void DomicilioTapped(object obj)
         {
+            if (Configuracion == null) return;
 			if (!Navigation.ModalStack.All(x => x.GetType() != typeof(ComprobanteDomicilioPage)))
 			{
 				return;
@@ -249,6 +256,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void IngresosTapped(object obj)
         {
+            if (Configuracion == null) return;
 			if (!Navigation.ModalStack.All(x => x.GetType() != typeof(ComprobanteIngresosPage)))
 			{
 				return;
@@ -264,6 +272,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private async void ContratoTapped(object obj)
         {
+            if (Configuracion == null) return;
             // The contract opens only at status 4. This page takes no Operacion.
             if (Configuracion.DatosValidados.Contrato != 4)
             {
@@ -286,6 +295,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private async void FirmaTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (!Navigation.ModalStack.All(x => x.GetType() != typeof(FirmaPage)))
             {
                 return;
@@ -302,6 +312,7 @@ namespace Belletor.App.ViewModels.Navigation
 
         private void ContraseñaTapped(object obj)
         {
+            if (Configuracion == null) return;
 			if (!Navigation.ModalStack.All(x => x.GetType() != typeof(PasswordPage)))
 			{
 				return;

@@ -240,7 +240,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                     // PDF can be shown inside a WebView.
                     PdfPagare = new UrlWebViewSource
                     {
-                        Url = $"https://docs.google.com/gview?embedded=true&url={result.Result}"
+                        Url = $"https://docs.google.com/gview?embedded=true&url={Uri.EscapeDataString(result.Result)}"
                     };
                     DisplayPagare = true;
                 }
@@ -313,9 +313,9 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
 
             var model = new ComisionModel();
 
-            // A zero total is refused before any request is sent. Only exact zero is rejected
-            // here; limits against the offer are not checked in this method.
-            if (SolicitudTransferencia.Monto == 0)
+            // A total of zero or less is refused before any request is sent; limits against the
+            // offer are not checked in this method.
+            if (SolicitudTransferencia.Monto <= 0)
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "El monto debe ser mayor a 0",
                     "Ok");
@@ -358,7 +358,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             IsBusy = true;
             var model = new ComisionModel();
 
-            if (SolicitudTransferencia.Monto == 0)
+            if (SolicitudTransferencia.Monto <= 0)
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "El monto debe ser mayor a 0",
                     "Ok");

@@ -432,7 +432,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                     // to the query unencoded, so it has to be a URL that the viewer can reach.
                     PdfPagare = new UrlWebViewSource
                     {
-                        Url = "https://docs.google.com/gview?embedded=true&url=" + response.Result
+                        Url = "https://docs.google.com/gview?embedded=true&url=" + Uri.EscapeDataString(response.Result)
                     };
                     DisplayPagare = true;
                 }

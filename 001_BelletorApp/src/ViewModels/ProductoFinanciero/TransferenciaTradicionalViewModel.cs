@@ -207,7 +207,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 {
                     PdfPagare = new UrlWebViewSource
                     {
-                        Url = "https://docs.google.com/gview?embedded=true&url=" + response.Result
+                        Url = "https://docs.google.com/gview?embedded=true&url=" + Uri.EscapeDataString(response.Result)
                     };
                     DisplayPagare = true;
                 }
@@ -237,19 +237,17 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                     // A term choice is only offered when the product allows more than one period.
                     HasPlazos = ProductoFinanciero.PlazoMaximo > 1;
                 }
+                // Cleared once the product data is applied.
+                IsBusy = false;
             });
-            // This runs after the callback is queued, not after it runs, so IsBusy can turn false
-            // before the product data is applied.
-            IsBusy = false;
         }
 
         private async void BuscarResumen()
         {
             IsBusy = true;
             var model = new ComisionModel();
-            // Only an amount of exactly zero is rejected here; a negative amount still goes on to
-            // the fee request.
-            if (SolicitudTransferencia.Monto == 0)
+            // An amount of zero or less is rejected here, before the fee request.
+            if (SolicitudTransferencia.Monto <= 0)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "El monto debe ser mayor a 0", "Ok");
                 IsBusy = false;

@@ -184,7 +184,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
         {
             IsBusy = true;
             var model = new ComisionModel();
-            if (SolicitudTransferencia.Monto == 0)
+            if (SolicitudTransferencia.Monto <= 0)
             {
                 await Application.Current.MainPage.DisplayAlert("Error", "El monto debe ser mayor a 0", "Ok");
                 IsBusy = false;
@@ -293,7 +293,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 {
                     PdfPagare = new UrlWebViewSource
                     {
-                        Url = "https://docs.google.com/gview?embedded=true&url=" + response.Result
+                        Url = "https://docs.google.com/gview?embedded=true&url=" + Uri.EscapeDataString(response.Result)
                     };
                     DisplayPagare = true;
                 }

@@ -105,14 +105,16 @@ namespace Belletor.App.ViewModels.Promotor
         {
             Comisiones = new ObservableCollection<ComisionPromotor>();
             page = 0;
+            // A load still running does not hold the new search back; its answer is dropped.
+            IsBusy = false;
             Buscar();
         }
 
         private void BuscarPaginaClicked()
         {
-            // No page is requested once page has reached totalPages; before the first response
-            // totalPages is 0, so paging does nothing until a load has finished.
-            if (page < totalPages)
+            // No page is requested once page has reached totalPages, nor while a load runs; before
+            // the first response totalPages is 0, so paging does nothing until a load has finished.
+            if (page < totalPages && !IsBusy)
             {
                 page++;
                 Buscar();
@@ -125,21 +127,26 @@ namespace Belletor.App.ViewModels.Promotor
         public async Task Buscar()
         {
             // Drops overlapping requests, so fast scrolling cannot fetch the same page twice;
-            // IsBusy is only cleared inside the main-thread callback below.
+            // IsBusy is only cleared inside the main-thread callback below, or by a new search.
             if (IsBusy) return;
 
             IsBusy = true;
 
             ComisionesPromotorModel model = new ComisionesPromotorModel();
+            var comisiones = Comisiones;
             var result = await model.GetAsync(IdFiltro, page, pageSize);
 
             // The collection and the alert are touched on the UI thread, because the await may
             // resume on a background thread.
             Device.BeginInvokeOnMainThread(async () =>
             {
+                // A new search replaced the list while this load ran: its answer is dropped.
+                if (comisiones != Comisiones) return;
                 if (result.Error)
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "Ok");
+                    // The failed page is asked for again on the next scroll.
+                    if (page > 0) page--;
                 }
 
                 else

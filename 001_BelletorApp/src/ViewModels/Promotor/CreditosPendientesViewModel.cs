@@ -62,22 +62,26 @@ namespace Belletor.App.ViewModels.Promotor
         }
 
         /// <summary>
-        /// Unlike the commissions screen there is no IsBusy guard here, so repeated page requests
-        /// can run at the same time and append results out of order.
+        /// No page is asked for while a fetch runs (BuscarPaginaClicked); the answer of a fetch
+        /// whose list a new search has replaced meanwhile is dropped.
         /// </summary>
         public async Task Buscar()
         {
             IsBusy = true;
 
             CreditosPromotorModel model = new CreditosPromotorModel();
+            var creditos = CreditosPromotor;
             // A null Busqueda is passed through as it is when no search text has been entered.
             var result = await model.GetAsync(Busqueda, true, page, pageSize);
 
             Device.BeginInvokeOnMainThread(async () =>
             {
+                if (creditos != CreditosPromotor) return;
                 if (result.Error)
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "Ok");
+                    // The failed page is asked for again on the next scroll.
+                    if (page > 0) page--;
                 }
 
                 else
@@ -94,12 +98,11 @@ namespace Belletor.App.ViewModels.Promotor
         }
 
         /// <summary>
-        /// Increments page before the fetch; if that fetch fails, page stays advanced and that page
-        /// is not requested again.
+        /// Increments page before the fetch; a failed fetch steps it back (see Buscar).
         /// </summary>
         private void BuscarPaginaClicked()
         {
-            if (page < totalPages)
+            if (page < totalPages && !IsBusy)
             {
                 page++;
                 Buscar();

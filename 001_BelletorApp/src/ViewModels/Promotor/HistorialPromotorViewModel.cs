@@ -65,15 +65,20 @@ namespace Belletor.App.ViewModels.Promotor
             IsBusy = true;
 
             CreditosPromotorModel model = new CreditosPromotorModel();
+            var creditos = CreditosPromotor;
             // page starts at 0, and a new search resets it to 0, so the first request always asks
             // for page 0.
             var result = await model.GetAsync(Busqueda, false, page, pageSize);
 
             Device.BeginInvokeOnMainThread(async () =>
             {
+                // A new search replaced the list while this fetch ran: its answer is dropped.
+                if (creditos != CreditosPromotor) return;
                 if (result.Error)
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "Ok");
+                    // The failed page is asked for again on the next scroll.
+                    if (page > 0) page--;
                 }
 
                 else
@@ -91,11 +96,12 @@ namespace Belletor.App.ViewModels.Promotor
 
         /// <summary>
         /// Each call fetches the next page and appends it; the check against totalPages stops once
-        /// the last page reported by the backend has been passed.
+        /// the last page reported by the backend has been passed, and none is asked for while a
+        /// fetch runs.
         /// </summary>
         private void BuscarPaginaClicked()
         {
-            if (page < totalPages)
+            if (page < totalPages && !IsBusy)
             {
                 page++;
                 Buscar();

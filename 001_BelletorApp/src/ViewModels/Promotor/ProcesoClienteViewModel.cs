@@ -153,13 +153,14 @@ namespace Belletor.App.ViewModels.Promotor
 
         void SolicitudCreditoTapped()
         {
+            if (Configuracion == null) return;
             // Both the modal and the navigation stacks are checked so that a repeated tap, or a
             // page already open, never pushes a second copy of the same page.
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.SolicitudCreditoPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.SolicitudCreditoPage)))
                 {
-                    // Needs Configuracion loaded, since IdUser is read from it here.
+                    // Needs Configuracion loaded (checked above), since IdUser is read from it here.
                     Navigation.PushAsync(new Views.Enrolamiento.SolicitudCreditoPage(Configuracion, Operacion.Edicion, Configuracion.IdUser));
                 }
             }
@@ -188,6 +189,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void DatosPersonalesTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.DatosPersonalesPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.DatosPersonalesPage)))
@@ -199,6 +201,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void ValidacionDatosTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ValidacionDatosPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ValidacionDatosPage)))
@@ -210,6 +213,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         async void CorreoTapped(object obj)
         {
+            if (Configuracion == null) return;
             // A status of 4 is treated as validated, per the message shown; the email page is not
             // opened again in that case.
             if (Configuracion.DatosValidados.Email == 4)
@@ -229,6 +233,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         async void IneTapped(object obj)
         {
+            if (Configuracion == null) return;
             // Status 3 means validation is still in progress, so the page is not opened. Status 4
             // means already validated, and the page opens only if the user confirms an update.
             if (Configuracion.DatosValidados.Ine == 3)
@@ -257,6 +262,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void PasaporteTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.PasaportePage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.PasaportePage)))
@@ -268,6 +274,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void DomicilioTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ComprobanteDomicilioPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ComprobanteDomicilioPage)))
@@ -279,6 +286,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void IngresosTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ComprobanteIngresosPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.ComprobanteIngresosPage)))
@@ -290,6 +298,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void CreditoTapped()
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(CreditoTercerizadoPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(CreditoTercerizadoPage)))
@@ -301,12 +310,12 @@ namespace Belletor.App.ViewModels.Promotor
         }
 
         /// <summary>
-        /// Pops the top page first, then reopens the credit page with the flag set to true and the
-        /// current ConfiguracionCredito.
+        /// Pops the top page first, then, once it is off the stack, reopens the credit page with
+        /// the flag set to true and the current ConfiguracionCredito.
         /// </summary>
-        public void EditarCredito()
+        public async void EditarCredito()
         {
-            Navigation.PopAsync();
+            await Navigation.PopAsync();
 
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.ProductoFinanciero.CreditoTercerizadoPage)))
             {
@@ -319,6 +328,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         async void ContratoTapped(object obj)
         {
+            if (Configuracion == null) return;
             // The contract can be viewed only when its status is 4; any other value, including 0,
             // shows the not-available message.
             if (Configuracion.DatosValidados.Contrato != 4)
@@ -338,6 +348,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         async void FirmaTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.FirmaPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.FirmaPage)))
@@ -350,6 +361,7 @@ namespace Belletor.App.ViewModels.Promotor
 
         void ContraseñaTapped(object obj)
         {
+            if (Configuracion == null) return;
             if (Navigation.ModalStack.All(x => x.GetType() != typeof(Views.Enrolamiento.PasswordPage)))
             {
                 if (Navigation.NavigationStack.All(x => x.GetType() != typeof(Views.Enrolamiento.PasswordPage)))

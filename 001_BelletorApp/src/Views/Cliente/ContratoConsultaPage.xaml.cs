@@ -31,9 +31,9 @@ namespace Belletor.App.Views.Cliente
             {
                 var c = Vm.ContractUrl; ;
 
-                // The web view loads the online viewer page, with the contract address passed as
-                // its url parameter.
-                PdfView.Source = new UrlWebViewSource() { Url = "https://docs.google.com/gview?embedded=true&url=" + c };
+                // The web view loads the online viewer page, with the contract address passed,
+                // escaped whole, as its url parameter.
+                PdfView.Source = new UrlWebViewSource() { Url = "https://docs.google.com/gview?embedded=true&url=" + System.Uri.EscapeDataString(c) };
             }
         }
     }

@@ -28,12 +28,12 @@ namespace Belletor.App.Views.Enrolamiento
         }
 
         /// <summary>
-        /// Runs on every property change of the checkbox, not only IsChecked. Setting a child here
-        /// raises that child's handler, which can set this box again. The "only if different"
-        /// guards keep that from looping.
+        /// Acts on IsChecked changes only. Setting a child here raises that child's handler, which
+        /// can set this box again. The "only if different" guards keep that from looping.
         /// </summary>
         private void BtnAceptarTodo_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName != nameof(BtnAceptarTodo.IsChecked)) return;
             if (BtnAceptarTodo.IsChecked == true)
             {
                 if (BtnContratoServico.IsChecked != true) { BtnContratoServico.IsChecked = true; }
@@ -41,7 +41,9 @@ namespace Belletor.App.Views.Enrolamiento
                 if (BtnAceptarTerminosCodiciones.IsChecked != true) { BtnAceptarTerminosCodiciones.IsChecked = true; }
                 btnAccept.IsVisible = true;
             }
-            else
+            // Unticked by the user while every box was ticked; unticked because one box was
+            // unticked, it leaves the others as they are.
+            else if (BtnContratoServico.IsChecked == true && BtnAceptarAvisosPrivaciadad.IsChecked == true && BtnAceptarTerminosCodiciones.IsChecked == true)
             {
                 if (BtnContratoServico.IsChecked != false) { BtnContratoServico.IsChecked = false; }
                 if (BtnAceptarAvisosPrivaciadad.IsChecked != false) { BtnAceptarAvisosPrivaciadad.IsChecked = false; }

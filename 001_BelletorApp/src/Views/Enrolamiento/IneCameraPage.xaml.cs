@@ -38,7 +38,7 @@ namespace Belletor.App.Views.Enrolamiento
                 return;
             }
 
-            var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            using var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
             {
                 SaveToAlbum = false,
                 DefaultCamera = CameraDevice.Rear,
@@ -55,7 +55,7 @@ namespace Belletor.App.Views.Enrolamiento
 
             using (var memoryStream = new MemoryStream())
             {
-                file.GetStreamWithImageRotatedForExternalStorage().CopyTo(memoryStream);
+                using (var rotated = file.GetStreamWithImageRotatedForExternalStorage()) rotated.CopyTo(memoryStream);
                 OnPhotoResult?.Invoke(new PhotoResultEventArgs(memoryStream.ToArray(), back));
             }
         }

@@ -25,10 +25,17 @@ namespace Belletor.App.Views.Promotor
             viewModel.CerrarSesion += (sender, e) => MessagingCenter.Send((App)Application.Current, "Ingresar");
             BindingContext = viewModel;
             // Each "EditarCredito" message from a DatosPersonalesViewModel is forwarded to this
-            // page's view model; the subscription lives as long as the page subscribed with this
-            // as owner.
+            // page's view model while the page is on the navigation stack (see OnParentSet).
             MessagingCenter.Subscribe<DatosPersonalesViewModel>(this, "EditarCredito",
                 EditarCredito);
+        }
+
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            // A popped page leaves a later edit to the page opened after it.
+            if (Parent == null)
+                MessagingCenter.Unsubscribe<DatosPersonalesViewModel>(this, "EditarCredito");
         }
 
         private void EditarCredito(DatosPersonalesViewModel obj)

@@ -463,7 +463,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
         /// ten, so it always rounds down, e.g. 47.6 becomes 48 and then 40. A negative input steps
         /// down past zero, e.g. -3 becomes -10.
         /// </summary>
-        private decimal NearestTen(decimal number)
+        private decimal RoundDownToTen(decimal number)
         {
             number = Math.Round(number);
             if (number % 10 == 0)
@@ -472,7 +472,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             }
             else
             {
-                return NearestTen(number - 1);
+                return RoundDownToTen(number - 1);
             }
         }
     }

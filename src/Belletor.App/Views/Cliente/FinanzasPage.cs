@@ -328,7 +328,7 @@ namespace Belletor.App.Views.Cliente
     		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
     		grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50, GridUnitType.Star) });
 
-    		var label = new Label {
+    		var movimientoLabel = new Label {
     			FontFamily = GetStaticResource("Montserrat-SemiBold"),
     			Padding = new Thickness(5, 0, 5, 0),
     			Text = "Movimiento",
@@ -338,12 +338,12 @@ namespace Belletor.App.Views.Cliente
     			VerticalOptions = LayoutOptions.End
     		};
     		// No column is set, so this stays in column 0.
-    		Grid.SetRow(label, 0);
+    		Grid.SetRow(movimientoLabel, 0);
     		// A dynamic resource, so the colour follows later changes to PrimaryColor.
-    		label.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
-    		grid.Children.Add(label);
+    		movimientoLabel.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
+    		grid.Children.Add(movimientoLabel);
 
-    		var label0 = new Label {
+    		var montoComisionLabel = new Label {
     			LineBreakMode = LineBreakMode.NoWrap,
     			FontFamily = GetStaticResource("Montserrat-SemiBold"),
     			Padding = new Thickness(5, 0, 5, 0),
@@ -353,10 +353,10 @@ namespace Belletor.App.Views.Cliente
     			HorizontalOptions = LayoutOptions.End,
     			VerticalOptions = LayoutOptions.End
     		};
-    		Grid.SetRow(label0, 0);
-    		Grid.SetColumn(label0, 1);
-    		label0.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
-    		grid.Children.Add(label0);
+    		Grid.SetRow(montoComisionLabel, 0);
+    		Grid.SetColumn(montoComisionLabel, 1);
+    		montoComisionLabel.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
+    		grid.Children.Add(montoComisionLabel);
 
     		return grid;
     	});

@@ -1,7 +1,7 @@
 using System;
 using Belletor.App.Converters;
 using Belletor.App.Views.Common;
-using ViewModel = Belletor.App.ViewModels.Enrolamiento.IneViewModel;
+using Belletor.App.ViewModels.Enrolamiento;
 
 using Xamarin.Forms;
 using Plugin.Media;
@@ -31,7 +31,7 @@ namespace Belletor.App.Views.Enrolamiento
             // BindingContext is never assigned in this constructor, so viewModel is only non-null if a
             // style or caller sets a view model before the constructor reads it; otherwise the
             // rotation handlers throw.
-            viewModel = BindingContext as ViewModel;
+            viewModel = BindingContext as IneViewModel;
         }
 
         protected override async void OnAppearing()

@@ -23,13 +23,13 @@ namespace Belletor.App.Views.Enrolamiento
                     {
 
                         // False opens the camera for the front of the card; the back uses true.
-                        var OpenCameraPage = new IneCameraPage(false);
+                        var cameraPage = new IneCameraPage(false);
 
                         // A new camera page and subscription are made on every tap, so each result
                         // arrives once per opened page.
-                        OpenCameraPage.OnPhotoResult += CameraPage_OnPhotoResult;
+                        cameraPage.OnPhotoResult += CameraPage_OnPhotoResult;
 
-                        await this.Navigation.PushModalAsync(OpenCameraPage);
+                        await this.Navigation.PushModalAsync(cameraPage);
 
                     })
 
@@ -40,11 +40,11 @@ namespace Belletor.App.Views.Enrolamiento
                     Command = new Command(async () =>
                     {
 
-                        var OpenCameraPage = new IneCameraPage(true);
+                        var cameraPage = new IneCameraPage(true);
 
-                        OpenCameraPage.OnPhotoResult += CameraPage_OnPhotoResult;
+                        cameraPage.OnPhotoResult += CameraPage_OnPhotoResult;
 
-                        await this.Navigation.PushModalAsync(OpenCameraPage);
+                        await this.Navigation.PushModalAsync(cameraPage);
                     })
                 });
         }

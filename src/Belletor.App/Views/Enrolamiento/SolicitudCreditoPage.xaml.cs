@@ -67,14 +67,14 @@ namespace Belletor.App.Views.Enrolamiento
             {
                 var grid = new Grid();
 
-                var image = new Image { Aspect = Aspect.AspectFill,  VerticalOptions = LayoutOptions.CenterAndExpand };
-                image.SetBinding(Image.SourceProperty, "Pagina");
+                var paginaImage = new Image { Aspect = Aspect.AspectFill,  VerticalOptions = LayoutOptions.CenterAndExpand };
+                paginaImage.SetBinding(Image.SourceProperty, "Pagina");
 
-                var image2 = new Image { Aspect = Aspect.AspectFill,  VerticalOptions = LayoutOptions.CenterAndExpand };
-                image2.SetBinding(Image.SourceProperty, "Image");
+                var fotoImage = new Image { Aspect = Aspect.AspectFill,  VerticalOptions = LayoutOptions.CenterAndExpand };
+                fotoImage.SetBinding(Image.SourceProperty, "Image");
 
-                grid.Children.Add(image);
-                grid.Children.Add(image2);
+                grid.Children.Add(paginaImage);
+                grid.Children.Add(fotoImage);
 
                 return grid;
             });

@@ -9,10 +9,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Belletor.App.Views.ProductoFinanciero
 {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditoTercerizadoPage : ContentPage
     {
-        private global::Belletor.App.ViewModels.ProductoFinanciero.CreditoTercerizadoViewModel viewModel;
+        private CreditoTercerizadoViewModel viewModel;
 
         public CreditoTercerizadoPage(ClienteConfiguracion configuracion, bool editable = false, CreditoClienteConfiguracion creditoConfiguracion = null)
         {
@@ -32,7 +32,7 @@ namespace Belletor.App.Views.ProductoFinanciero
             if (viewModel.ProductoFinanciero.CapacidadDeuda * (decimal)e.Value > viewModel.ProductoFinanciero.MontoDisponible)
             {
                 viewModel.ProductoFinanciero.CapacidadDeuda =
-                    NearestTen( 
+                    RoundDownToTen( 
                         viewModel.ProductoFinanciero.MontoDisponible / (decimal)e.Value );
                 if (viewModel.MontoPeriodico > viewModel.ProductoFinanciero.CapacidadDeuda)
                 {
@@ -43,10 +43,10 @@ namespace Belletor.App.Views.ProductoFinanciero
             else
             {
                 viewModel.ProductoFinanciero.CapacidadDeuda =
-                    NearestTen(viewModel.ProductoFinanciero.MontoDisponible / (decimal)e.Value);
+                    RoundDownToTen(viewModel.ProductoFinanciero.MontoDisponible / (decimal)e.Value);
                 if (viewModel.ProductoFinanciero.CapacidadDeuda > viewModel.CapacidadDeudaMaxima )
                 {
-                    viewModel.ProductoFinanciero.CapacidadDeuda = NearestTen(viewModel.CapacidadDeudaMaxima);
+                    viewModel.ProductoFinanciero.CapacidadDeuda = RoundDownToTen(viewModel.CapacidadDeudaMaxima);
                 }
             }
 
@@ -54,7 +54,7 @@ namespace Belletor.App.Views.ProductoFinanciero
 
         }
 
-        private decimal NearestTen(decimal number)
+        private decimal RoundDownToTen(decimal number)
         {
             number = Math.Round(number, 0, MidpointRounding.ToEven);
             if (number % 10 == 0)
@@ -62,7 +62,7 @@ namespace Belletor.App.Views.ProductoFinanciero
                 return number;
             }
 
-            return NearestTen(number - 1); 
+            return RoundDownToTen(number - 1); 
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Belletor.App.Views.ProductoFinanciero
             try
             {
                 InitializeComponent();
-                popUpPin.PopupView.FooterTemplate = new DataTemplate(new af { root = this }.LoadDataTemplate);
+                popUpPin.PopupView.FooterTemplate = new DataTemplate(new PinButtonsTemplate { root = this }.LoadDataTemplate);
                 // The as-cast yields null if the XAML sets no PagoServicioPageViewModel as
                 // BindingContext. The next line then throws, and the catch below only logs it,
                 // leaving the page without navigation.
@@ -48,7 +48,7 @@ namespace Belletor.App.Views.ProductoFinanciero
             popUpPin.IsOpen = false;
         }
 
-        private sealed partial class af
+        private sealed partial class PinButtonsTemplate
         {
             internal object[] parentValues;
             internal PagoServicioPage root;

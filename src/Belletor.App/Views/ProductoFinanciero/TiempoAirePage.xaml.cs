@@ -13,7 +13,7 @@ namespace Belletor.App.Views.ProductoFinanciero
 		public TiempoAirePage(long id, long idUser)
 		{
 			InitializeComponent();
-			popUpPin.PopupView.FooterTemplate = new DataTemplate(new aj { root = this }.LoadDataTemplate);
+			popUpPin.PopupView.FooterTemplate = new DataTemplate(new PinButtonsTemplate { root = this }.LoadDataTemplate);
 			BindingContext = new TiempoAireViewModel(Navigation, id, idUser);
 		}
 
@@ -30,7 +30,7 @@ namespace Belletor.App.Views.ProductoFinanciero
 			popUpPin.IsOpen = false;
 		}
 
-		private sealed partial class aj
+		private sealed partial class PinButtonsTemplate
 		{
 			internal TiempoAirePage root;
 
@@ -41,7 +41,7 @@ namespace Belletor.App.Views.ProductoFinanciero
 			internal object LoadDataTemplate()
 			{
 				var btnCancelarPin = new SfButton();
-				var sfButton = new SfButton();
+				var btnAceptarPin = new SfButton();
 				var stackLayout = new StackLayout();
 				var mainGrid = new Grid();
 
@@ -74,13 +74,13 @@ namespace Belletor.App.Views.ProductoFinanciero
 				btnCancelarPin.Clicked += root.BtnCancelarPin_OnClicked;
 				stackLayout.Children.Add(btnCancelarPin);
 
-				sfButton.HorizontalOptions = LayoutOptions.FillAndExpand;
-				sfButton.SetBinding(SfButton.CommandProperty, "SolicitarTiempoAireCommand");
-				sfButton.SetDynamicResource(VisualElement.StyleProperty, "SfMainButtonStyle");
-				sfButton.SetDynamicResource(SfButton.FontFamilyProperty, "FontIcons");
-				sfButton.Text = "ACEPTAR";
-				sfButton.Margin = new Thickness(5.0, 10.0, 10.0, 10.0);
-				stackLayout.Children.Add(sfButton);
+				btnAceptarPin.HorizontalOptions = LayoutOptions.FillAndExpand;
+				btnAceptarPin.SetBinding(SfButton.CommandProperty, "SolicitarTiempoAireCommand");
+				btnAceptarPin.SetDynamicResource(VisualElement.StyleProperty, "SfMainButtonStyle");
+				btnAceptarPin.SetDynamicResource(SfButton.FontFamilyProperty, "FontIcons");
+				btnAceptarPin.Text = "ACEPTAR";
+				btnAceptarPin.Margin = new Thickness(5.0, 10.0, 10.0, 10.0);
+				stackLayout.Children.Add(btnAceptarPin);
 
 				mainGrid.Children.Add(stackLayout);
 				return mainGrid;

@@ -39,21 +39,17 @@ namespace Belletor.App.Views.ProductoFinanciero
             /// </summary>
             internal object LoadDataTemplate ()
             {
-                SfButton btnCancelarPin = default;
-                StackLayout stackLayout = default;
-                Grid grid = default;
-                SfButton btnAceptarPin = default;
-                btnCancelarPin = new SfButton();
-                btnAceptarPin = new SfButton();
-                stackLayout = new StackLayout();
-                grid = new Grid();
+                var btnCancelarPin = new SfButton();
+                var btnAceptarPin = new SfButton();
+                var stackLayout = new StackLayout();
+                var grid = new Grid();
                 NameScope nameScope = new NameScope ();
                 // Names registered below resolve within this grid only, so each popup built from
                 // the template gets its own btnCancelarPin.
                 NameScope.SetNameScope (grid, nameScope);
                 ((INameScope)nameScope).RegisterName ("btnCancelarPin", btnCancelarPin);
                 // StyleId stays the registered name unless something already set it.
-                if (btnCancelarPin.StyleId == default(string)) btnCancelarPin.StyleId = "btnCancelarPin"; 
+                if (btnCancelarPin.StyleId == null) btnCancelarPin.StyleId = "btnCancelarPin"; 
                 grid.HorizontalOptions = LayoutOptions.FillAndExpand;
                 grid.VerticalOptions = LayoutOptions.FillAndExpand;
                 stackLayout.HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -26,10 +26,10 @@ namespace Belletor.App.Views.Promotor
 
                 var outerBorder = new SfBorder
                 {
-                    Padding = new Thickness(0d),
-                    Margin = new Thickness(0d, 3d),
-                    BorderWidth = 0d,
-                    CornerRadius = new Thickness(10d, 10d, 0d, 0d)
+                    Padding = new Thickness(0),
+                    Margin = new Thickness(0, 3),
+                    BorderWidth = 0,
+                    CornerRadius = new Thickness(10, 10, 0, 0)
                 };
                 // Dynamic resources follow later changes to the named colours, so theme switches
                 // recolour cards already on screen.
@@ -39,14 +39,14 @@ namespace Belletor.App.Views.Promotor
 
                 var frame = new CustomShadowFrame
                 {
-                    Padding = new Thickness(10d)
+                    Padding = new Thickness(10)
                 };
                 frame.SetDynamicResource(VisualElement.BackgroundColorProperty, "Secondary");
                 frame.SetDynamicResource(Frame.BorderColorProperty, "Secondary");
                 // Set through the bindable property of CustomShadowFrame, which is a separate
                 // property from the frame's own border settings.
                 frame.SetValue(CustomShadowFrame.BorderWidthProperty, 1);
-                frame.CornerRadius = 10f;
+                frame.CornerRadius = 10;
                 frame.HasShadow = true;
                 frame.HorizontalOptions = LayoutOptions.FillAndExpand;
                 frame.VerticalOptions = LayoutOptions.FillAndExpand;
@@ -66,7 +66,7 @@ namespace Belletor.App.Views.Promotor
                 Grid.SetRow(clienteLabel, 0);
                 Grid.SetColumn(clienteLabel, 0);
                 clienteLabel.SetBinding(Label.TextProperty, "Cliente");
-                clienteLabel.FontSize = 19d;
+                clienteLabel.FontSize = 19;
                 clienteLabel.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
                 clienteLabel.MaxLines = 1;
                 clienteLabel.LineBreakMode = LineBreakMode.TailTruncation;
@@ -76,7 +76,7 @@ namespace Belletor.App.Views.Promotor
                 Grid.SetRow(creditoLabel, 1);
                 Grid.SetColumn(creditoLabel, 0);
                 creditoLabel.SetBinding(Label.TextProperty, "IdCredito");
-                creditoLabel.FontSize = 20d;
+                creditoLabel.FontSize = 20;
                 creditoLabel.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
                 creditoLabel.MaxLines = 3;
                 creditoLabel.LineBreakMode = LineBreakMode.TailTruncation;
@@ -86,7 +86,7 @@ namespace Belletor.App.Views.Promotor
                 Grid.SetRow(fechaLabel, 2);
                 Grid.SetColumn(fechaLabel, 0);
                 fechaLabel.SetBinding(Label.TextProperty, "FechaString");
-                fechaLabel.FontSize = 16d;
+                fechaLabel.FontSize = 16;
                 fechaLabel.SetDynamicResource(Label.TextColorProperty, "PrimaryColor");
                 fechaLabel.MaxLines = 3;
                 fechaLabel.LineBreakMode = LineBreakMode.TailTruncation;
@@ -110,7 +110,7 @@ namespace Belletor.App.Views.Promotor
                 // non-string value.
                 avatarIcon.Text = (string)FindResource("AvatarIcon");
                 avatarIcon.FontFamily = (string)FindResource("FontIcons");
-                avatarIcon.FontSize = 70d;
+                avatarIcon.FontSize = 70;
                 avatarIcon.VerticalOptions = LayoutOptions.FillAndExpand;
                 avatarIcon.VerticalTextAlignment = TextAlignment.Center;
                 avatarIcon.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -120,7 +120,7 @@ namespace Belletor.App.Views.Promotor
 
                 var photoBorder = new SfBorder
                 {
-                    Margin = new Thickness(15d, 0d, 0d, 10d)
+                    Margin = new Thickness(15, 0, 0, 10)
                 };
                 Grid.SetRow(photoBorder, 0);
                 photoBorder.SetDynamicResource(SfBorder.BackgroundColorProperty, "Gray-100");
@@ -128,15 +128,15 @@ namespace Belletor.App.Views.Promotor
                 // built, so a later theme change does not update the photo border; a missing key
                 // makes the cast throw.
                 photoBorder.BorderColor = (Color)FindResource("PrimaryColor");
-                photoBorder.BorderWidth = 2d;
+                photoBorder.BorderWidth = 2;
                 // A radius of 55 on a 90 by 90 border rounds it into a circle, since any radius at
                 // or above half the side (45) gives full rounding.
-                photoBorder.CornerRadius = new Thickness(55d);
+                photoBorder.CornerRadius = new Thickness(55);
                 photoBorder.HasShadow = true;
-                photoBorder.HeightRequest = 90d;
+                photoBorder.HeightRequest = 90;
                 photoBorder.HorizontalOptions = LayoutOptions.StartAndExpand;
                 photoBorder.VerticalOptions = LayoutOptions.StartAndExpand;
-                photoBorder.WidthRequest = 90d;
+                photoBorder.WidthRequest = 90;
                 // The photo border sits in the same cell as the placeholder icon and is drawn on
                 // top of it, so the icon shows only when HasFotoCliente is false.
                 photoBorder.SetBinding(VisualElement.IsVisibleProperty, "HasFotoCliente");
@@ -148,8 +148,8 @@ namespace Belletor.App.Views.Promotor
                 photoImage.SetDynamicResource(VisualElement.BackgroundColorProperty, "Gray-200");
                 // The 80 by 80 image inside the 90 by 90 border leaves a ring of the Gray-100
                 // background around the photo.
-                photoImage.HeightRequest = 80d;
-                photoImage.WidthRequest = 80d;
+                photoImage.HeightRequest = 80;
+                photoImage.WidthRequest = 80;
 
                 var profilePicture = new UriImageSource();
                 nameScope.RegisterName("ProfilePicture", profilePicture);
@@ -178,10 +178,10 @@ namespace Belletor.App.Views.Promotor
                 var estatusBorder = new SfBorder
                 {
                     VerticalOptions = LayoutOptions.Center,
-                    Padding = new Thickness(5d, 1d),
-                    BorderWidth = 0d,
-                    CornerRadius = new Thickness(10d),
-                    Margin = new Thickness(0d, 0d, 10d, 0d)
+                    Padding = new Thickness(5, 1),
+                    BorderWidth = 0,
+                    CornerRadius = new Thickness(10),
+                    Margin = new Thickness(0, 0, 10, 0)
                 };
                 // The badge colour comes from the bound item, so each credit status can show its
                 // own colour.
@@ -189,7 +189,7 @@ namespace Belletor.App.Views.Promotor
 
                 var estatusLabel = new Label();
                 estatusLabel.FontFamily = (string)FindResource("Montserrat-Medium");
-                estatusLabel.FontSize = 10d;
+                estatusLabel.FontSize = 10;
                 estatusLabel.SetBinding(Label.TextProperty, "EstatusHistorialText");
                 estatusLabel.SetDynamicResource(Label.TextColorProperty, "Gray-White");
 

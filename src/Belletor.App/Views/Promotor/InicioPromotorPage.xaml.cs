@@ -35,9 +35,9 @@ namespace Belletor.App.Views.Promotor
 
             // This tile uses the two-argument callback overload while the others take only the
             // view; both ignore their arguments and just run the command.
-            CreditosPendientesFrame.GestureRecognizers.Add(new TapGestureRecognizer(new Action<View, object>(CreditosPendientesTapped)));
-            ComisionesFrame.GestureRecognizers.Add(new TapGestureRecognizer(new Action<View>(ComisionesTapped)));
-            HistorialFrame.GestureRecognizers.Add(new TapGestureRecognizer(new Action<View>(HistorialTapped)));
+            CreditosPendientesFrame.GestureRecognizers.Add(new TapGestureRecognizer(CreditosPendientesTapped));
+            ComisionesFrame.GestureRecognizers.Add(new TapGestureRecognizer(ComisionesTapped));
+            HistorialFrame.GestureRecognizers.Add(new TapGestureRecognizer(HistorialTapped));
         }
 
         private void HistorialTapped(View obj)

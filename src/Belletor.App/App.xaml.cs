@@ -54,7 +54,7 @@ namespace Belletor.App
         }
         public static void ApplyAppColorSet()
         {
-             if (Belletor.App.Entities.Settings.Aplicacion == 1)
+             if (Belletor.App.Entities.Settings.Aplicacion == Aplicacion.Belletor)
             {
                 Xamarin.Forms.Application.Current.Resources["PrimaryColor"] = Xamarin.Forms.Color.FromHex("#003B49");
                 Xamarin.Forms.Application.Current.Resources["Secondary"] = Xamarin.Forms.Color.FromHex("#33CCCC");
@@ -112,14 +112,14 @@ namespace Belletor.App
 
                 // Modalidad 1 opens the account-holder navigation, 2 the promoter navigation, and
                 // any other value falls back to the home page.
-                if (Entities.Settings.Modalidad == 1)
+                if (Entities.Settings.Modalidad == (int)Modalidad.Cliente)
                 {
                     Views.Navigation.BottomNavigationPage mainPage = new Views.Navigation.BottomNavigationPage();
                     mainPage.CerrarSesion += BottomNavigationPageOnCerrarSesion;
 
                     MainPage = new NavigationPage(mainPage);
                 }
-                else if (Entities.Settings.Modalidad == 2)
+                else if (Entities.Settings.Modalidad == (int)Modalidad.Promotor)
                 {
                     Views.Navigation.BottomNavigationPromotorPage mainPage = new Views.Navigation.BottomNavigationPromotorPage();
                     mainPage.CerrarSesion += BottomNavigationPromotorPageOnCerrarSesion;
@@ -136,7 +136,7 @@ namespace Belletor.App
             {
                 ApplyAppColorSet();
                 // A signed-out session always starts in Modalidad 1.
-                Settings.Modalidad = 1;
+                Settings.Modalidad = (int)Modalidad.Cliente;
                 MainPage = new NavigationPage(new Views.HomePage());
             }
         }

@@ -1,8 +1,7 @@
 namespace Belletor.App.Entities
 {
     /// <summary>
-    /// Int constants compared against Settings.Modalidad to pick the enrolment flow; values other
-    /// than 1 or 2 match neither branch.
+    /// Int constants compared against Settings.Aplicacion to pick the brand the app shows.
     /// </summary>
     public class Aplicacion
     {

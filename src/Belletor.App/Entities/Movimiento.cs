@@ -19,13 +19,13 @@ namespace Belletor.App.Entities
                 // Codes 1 to 4 have labels; any other code gives an empty label and, below, black.
                 switch (EstatusMovimiento)
                 {
-                    case 1:
+                    case Entities.EstatusMovimiento.EnProceso:
                         return "En Proceso";
-                    case 2:
+                    case Entities.EstatusMovimiento.Cancelado:
                         return "Cancelado";
-                    case 3:
+                    case Entities.EstatusMovimiento.Aceptado:
                         return "Transferido";
-                    case 4:
+                    case Entities.EstatusMovimiento.Liquidado:
                         return "Liquidado";
                     default:
                         return "";
@@ -39,13 +39,13 @@ namespace Belletor.App.Entities
             {
                 switch (EstatusMovimiento)
                 {
-                    case 1:
+                    case Entities.EstatusMovimiento.EnProceso:
                         return Color.Goldenrod;
-                    case 2:
+                    case Entities.EstatusMovimiento.Cancelado:
                         return Color.DarkRed;
-                    case 3:
+                    case Entities.EstatusMovimiento.Aceptado:
                         return Color.DarkBlue;
-                    case 4:
+                    case Entities.EstatusMovimiento.Liquidado:
                         return Color.DarkGreen;
                     default:
                         return Color.Black;

@@ -54,11 +54,11 @@ namespace Belletor.App.Entities
             {
                 switch (IdModalidadAsignacion)
                 {
-                    case 1:
+                    case Entities.ModalidadAsignacion.Transferencia:
                         return "ic_transferencia_w.png";
-                    case 2:
+                    case Entities.ModalidadAsignacion.PagoServicios:
                         return "ic_pago_de_servicios_w.png";
-                    case 3:
+                    case Entities.ModalidadAsignacion.TiempoAire:
                         return "ic_tiempo_aire_w.png";
                     default:
                         return "";

@@ -12,7 +12,7 @@ namespace Belletor.App.Entities
         public static string Ambiente { get => Preferences.Get(nameof(Ambiente), string.Empty); set => Preferences.Set(nameof(Ambiente), value); }
         public static string DeviceId { get => Preferences.Get(nameof(DeviceId), string.Empty); set => Preferences.Set(nameof(DeviceId), value); }
         public static int Aplicacion { get => Preferences.Get(nameof(Aplicacion), 0); set => Preferences.Set(nameof(Aplicacion), value); }
-        public static int Modalidad { get => Preferences.Get(nameof(Modalidad), 1); set => Preferences.Set(nameof(Modalidad), value); }
+        public static int Modalidad { get => Preferences.Get(nameof(Modalidad), (int)Entities.Modalidad.Cliente); set => Preferences.Set(nameof(Modalidad), value); }
         public static bool Logeado { get => Preferences.Get(nameof(Logeado), false); set => Preferences.Set(nameof(Logeado), value); }
         public static string Token { get => Preferences.Get(nameof(Token), string.Empty); set => Preferences.Set(nameof(Token), value); }
         public static DateTime FechaExpiracionToken { get => Preferences.Get(nameof(FechaExpiracionToken), DateTime.MinValue); set => Preferences.Set(nameof(FechaExpiracionToken), value); }

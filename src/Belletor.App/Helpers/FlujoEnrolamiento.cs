@@ -5,7 +5,7 @@ namespace Belletor.App.Helpers
 {
     /// <summary>
     /// Decides the next enrolment screen from the page just completed and the required-data flags,
-    /// using one chain of steps for the PrinoTec mode and another for the Belletor mode.
+    /// using one chain of steps for the promoter mode and another for the client mode.
     /// </summary>
     public class FlujoEnrolamiento
     {
@@ -24,15 +24,15 @@ namespace Belletor.App.Helpers
         /// </summary>
         public async Task SiguientePantalla(Xamarin.Forms.INavigation navigation, Entities.ClienteConfiguracion configuracion, Type currentPage)
         {
-            // Must be assigned before any path reaches FinalizoEnrolamiento, because the PrinoTec
+            // Must be assigned before any path reaches FinalizoEnrolamiento, because the promoter
             // ending posts _configuracion.SolicitudCreditoTercerizado and builds its summary from
             // this field.
             _configuracion = configuracion;
 
-            // PrinoTec order: DatosPersonales, ValidacionDatos, Correo, Celular, INE, Pasaporte,
+            // Promoter order: DatosPersonales, ValidacionDatos, Correo, Celular, INE, Pasaporte,
             // ComprobanteDomicilio, ComprobanteIngresos, Selfie, CreditoTercerizado,
             // SolicitudCredito, then finish. Only the *Promotor flags are read on this path.
-            if (Entities.Settings.Modalidad == Entities.Aplicacion.PrinoTec)
+            if (Entities.Settings.Modalidad == (int)Entities.Modalidad.Promotor)
             {
                 if (currentPage == typeof(Views.Enrolamiento.DatosPersonalesPage))
                 {
@@ -212,7 +212,7 @@ namespace Belletor.App.Helpers
                 }
                 else if (currentPage == typeof(Views.Enrolamiento.SelfiePage))
                 {
-                    // Selfie is the last optional PrinoTec step, so the loan screen follows with
+                    // Selfie is the last optional promoter step, so the loan screen follows with
                     // no check.
                     navigation.PushAsync(new Views.ProductoFinanciero.CreditoTercerizadoPage(configuracion));
                 }
@@ -230,7 +230,7 @@ namespace Belletor.App.Helpers
                 }
                 else if (currentPage == typeof(Views.Enrolamiento.ContratoPage))
                 {
-                    // Contrato and Firma are never pushed on the PrinoTec path, yet finishing from
+                    // Contrato and Firma are never pushed on the promoter path, yet finishing from
                     // them is still handled in case either page calls in while this mode is
                     // active.
                     FinalizoEnrolamiento(navigation);
@@ -240,11 +240,11 @@ namespace Belletor.App.Helpers
                     FinalizoEnrolamiento(navigation);
                 }
             }
-            else if (Entities.Settings.Modalidad == Entities.Aplicacion.Belletor)
+            else if (Entities.Settings.Modalidad == (int)Entities.Modalidad.Cliente)
             {
                 if (currentPage == typeof(Views.Enrolamiento.DatosPersonalesPage))
                 {
-                    // Only the Belletor mode includes the password step, which sits between
+                    // Only the client mode includes the password step, which sits between
                     // personal data and validation.
                     navigation.PushAsync(new Views.Enrolamiento.PasswordPage(configuracion, Entities.Operacion.Alta));
                 }
@@ -512,13 +512,13 @@ namespace Belletor.App.Helpers
         }
 
         /// <summary>
-        /// Ends enrolment. In Belletor mode it announces pending approval. Otherwise it submits the
+        /// Ends enrolment. In client mode it announces pending approval. Otherwise it submits the
         /// loan request, and only on success lists the completed steps; in both cases the stack is
         /// then popped to root and a message is sent.
         /// </summary>
         async Task FinalizoEnrolamiento(Xamarin.Forms.INavigation navigation)
         {
-            if (Entities.Settings.Modalidad == Entities.Aplicacion.Belletor)
+            if (Entities.Settings.Modalidad == (int)Entities.Modalidad.Cliente)
             {
                 // The alert is awaited before popping, so the stack stays in place until the user
                 // dismisses it.
@@ -544,11 +544,11 @@ namespace Belletor.App.Helpers
                     return;
                 }
 
-                // The summary repeats the PrinoTec order and flags used for navigation, so each
+                // The summary repeats the promoter order and flags used for navigation, so each
                 // optional line appears exactly when its screen was shown. A step added to the
                 // navigation also needs a line here.
                 string contenidoMensaje = "";
-                // Personal data and validation are always shown, because the PrinoTec flow always
+                // Personal data and validation are always shown, because the promoter flow always
                 // passes through them.
                 contenidoMensaje += "- Datos Personales." + System.Environment.NewLine;
                 contenidoMensaje += "- Validacion de Datos." + System.Environment.NewLine;

@@ -115,7 +115,7 @@ namespace Belletor.App.Models
 
                 Settings.Token = string.Empty;
                 Settings.Logeado = false;
-                Settings.Modalidad = 1;
+                Settings.Modalidad = (int)Modalidad.Cliente;
             }
             catch (Exception ex)
             {

@@ -17,7 +17,7 @@ namespace Belletor.App.Views
             InitializeComponent();
 
             // Only value 1 picks the first brand; any other value shows the second.
-            string aplicacionName = (Settings.Aplicacion == 1) ? "Belletor" : "PrinoTec";
+            string aplicacionName = (Settings.Aplicacion == Aplicacion.Belletor) ? "Belletor" : "PrinoTec";
             LabelMensaje.Text = $"Creando una cuenta de {aplicacionName}, estarás a un paso de:";
         }
 

@@ -87,7 +87,7 @@ namespace Belletor.App.ViewModels.Cliente
 
         private async void BuscarEstadoCuenta()
         {
-            var response = await new EstadoCuentaModel().GetListAsync(int.Parse(Settings.IdUser));
+            var response = await new EstadoCuentaModel().GetAsync(int.Parse(Settings.IdUser));
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (response.Error)

@@ -208,7 +208,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == (int)Aplicacion.Belletor)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                     {
                         Title = "Regístrate en Belletor";
                     }

@@ -126,7 +126,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 // Modalidad 2 words the message about the customer ("del cliente") rather than
                 // about the user.
-                if (Settings.Modalidad == 2)
+                if (Settings.Modalidad == (int)Modalidad.Promotor)
                 {
                     await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto del comprobante de domicilio del cliente para continuar.", "Ok");
                 }
@@ -257,7 +257,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         /// </summary>
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 if (operacion == Operacion.Alta)
                     Title = "Registrar Cliente";
@@ -270,7 +270,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == 1)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                         Title = "Regístrate en Belletor";
                     else
                         Title = "Regístrate en PrinoTec";

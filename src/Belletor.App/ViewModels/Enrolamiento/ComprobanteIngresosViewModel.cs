@@ -120,7 +120,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(Url))
             {
                 // Modalidad 2 words the prompt about the customer instead of the user.
-                if (Settings.Modalidad == 2)
+                if (Settings.Modalidad == (int)Modalidad.Promotor)
                 {
                     await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de comprobante de ingresos del cliente para continuar.", "Ok");
                 }
@@ -242,7 +242,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         /// </summary>
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 if (operacion == Operacion.Alta)
                     Title = "Registrar Cliente";
@@ -253,7 +253,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == 1)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                         Title = "Regístrate en Belletor";
                     else
                         Title = "Regístrate en PrinoTec";

@@ -166,7 +166,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         /// </summary>
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 if (operacion == Operacion.Alta)
                     Title = "Registrar Cliente";
@@ -177,7 +177,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == 1)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                         Title = "Regístrate en Belletor";
                     else
                         Title = "Regístrate en PrinoTec";

@@ -62,7 +62,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
       // When Settings.Modalidad is 2 the wording speaks of "the" address rather than "your"
       // address. Any other value uses the personal wording.
-      if (Settings.Modalidad == 2) {
+      if (Settings.Modalidad == (int)Modalidad.Promotor) {
         IngresaCorreoLabel = "Ingresa el correo electrónico";
         ConfirmaCorreoLabel = "Confirma el correo electrónico";
       } else {
@@ -84,12 +84,12 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
       // In edit mode, the address comes from Settings.Correo when Modalidad is 1 and from
       // Configuracion.Email when Modalidad is 2. Any other Modalidad leaves both fields empty.
-      if (operacion == Operacion.Edicion && Settings.Modalidad == 1) {
+      if (operacion == Operacion.Edicion && Settings.Modalidad == (int)Modalidad.Cliente) {
         Correo = Settings.Correo;
         ConfirmCorreo = Settings.Correo;
       }
 
-      if(operacion == Operacion.Edicion && Settings.Modalidad == 2) {
+      if(operacion == Operacion.Edicion && Settings.Modalidad == (int)Modalidad.Promotor) {
         Correo = Configuracion.Email; 
         ConfirmCorreo = Configuracion.Email;
       }
@@ -183,7 +183,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
     }
 
     private void SetTitle(Operacion operacion) {
-      if (Settings.Modalidad == 2) {
+      if (Settings.Modalidad == (int)Modalidad.Promotor) {
         if (operacion == Operacion.Alta) {
           Title = "Registrar Cliente";
         } else {
@@ -191,7 +191,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
         }
       } else {
         if (operacion == Operacion.Alta) {
-          if(Settings.Aplicacion == 1) {
+          if(Settings.Aplicacion == Aplicacion.Belletor) {
             Title = "Regístrate en Belletor";
           } else {
             Title = "Regístrate en PrinoTec";

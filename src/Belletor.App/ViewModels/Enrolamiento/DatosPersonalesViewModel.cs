@@ -79,8 +79,8 @@ namespace Belletor.App.ViewModels.Enrolamiento {
             SetTitle(operacion);
             // When Settings.Modalidad is 1 the wording addresses the user. Any other value
             // addresses an operator entering a client's data.
-            InfoLabelText =  Settings.Modalidad == 1 ? "Revisa que tu información sea correcta" : "Ingresa los datos del cliente.";
-            InfoLabelText2 =  Settings.Modalidad == 1 ? "¿Está correcta tu información?" : "¿Está correcta la información?";
+            InfoLabelText =  Settings.Modalidad == (int)Modalidad.Cliente ? "Revisa que tu información sea correcta" : "Ingresa los datos del cliente.";
+            InfoLabelText2 =  Settings.Modalidad == (int)Modalidad.Cliente ? "¿Está correcta tu información?" : "¿Está correcta la información?";
 
             this.Navigation = navigation;
             Configuracion = configuracion;
@@ -221,7 +221,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
                     // With Modalidad 2 the next screen is always the validation page in sign-up
                     // mode. Otherwise the enrolment flow picks the screen that follows this page.
-                    if (Settings.Modalidad == 2) {
+                    if (Settings.Modalidad == (int)Modalidad.Promotor) {
                         await Navigation.PushAsync(new ValidacionDatosPage(configuracion, Operacion.Alta));
                     } else {
                         FlujoEnrolamiento flujoEnrolamiento = new FlujoEnrolamiento();
@@ -265,7 +265,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
 
         private void SetTitle(Operacion operacion) {
-            if (Settings.Modalidad == 2) {
+            if (Settings.Modalidad == (int)Modalidad.Promotor) {
                 if (operacion == Operacion.Alta) {
                     Title = "Registrar Cliente";
                 } else {
@@ -274,7 +274,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
             } else {
 
                 if (operacion == Operacion.Alta) {
-                    if (Settings.Aplicacion == 1) {
+                    if (Settings.Aplicacion == Aplicacion.Belletor) {
                         Title = "Regístrate en Belletor";
                     } else {
                         Title = "Regístrate en PrinoTec";

@@ -65,7 +65,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
             // These status codes of DatosValidados.FirmaDigital allow the signature to be cleared.
             // Saving is allowed only when one of them applies and the screen is in edit mode.
-            List<int> PosibleStatusFirma = new List<int> { 5, 1, 0, 4 };
+            List<int> PosibleStatusFirma = new List<int> { EstatusValidacion.Incorrecto, EstatusValidacion.Requerido, EstatusValidacion.Desconocido, EstatusValidacion.Validado };
             IsVisibleLimpiar = PosibleStatusFirma.Contains(configuracion.DatosValidados.FirmaDigital);
             IsVisibleGuardar = operacion == Operacion.Edicion && PosibleStatusFirma.Contains(configuracion.DatosValidados.FirmaDigital);
         }
@@ -222,7 +222,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
 
 
         private void SetTitle(Operacion operacion) {
-            if (Settings.Modalidad == 2) {
+            if (Settings.Modalidad == (int)Modalidad.Promotor) {
                 if (operacion == Operacion.Alta) {
                     Title = "Registrar Cliente";
                 } else {
@@ -231,7 +231,7 @@ namespace Belletor.App.ViewModels.Enrolamiento {
             } else {
 
                 if (operacion == Operacion.Alta) {
-                    if (Settings.Aplicacion == 1) {
+                    if (Settings.Aplicacion == Aplicacion.Belletor) {
                         Title = "Regístrate en Belletor";
                     } else {
                         Title = "Regístrate en PrinoTec";

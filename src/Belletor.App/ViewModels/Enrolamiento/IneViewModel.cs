@@ -70,7 +70,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         {
             SetTitle(operacion);
 
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 TomaFotoIneLabel = "¡Tómale una foto al frente y al reverso de la INE del cliente!";
             }
@@ -192,7 +192,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
             if (FaltaFoto())
             {
-                if (Settings.Modalidad == 2)
+                if (Settings.Modalidad == (int)Modalidad.Promotor)
                 {
                     await App.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto de ambos lados de la INE del cliente para continuar.", "Ok");
                 }
@@ -273,13 +273,13 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 Title = operacion == Operacion.Alta ? "Registrar Cliente" : "INE";
             }
             else if (operacion == Operacion.Alta)
             {
-                Title = Settings.Aplicacion == 1 ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
+                Title = Settings.Aplicacion == Aplicacion.Belletor ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
             }
             else
             {

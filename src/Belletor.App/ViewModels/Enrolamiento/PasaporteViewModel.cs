@@ -110,7 +110,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         {
             SetTitle(operacion);
 
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 TomaFotoPasaporteLabel = "¡Tomale una foto a al pasaporte del cliente!";
             }
@@ -190,7 +190,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             IsBusy = true;
             if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(Url))
             {
-                if (Settings.Modalidad == 2)
+                if (Settings.Modalidad == (int)Modalidad.Promotor)
                 {
                     await App.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto del pasaporte del cliente para continuar.", "Ok");
                 }
@@ -295,7 +295,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 if (operacion == Operacion.Alta)
                 {
@@ -310,7 +310,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == 1)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                     {
                         Title = "Regístrate en Belletor";
                     }

@@ -58,7 +58,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
         public PasswordViewModel(INavigation navigation, ClienteConfiguracion configuracion, Operacion operacion)
         {
-            Title = operacion == Operacion.Alta ? Settings.Aplicacion == 1 ? "Regístrate en Belletor" : "Regístrate en PrinoTec" : "Cambio de Pin de Seguridad";
+            Title = operacion == Operacion.Alta ? Settings.Aplicacion == Aplicacion.Belletor ? "Regístrate en Belletor" : "Regístrate en PrinoTec" : "Cambio de Pin de Seguridad";
             Navigation = navigation;
             Configuracion = configuracion;
             Operacion = operacion;

@@ -30,7 +30,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
 			// The navigation bar is hidden only when Settings.Modalidad is 2, the mode in which
 			// staff enrol a client.
-			HasNavigationBar = (Settings.Modalidad != 2);
+			HasNavigationBar = (Settings.Modalidad != (int)Modalidad.Promotor);
 
 			BuscarCommand = new Command(BuscarClicked);
 		}
@@ -42,7 +42,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 			// Modalidad 1 uses the registration lookup, whose result already has the shape the
 			// form takes. Every other value goes through the outsourced-credit lookup and must be
 			// mapped.
-			if (Settings.Modalidad == 1)
+			if (Settings.Modalidad == (int)Modalidad.Cliente)
 			{
 				RegistroModel registroModel = new RegistroModel();
 

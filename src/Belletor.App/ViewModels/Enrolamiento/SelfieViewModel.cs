@@ -50,7 +50,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 		{
 			SetTitle(operacion);
 
-			if (Settings.Modalidad == 2)
+			if (Settings.Modalidad == (int)Modalidad.Promotor)
 			{
 				TomaFotoLabel = "¡Tómale una foto al cliente!";
 				RecuerdaLabel = "(Recuerda que la foto debe ser de su rostro, sin nada que lo cubra)";
@@ -139,7 +139,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 			// Staff get wording about "the client". Self-enrolment gets second-person wording.
 			if (HasNoImage && FotoBytes == null && string.IsNullOrEmpty(SelfieUrl))
 			{
-				if (Settings.Modalidad == 2)
+				if (Settings.Modalidad == (int)Modalidad.Promotor)
 				{
 					await Application.Current.MainPage.DisplayAlert("Error", "Debes tomar una foto del rostro del cliente para continuar.", "Ok");
 				}
@@ -254,7 +254,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 		/// </summary>
 		void SetTitle(Operacion operacion)
 		{
-			if (Settings.Modalidad == 2)
+			if (Settings.Modalidad == (int)Modalidad.Promotor)
 			{
 				if (operacion == Operacion.Alta)
 				{
@@ -269,7 +269,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
 			{
 				if (operacion == Operacion.Alta)
 				{
-					if (Settings.Aplicacion == 1)
+					if (Settings.Aplicacion == Aplicacion.Belletor)
 					{
 						Title = "Regístrate en Belletor";
 

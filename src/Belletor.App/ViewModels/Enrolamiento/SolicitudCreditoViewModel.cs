@@ -237,13 +237,13 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
         private void SetTitle(Operacion operacion)
         {
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 Title = operacion == Operacion.Alta ? "Registrar Cliente" : "Solicitud de Crédito";
             }
             else if (operacion == Operacion.Alta)
             {
-                Title = Settings.Aplicacion == 1 ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
+                Title = Settings.Aplicacion == Aplicacion.Belletor ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
             }
             else
             {

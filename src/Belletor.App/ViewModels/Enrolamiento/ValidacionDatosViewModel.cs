@@ -306,7 +306,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
         private void SetTitle(Operacion operacion)
         {
             // Mode 2 uses neutral titles instead of the app-specific registration text.
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 if (operacion == Operacion.Alta)
                 {
@@ -321,7 +321,7 @@ namespace Belletor.App.ViewModels.Enrolamiento
             {
                 if (operacion == Operacion.Alta)
                 {
-                    if (Settings.Aplicacion == 1)
+                    if (Settings.Aplicacion == Aplicacion.Belletor)
                     {
                         Title = "Regístrate en Belletor";
                     }

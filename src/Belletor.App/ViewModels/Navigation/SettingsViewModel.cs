@@ -137,7 +137,7 @@ namespace Belletor.App.ViewModels.Navigation
             // Configuracion; until then (or after a failed load) no option opens. Status 4 means
             // already validated, and no page opens.
             if (Configuracion == null) return;
-            if(Configuracion.DatosValidados.Email == 4)
+            if(Configuracion.DatosValidados.Email == EstatusValidacion.Validado)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "El correo electrónico ya se encuentra validado", "Ok");
                 return;
@@ -162,7 +162,7 @@ namespace Belletor.App.ViewModels.Navigation
 
             // Status 3 means the document is under review. The page stays closed until the review
             // ends.
-            if (Configuracion.DatosValidados.Ine == 3)
+            if (Configuracion.DatosValidados.Ine == EstatusValidacion.EnProcesoValidacion)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "Estamos validanto tu INE, te notificaremos en cuanto finalice el proceso.", "Ok");
                 return;
@@ -170,7 +170,7 @@ namespace Belletor.App.ViewModels.Navigation
 
             // Only status 5 goes straight to capture. Any other status asks before replacing the
             // stored INE.
-            if(Configuracion.DatosValidados.Ine != 5)
+            if(Configuracion.DatosValidados.Ine != EstatusValidacion.Incorrecto)
             {
                 if (!await Application.Current.MainPage.DisplayAlert("Pregunta", "Tu INE ya se encuentra validada, ¿Deseas actualizarla?.", "SI", "NO"))
                 {
@@ -195,13 +195,13 @@ namespace Belletor.App.ViewModels.Navigation
         {
             if (Configuracion == null) return;
             // Uses the same status codes as IneTapped: 3 blocks, 5 skips the confirmation.
-            if (Configuracion.DatosValidados.Selfie == 3)
+            if (Configuracion.DatosValidados.Selfie == EstatusValidacion.EnProcesoValidacion)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "Estamos validanto tu Selfie, te notificaremos en cuanto finalice el proceso.", "Ok");
                 return;
             }
 
-			if (Configuracion.DatosValidados.Selfie != 5)
+			if (Configuracion.DatosValidados.Selfie != EstatusValidacion.Incorrecto)
 			{
 				if (!await Application.Current.MainPage.DisplayAlert("Pregunta", "Tu Selfie ya se encuentra validada, ¿Deseas actualizarla?.", "SI", "NO"))
 				{
@@ -274,7 +274,7 @@ namespace Belletor.App.ViewModels.Navigation
         {
             if (Configuracion == null) return;
             // The contract opens only at status 4. This page takes no Operacion.
-            if (Configuracion.DatosValidados.Contrato != 4)
+            if (Configuracion.DatosValidados.Contrato != EstatusValidacion.Validado)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "El contrato aún no se encuentra disponible, intentarlo más tarde", "Ok");
                 return;

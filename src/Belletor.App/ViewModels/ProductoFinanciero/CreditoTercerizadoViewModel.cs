@@ -4,8 +4,6 @@ using Belletor.App.Models.Enrolamiento;
 using Belletor.App.Models.ProductoFinanciero;
 using Belletor.App.Resources;
 using Belletor.App.Views.ProductoFinanciero;
-using XamCommand = Xamarin.Forms.Command;
-using Device = Xamarin.Forms.Device;
 using Belletor.App.Helpers;
 using Xamarin.Forms;
 
@@ -152,13 +150,13 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             }
         }
 
-        public XamCommand ContinuarCommand { get; set; }
-        public XamCommand ObtenerResumenCommand { get; set; }
-        public XamCommand CerrarResumenCommand { get; set; }
-        public XamCommand AceptarOrdenPagoCommand { get; set; }
-        public XamCommand EnviarSolicitudCommand { get; set; }
-        public XamCommand PagareCommand { get; set; }
-        public XamCommand AtrasCommand { get; set; }
+        public Command ContinuarCommand { get; set; }
+        public Command ObtenerResumenCommand { get; set; }
+        public Command CerrarResumenCommand { get; set; }
+        public Command AceptarOrdenPagoCommand { get; set; }
+        public Command EnviarSolicitudCommand { get; set; }
+        public Command PagareCommand { get; set; }
+        public Command AtrasCommand { get; set; }
 
         private SolicitudTransferencia _solicitudTransferencia;
         private ProductoFinancieroCliente _productoFinanciero;
@@ -218,7 +216,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo,
@@ -323,16 +321,16 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 return;
             }
 
-            var pagare = new SolicitudComision
+            var item = new SolicitudComision
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo
             };
-            var result = await model.PostAsync(pagare);
+            var result = await model.PostAsync(item);
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (result.Error)
@@ -366,16 +364,16 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 return;
             }
 
-            var pagare = new SolicitudComision
+            var item = new SolicitudComision
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo
             };
-            var result = await model.PostAsync(pagare);
+            var result = await model.PostAsync(item);
             Device.BeginInvokeOnMainThread(async () =>
             {
                 if (result.Error)

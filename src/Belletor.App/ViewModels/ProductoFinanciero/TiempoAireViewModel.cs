@@ -60,10 +60,10 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 // Throws if value is null or, once "+52" is removed, not a whole number; spaces or
                 // dashes in the stored phone make long.Parse fail.
-                var telefono = long.Parse(value.Replace("+52", ""));
+                var numero = long.Parse(value.Replace("+52", ""));
                 // Example: "+525512345678" parses to 5512345678 and becomes "+52 551 234 5678".
                 // Leading zeros after the prefix are lost in the parse.
-                miTelefono = "+52 " + telefono.ToString("### ### ####");
+                miTelefono = "+52 " + numero.ToString("### ### ####");
                 OnPropertyChanged(nameof(MiTelefono));
 
             }
@@ -307,7 +307,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 Monto = this.Monto,
                 IdHolder= long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 3,
+                IdModalidadAsignacion = ModalidadAsignacion.TiempoAire,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = 1
             };
@@ -371,7 +371,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 IdHolder = long.Parse(Settings.IdHolder),
                 Monto = this.Monto,
                 IdCompany= SelectedCompany.Id,
-                IdModalidadAsignacion=3,
+                IdModalidadAsignacion=ModalidadAsignacion.TiempoAire,
                 IdProductoFinanciero=this.IdProductoFinanciero,
                 IdUser=this.IdUser,
                 Telefono=this.Telefono,
@@ -413,7 +413,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
                 Monto = this.Monto,
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 3,
+                IdModalidadAsignacion = ModalidadAsignacion.TiempoAire,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = 1,
                 FechaVencimiento = ResumenSolicitud.FechaVencimiento

@@ -189,7 +189,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo,
@@ -258,7 +258,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = this.IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo
@@ -302,7 +302,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             
             // These fields are written onto the same object the screen is bound to, so they stay
             // set if the request is sent again.
-            SolicitudTransferencia.IdModalidadAsignacion = 1;
+            SolicitudTransferencia.IdModalidadAsignacion = ModalidadAsignacion.Transferencia;
             SolicitudTransferencia.IdUser = this.IdUser;
             SolicitudTransferencia.IdHolder = long.Parse(Settings.IdHolder);
             SolicitudTransferencia.IdProductoFinanciero = this.IdProductoFinanciero;

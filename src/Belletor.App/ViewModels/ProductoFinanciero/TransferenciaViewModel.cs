@@ -197,7 +197,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = this.IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo
@@ -236,7 +236,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
 
             // Identity fields and the PIN are written onto the bound request object just before
             // posting, so they do not need to be set anywhere else.
-            SolicitudTransferencia.IdModalidadAsignacion = 1;
+            SolicitudTransferencia.IdModalidadAsignacion = ModalidadAsignacion.Transferencia;
             SolicitudTransferencia.IdUser = this.IdUser;
             SolicitudTransferencia.IdHolder = long.Parse(Settings.IdHolder);
             SolicitudTransferencia.IdProductoFinanciero = this.IdProductoFinanciero;
@@ -275,7 +275,7 @@ namespace Belletor.App.ViewModels.ProductoFinanciero
             {
                 IdHolder = long.Parse(Settings.IdHolder),
                 IdUser = IdUser,
-                IdModalidadAsignacion = 1,
+                IdModalidadAsignacion = ModalidadAsignacion.Transferencia,
                 Monto = SolicitudTransferencia.Monto,
                 IdProductoFinanciero = this.IdProductoFinanciero,
                 Plazo = SolicitudTransferencia.Plazo,

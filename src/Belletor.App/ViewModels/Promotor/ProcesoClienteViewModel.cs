@@ -216,7 +216,7 @@ namespace Belletor.App.ViewModels.Promotor
             if (Configuracion == null) return;
             // A status of 4 is treated as validated, per the message shown; the email page is not
             // opened again in that case.
-            if (Configuracion.DatosValidados.Email == 4)
+            if (Configuracion.DatosValidados.Email == EstatusValidacion.Validado)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "El correo electrónico ya se encuentra validado", "Ok");
                 return;
@@ -236,13 +236,13 @@ namespace Belletor.App.ViewModels.Promotor
             if (Configuracion == null) return;
             // Status 3 means validation is still in progress, so the page is not opened. Status 4
             // means already validated, and the page opens only if the user confirms an update.
-            if (Configuracion.DatosValidados.Ine == 3)
+            if (Configuracion.DatosValidados.Ine == EstatusValidacion.EnProcesoValidacion)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "Estamos validanto tu INE, te notificaremos en cuanto finalice el proceso.", "Ok");
                 return;
             }
 
-            if (Configuracion.DatosValidados.Ine == 4)
+            if (Configuracion.DatosValidados.Ine == EstatusValidacion.Validado)
             {
                 var answer = await Application.Current.MainPage.DisplayAlert("Pregunta", "Tu INE ya se encuentra validada, ¿Deseas actualizarla?.", "SI", "NO");
                 if (!answer)
@@ -331,7 +331,7 @@ namespace Belletor.App.ViewModels.Promotor
             if (Configuracion == null) return;
             // The contract can be viewed only when its status is 4; any other value, including 0,
             // shows the not-available message.
-            if (Configuracion.DatosValidados.Contrato != 4)
+            if (Configuracion.DatosValidados.Contrato != EstatusValidacion.Validado)
             {
                 await Application.Current.MainPage.DisplayAlert("Información", "El contrato aún no se encuentra disponible, intentarlo mas tarde", "Ok");
                 return;

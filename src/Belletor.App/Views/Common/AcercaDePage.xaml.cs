@@ -19,7 +19,7 @@ namespace Belletor.App.Views.Common
             
 	        // Any Aplicacion value other than 1 or 2 leaves the brand name empty, so only the year
 	        // and © show.
-	        var name = Settings.Aplicacion == 1 ? "Belletor": Settings.Aplicacion == 2 ? "PrinoTec": "";
+	        var name = Settings.Aplicacion == Aplicacion.Belletor ? "Belletor": Settings.Aplicacion == Aplicacion.PrinoTec ? "PrinoTec": "";
             MainText.Text = $"{DateTime.Now.Year} © {name}";
             HolderLogo.Source = Settings.Logo;
         }        

@@ -22,7 +22,7 @@ namespace Belletor.App.Views.Enrolamiento
             BindingContext = viewModel;
             ImagenComprobanteIngresos.GestureRecognizers.Add(new TapGestureRecognizer(async view => await viewModel.TakePhoto()));
             // Overrides the bound Title label text, chosen by Settings.Aplicacion.
-            MainNavigation.LabelText = Settings.Aplicacion == 1 ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
+            MainNavigation.LabelText = Settings.Aplicacion == Aplicacion.Belletor ? "Regístrate en Belletor" : "Regístrate en PrinoTec";
         }
 
         private void MainLabelNavigation_OnClicked(object sender, System.EventArgs e)

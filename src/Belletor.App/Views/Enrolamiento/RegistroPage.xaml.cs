@@ -25,7 +25,7 @@ namespace Belletor.App.Views.Enrolamiento
 
             // Settings.Aplicacion equal to 1 selects the Belletor title; any other value selects
             // PrinoTec. The parameterless constructor skips this, leaving the XAML title.
-            MainNavigation.LabelText = Entities.Settings.Aplicacion == 1 ? "Regístrate en Belletor": "Regístrate en PrinoTec";
+            MainNavigation.LabelText = Entities.Settings.Aplicacion == Aplicacion.Belletor ? "Regístrate en Belletor": "Regístrate en PrinoTec";
 
             _clienteConfiguracion = new Entities.ClienteConfiguracion
             {
@@ -70,7 +70,7 @@ namespace Belletor.App.Views.Enrolamiento
 
             // This constructor takes the header from Settings.Modalidad, not from the Promotor
             // mode its view model was given, so header and view model can disagree.
-            if (Settings.Modalidad == 2)
+            if (Settings.Modalidad == (int)Modalidad.Promotor)
             {
                 HeaderPromotor.IsVisible = true;
                 HeaderCliente.IsVisible = false;

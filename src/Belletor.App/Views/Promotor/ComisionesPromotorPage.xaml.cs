@@ -19,9 +19,9 @@ namespace Belletor.App.Views.Promotor
             BindingContext = viewModel;
         }
 
-        private void IdCatPeriodicidad_OnSelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
+        private void IdFiltro_OnSelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
-            // Each period change restarts the search for the newly selected filter.
+            // Each filter change restarts the search for the newly selected filter.
             viewModel.BuscarNuevoCommand.Execute(null);
         }
     }

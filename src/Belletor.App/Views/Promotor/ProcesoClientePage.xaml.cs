@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Belletor.App.Entities;
 using Belletor.App.ViewModels.Enrolamiento;
 using Belletor.App.ViewModels.Promotor;
 using Xamarin.Forms;
@@ -108,15 +109,15 @@ namespace Belletor.App.Views.Promotor
         {
             switch (valor)
             {
-                case 2:
+                case EstatusValidacion.NoRequerido:
                     return "No requerido";
-                case 3:
+                case EstatusValidacion.EnProcesoValidacion:
                     return "En proceso";
-                case 1:
+                case EstatusValidacion.Requerido:
                     return "Requerido";
-                case 5:
+                case EstatusValidacion.Incorrecto:
                     return "Incorrecto";
-                case 4:
+                case EstatusValidacion.Validado:
                     return "Validado";
             }
 
@@ -128,13 +129,13 @@ namespace Belletor.App.Views.Promotor
         {
             switch (valor)
             {
-                case 2:
-                case 3:
+                case EstatusValidacion.NoRequerido:
+                case EstatusValidacion.EnProcesoValidacion:
                     return Color.FromHex("#3b5998");
-                case 1:
-                case 5:
+                case EstatusValidacion.Requerido:
+                case EstatusValidacion.Incorrecto:
                     return Color.FromHex("#dc4e41");
-                case 4:
+                case EstatusValidacion.Validado:
                     return Color.FromHex("#04B875");
             }
             // Unknown codes fall back to the same colour as 2 and 3, so only 1 and 5 (red) and 4
@@ -146,12 +147,12 @@ namespace Belletor.App.Views.Promotor
         {
             switch (valor)
             {
-                case 2:
+                case EstatusValidacion.NoRequerido:
                     return false;
-                case 1:
-                case 3:
-                case 4:
-                case 5:
+                case EstatusValidacion.Requerido:
+                case EstatusValidacion.EnProcesoValidacion:
+                case EstatusValidacion.Validado:
+                case EstatusValidacion.Incorrecto:
                     return true;
             }
 

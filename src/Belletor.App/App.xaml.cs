@@ -162,22 +162,22 @@ namespace Belletor.App
         {
             // These subscriptions fire only for messages sent with the current App instance as
             // sender.
-            MessagingCenter.Subscribe<App>((App)Xamarin.Forms.Application.Current, "Registrarse", sender =>
+            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current, "Registrarse", sender =>
             {
                 Registrarse();
             });
 
-            MessagingCenter.Subscribe<App>((App)Xamarin.Forms.Application.Current, "IniciarSesion", sender =>
+            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current, "IniciarSesion", sender =>
             {
                 IniciarSesion();
             });
 
-            MessagingCenter.Subscribe<App>((App)Xamarin.Forms.Application.Current, "IniciarSesionAutomatico", sender =>
+            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current, "IniciarSesionAutomatico", sender =>
             {
                 IniciarSesionAutomatico();
             });
 
-            MessagingCenter.Subscribe<App>((App)Xamarin.Forms.Application.Current, "Ingresar", sender =>
+            MessagingCenter.Subscribe<App>(Xamarin.Forms.Application.Current, "Ingresar", sender =>
             {
                 SetMainPage();
             });

@@ -87,7 +87,7 @@ namespace Belletor.App.Models
 
         public async Task<RootObject<List<CatColonia>>> GetColonias(int idPais, string codigoPostal)
         {
-            ModelBase<List<CatColonia>> modelBase = new ModelBase<List<CatColonia>>("Colonia", 256000L);
+            ModelBase<List<CatColonia>> modelBase = new ModelBase<List<CatColonia>>("Colonia");
             Dictionary<string, object> parametros = new Dictionary<string, object>();
             // Keys are passed as written, so renaming them changes what GetAsync receives.
             parametros.Add("idPais", idPais);

@@ -55,8 +55,7 @@ namespace Belletor.App.Models
 
                     if (json != null)
                     {
-                        res = json;
-                        return res;
+                        return json;
                     }
                 }
                 res.Error = true;
@@ -197,7 +196,6 @@ namespace Belletor.App.Models
 
                     if (json != null)
                     {
-                        res = json;
                         return json;
                     }
                 }

@@ -196,12 +196,10 @@ namespace Belletor.App.ViewModels.Enrolamiento {
         /// </summary>
         private byte[] GetBytes() {
             if (imgFirma != null) {
-                StreamImageSource streamImageSource_ = (StreamImageSource)ImgFirma;
-                CancellationToken cancellationToken_ = CancellationToken.None;
-                System.Threading.Tasks.Task<Stream> task_ = streamImageSource_.Stream(cancellationToken_);
-                using Stream stream_ = task_.Result;
+                StreamImageSource streamImageSource = (StreamImageSource)ImgFirma;
+                using Stream stream = streamImageSource.Stream(CancellationToken.None).Result;
                 MemoryStream memory = new MemoryStream();
-                stream_.CopyTo(memory);
+                stream.CopyTo(memory);
                 return memory.ToArray();
             } else {
                 return null;

@@ -80,20 +80,20 @@ namespace Belletor.App.ViewModels.Enrolamiento
 
 			SelfieModel selfieModel = new SelfieModel();
 
-			var resultIncretementaEnrolamiento = await selfieModel.GetAsync(Configuracion.IdUser, Configuracion.IdHolder);
+			var result = await selfieModel.GetAsync(Configuracion.IdUser, Configuracion.IdHolder);
 
 			Device.BeginInvokeOnMainThread(async () =>
 			{
-				if (resultIncretementaEnrolamiento.Error)
+				if (result.Error)
 				{
-					await Application.Current.MainPage.DisplayAlert("Error", resultIncretementaEnrolamiento.ErrorDescription, "Ok");
+					await Application.Current.MainPage.DisplayAlert("Error", result.ErrorDescription, "Ok");
 					return;
 				}
 				else
 				{
 					// A successful lookup counts as having an image only when the returned URL is
 					// set. The check in ContinuarClicked depends on HasNoImage.
-					SelfieUrl = resultIncretementaEnrolamiento.Result;
+					SelfieUrl = result.Result;
 					HasNoImage = string.IsNullOrEmpty(SelfieUrl);
 				}
 			});

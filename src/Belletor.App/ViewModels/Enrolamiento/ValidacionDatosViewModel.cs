@@ -157,8 +157,8 @@ namespace Belletor.App.ViewModels.Enrolamiento
             EstadoCivil = catalogosHelper.GetEstadoCivil();
             Generos = catalogosHelper.GetGeneros();
 
-            RegistroDatosPersonalesModel modelPost = new RegistroDatosPersonalesModel();
-            RootObject<DatosCliente> result = await modelPost.GetAsyncHoler(Configuracion.IdUser, Configuracion.IdHolder);
+            RegistroDatosPersonalesModel model = new RegistroDatosPersonalesModel();
+            RootObject<DatosCliente> result = await model.GetAsyncHoler(Configuracion.IdUser, Configuracion.IdHolder);
 
             // The alert, the navigation and the property updates bound to the view run on the main
             // thread, since the awaited call may resume elsewhere.

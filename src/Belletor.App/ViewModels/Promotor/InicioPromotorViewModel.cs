@@ -57,10 +57,9 @@ namespace Belletor.App.ViewModels.Promotor
             // Settings.ColorPrimario may be stored with or without a leading '#'; stripping it and
             // prefixing "E6" gives an #AARRGGBB value with alpha 0xE6 (about 90% opacity).
             GradientColor1 = Color.FromHex("#E6" + Settings.ColorPrimario.Replace("#", ""));
-            var temp = GradientColor1;
             // The second gradient stop is the same colour 0.3 lighter in luminosity; Xamarin.Forms
             // clamps this to 1, so a colour already near white gives two nearly equal stops.
-            GradientColor2 = temp.WithLuminosity(GradientColor1.Luminosity + 0.3);
+            GradientColor2 = GradientColor1.WithLuminosity(GradientColor1.Luminosity + 0.3);
         }
 
         private void CreditosPendientesTapped()

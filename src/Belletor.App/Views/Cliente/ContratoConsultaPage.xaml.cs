@@ -29,11 +29,9 @@ namespace Belletor.App.Views.Cliente
             // This must match the view model's property name exactly, or the document never loads.
             if (e.PropertyName == "ContractUrl")
             {
-                var c = Vm.ContractUrl; ;
-
                 // The web view loads the online viewer page, with the contract address passed,
                 // escaped whole, as its url parameter.
-                PdfView.Source = new UrlWebViewSource() { Url = "https://docs.google.com/gview?embedded=true&url=" + System.Uri.EscapeDataString(c) };
+                PdfView.Source = new UrlWebViewSource() { Url = "https://docs.google.com/gview?embedded=true&url=" + System.Uri.EscapeDataString(Vm.ContractUrl) };
             }
         }
     }

@@ -10,40 +10,39 @@ using DynamicResource = Xamarin.Forms.Internals.DynamicResource;
 namespace Belletor.App.Views.Forms {
 	public partial class Styles : ResourceDictionary {
 		private void InitializeComponent() {
-			var styles = this;
-			styles.Add("EntryPlaceholderColor", new Color(1, 1, 1, 0.6274510025978088));
-			styles.Add("BorderBackgroundColor", new Color(1, 1, 1, 0.125490203499794));
-			styles.Add("GradientStartColor", new Color(0.003921568859368563, 0.18039216101169586, 0.545098066329956, 1));
-			styles.Add("GradientEndColor", new Color(0.24705882370471954, 0, 0.2549019753932953, 1));
-			styles.Add("GradientStart", new Color(0.4431372582912445, 0.239215686917305, 0.45490196347236633, 1));
-			styles.Add("GradientEnd", new Color(0.13333334028720856, 0.11764705926179886, 0.3764705955982208, 1));
-			styles.Add("TwitterBlue", new Color(0.3333333432674408, 0.6745098233222961, 0.9333333373069763, 1));
-			styles.Add("Red", new Color(0.8627451062202454, 0.30588236451148987, 0.2549019753932953, 1));
-			styles.Add("FacebookBlue", new Color(0.25882354378700256, 0.40392157435417175, 0.6980392336845398, 1));
-			styles.Add("LightGreen", new Color(0.2078431397676468, 0.7764706015586853, 0.3490196168422699, 1));
-			styles.Add("FacebookLogin", new Color(0.23137255012989044, 0.3490196168422699, 0.5960784554481506, 1));
-			styles.Add("DropDownButtonIcon", "");
-			styles.Add("AvatarIcon", "");
-			styles.Add("FaceBook", "");
-			styles.Add("Google", "");
-			styles.Add("Twitter", "");
+			Add("EntryPlaceholderColor", new Color(1, 1, 1, 0.6274510025978088));
+			Add("BorderBackgroundColor", new Color(1, 1, 1, 0.125490203499794));
+			Add("GradientStartColor", new Color(0.003921568859368563, 0.18039216101169586, 0.545098066329956, 1));
+			Add("GradientEndColor", new Color(0.24705882370471954, 0, 0.2549019753932953, 1));
+			Add("GradientStart", new Color(0.4431372582912445, 0.239215686917305, 0.45490196347236633, 1));
+			Add("GradientEnd", new Color(0.13333334028720856, 0.11764705926179886, 0.3764705955982208, 1));
+			Add("TwitterBlue", new Color(0.3333333432674408, 0.6745098233222961, 0.9333333373069763, 1));
+			Add("Red", new Color(0.8627451062202454, 0.30588236451148987, 0.2549019753932953, 1));
+			Add("FacebookBlue", new Color(0.25882354378700256, 0.40392157435417175, 0.6980392336845398, 1));
+			Add("LightGreen", new Color(0.2078431397676468, 0.7764706015586853, 0.3490196168422699, 1));
+			Add("FacebookLogin", new Color(0.23137255012989044, 0.3490196168422699, 0.5960784554481506, 1));
+			Add("DropDownButtonIcon", "");
+			Add("AvatarIcon", "");
+			Add("FaceBook", "");
+			Add("Google", "");
+			Add("Twitter", "");
 
 			var loginPageStyle = new Style(typeof(ContentPage));
 			loginPageStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = new DynamicResource("PrimaryColor") });
-			styles.Add("LoginPageStyle", loginPageStyle);
+			Add("LoginPageStyle", loginPageStyle);
 
 			var contentPageStyle = new Style(typeof(ContentPage));
 			var onPlatformImageSource = new OnPlatform<ImageSource>();
 			onPlatformImageSource.Android = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("LoginBackground.png");
 			onPlatformImageSource.WinPhone = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("LoginBackground.png");
 			contentPageStyle.Setters.Add(new Setter { Property = Page.BackgroundImageSourceProperty, Value = onPlatformImageSource });
-			styles.Add("ContentPageStyle", contentPageStyle);
+			Add("ContentPageStyle", contentPageStyle);
 
 			var labelStyle = new Style(typeof(Label));
 			labelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("Gray-White") });
 			labelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("14") });
 			labelStyle.Setters.Add(new Setter { Property = Label.LineHeightProperty, Value = 1.25 });
-			styles.Add("LabelStyle", labelStyle);
+			Add("LabelStyle", labelStyle);
 
 			var entryStyle = new Style(typeof(BorderlessEntry));
 			entryStyle.Setters.Add(new Setter { Property = Entry.PlaceholderColorProperty, Value = FindStaticResource("EntryPlaceholderColor") });
@@ -54,7 +53,7 @@ namespace Belletor.App.Views.Forms {
 			entryStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 40d });
 			entryStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
 			entryStyle.Setters.Add(new Setter { Property = Entry.ReturnTypeProperty, Value = ReturnType.Done });
-			styles.Add("EntryStyle", entryStyle);
+			Add("EntryStyle", entryStyle);
 
 			var sfButtonStyle = new Style(typeof(SfButton));
 			sfButtonStyle.Setters.Add(new Setter { Property = SfButton.TextColorProperty, Value = new DynamicResource("Gray-White") });
@@ -65,7 +64,7 @@ namespace Belletor.App.Views.Forms {
 			sfButtonStyle.Setters.Add(new Setter { Property = SfButton.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("16") });
 			sfButtonStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 40d });
 			sfButtonStyle.Setters.Add(new Setter { Property = SfButton.VerticalTextAlignmentProperty, Value = new TextAlignmentConverter().ConvertFromInvariantString("Center") });
-			styles.Add("SfButtonStyle", sfButtonStyle);
+			Add("SfButtonStyle", sfButtonStyle);
 
 			var sfFlatButtonStyle = new Style(typeof(SfButton));
 			sfFlatButtonStyle.Setters.Add(new Setter { Property = SfButton.BackgroundColorProperty, Value = Color.Transparent });
@@ -73,14 +72,14 @@ namespace Belletor.App.Views.Forms {
 			sfFlatButtonStyle.Setters.Add(new Setter { Property = SfButton.FontFamilyProperty, Value = FindStaticResource("Montserrat-SemiBold") });
 			sfFlatButtonStyle.Setters.Add(new Setter { Property = SfButton.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("14") });
 			sfFlatButtonStyle.Setters.Add(new Setter { Property = SfButton.VerticalTextAlignmentProperty, Value = new TextAlignmentConverter().ConvertFromInvariantString("Center") });
-			styles.Add("SfFlatButtonStyle", sfFlatButtonStyle);
+			Add("SfFlatButtonStyle", sfFlatButtonStyle);
 
 			var sfBorderStyle = new Style(typeof(SfBorder));
 			sfBorderStyle.Setters.Add(new Setter { Property = SfBorder.BackgroundColorProperty, Value = FindStaticResource("BorderBackgroundColor") });
 			sfBorderStyle.Setters.Add(new Setter { Property = SfBorder.BorderColorProperty, Value = Color.Transparent });
 			sfBorderStyle.Setters.Add(new Setter { Property = SfBorder.CornerRadiusProperty, Value = new Thickness(0) });
 			sfBorderStyle.Setters.Add(new Setter { Property = SfBorder.BorderWidthProperty, Value = 1d });
-			styles.Add("SfBorderStyle", sfBorderStyle);
+			Add("SfBorderStyle", sfBorderStyle);
 
 			var sfGradientViewStyle = new Style(typeof(SfGradientView));
 			sfGradientViewStyle.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 0.82 });
@@ -98,7 +97,7 @@ namespace Belletor.App.Views.Forms {
 			gradientStartColorStop.Color = (Color)FindStaticResource("GradientStartColor");
 			gradientViewBrush.GradientStops.Add(gradientStartColorStop);
 			sfGradientViewStyle.Setters.Add(new Setter { Property = SfGradientView.BackgroundBrushProperty, Value = gradientViewBrush });
-			styles.Add("SfGradientViewStyle", sfGradientViewStyle);
+			Add("SfGradientViewStyle", sfGradientViewStyle);
 
 			var sfGradientStyle = new Style(typeof(SfGradientView));
 			sfGradientStyle.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
@@ -116,14 +115,14 @@ namespace Belletor.App.Views.Forms {
 			gradientEndStop.Color = (Color)FindStaticResource("GradientEnd");
 			gradientBrush.GradientStops.Add(gradientEndStop);
 			sfGradientStyle.Setters.Add(new Setter { Property = SfGradientView.BackgroundBrushProperty, Value = gradientBrush });
-			styles.Add("SfGradientStyle", sfGradientStyle);
+			Add("SfGradientStyle", sfGradientStyle);
 
 			var headerLabelStyle = new Style(typeof(Label));
 			headerLabelStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindStaticResource("Montserrat-Bold") });
 			headerLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("14") });
 			headerLabelStyle.Setters.Add(new Setter { Property = Label.LineHeightProperty, Value = 1.5 });
 			headerLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("Gray-900") });
-			styles.Add("HeaderLabelStyle", headerLabelStyle);
+			Add("HeaderLabelStyle", headerLabelStyle);
 
 			var formBorderStyle = new Style(typeof(SfBorder));
 			formBorderStyle.Setters.Add(new Setter { Property = SfBorder.BorderColorProperty, Value = new DynamicResource("Gray-300") });
@@ -131,27 +130,27 @@ namespace Belletor.App.Views.Forms {
 			formBorderStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(12, 8) });
 			formBorderStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 8) });
 			formBorderStyle.Setters.Add(new Setter { Property = SfBorder.BackgroundColorProperty, Value = new DynamicResource("Gray-White") });
-			styles.Add("FormBorderStyle", formBorderStyle);
+			Add("FormBorderStyle", formBorderStyle);
 
 			var businessFormBorderStyle = new Style(typeof(SfBorder));
 			businessFormBorderStyle.Setters.Add(new Setter { Property = SfBorder.BorderColorProperty, Value = new DynamicResource("Gray-300") });
 			businessFormBorderStyle.Setters.Add(new Setter { Property = SfBorder.CornerRadiusProperty, Value = new Thickness(4) });
 			businessFormBorderStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
 			businessFormBorderStyle.Setters.Add(new Setter { Property = SfBorder.BackgroundColorProperty, Value = new DynamicResource("Gray-White") });
-			styles.Add("BusinessFormBorderStyle", businessFormBorderStyle);
+			Add("BusinessFormBorderStyle", businessFormBorderStyle);
 
 			var entryTextStyle = new Style(typeof(BorderlessEntry));
 			entryTextStyle.Setters.Add(new Setter { Property = Entry.FontFamilyProperty, Value = FindStaticResource("Montserrat-Regular") });
 			entryTextStyle.Setters.Add(new Setter { Property = Entry.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("16") });
 			entryTextStyle.Setters.Add(new Setter { Property = Entry.TextColorProperty, Value = new DynamicResource("Gray-900") });
 			entryTextStyle.Setters.Add(new Setter { Property = Entry.PlaceholderColorProperty, Value = new DynamicResource("Gray-700") });
-			styles.Add("EntryTextStyle", entryTextStyle);
+			Add("EntryTextStyle", entryTextStyle);
 
 			var datePickerStyle = new Style(typeof(DatePicker));
 			datePickerStyle.Setters.Add(new Setter { Property = DatePicker.FontFamilyProperty, Value = FindStaticResource("Montserrat-Regular") });
 			datePickerStyle.Setters.Add(new Setter { Property = DatePicker.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("16") });
 			datePickerStyle.Setters.Add(new Setter { Property = DatePicker.TextColorProperty, Value = new DynamicResource("Gray-700") });
-			styles.Add("DatePickerStyle", datePickerStyle);
+			Add("DatePickerStyle", datePickerStyle);
 
 			var comboBoxStyle = new Style(typeof(SfComboBox));
 			comboBoxStyle.Setters.Add(new Setter { Property = SfComboBox.FontFamilyProperty, Value = FindStaticResource("Montserrat-Regular") });
@@ -161,7 +160,7 @@ namespace Belletor.App.Views.Forms {
 			comboBoxStyle.Setters.Add(new Setter { Property = SfComboBox.WatermarkColorProperty, Value = new DynamicResource("Gray-700") });
 			comboBoxStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(8, 3, 0, -3) });
 			comboBoxStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 40d });
-			styles.Add("ComboBoxStyle", comboBoxStyle);
+			Add("ComboBoxStyle", comboBoxStyle);
 
 			var entryTextBoxStyle = new Style(typeof(BorderlessEntry));
 			entryTextBoxStyle.Setters.Add(new Setter { Property = Entry.FontFamilyProperty, Value = FindStaticResource("Montserrat-Regular") });
@@ -170,7 +169,7 @@ namespace Belletor.App.Views.Forms {
 			entryTextBoxStyle.Setters.Add(new Setter { Property = Entry.PlaceholderColorProperty, Value = new DynamicResource("Gray-700") });
 			entryTextBoxStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(12, 0) });
 			entryTextBoxStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 40d });
-			styles.Add("EntryTextBoxStyle", entryTextBoxStyle);
+			Add("EntryTextBoxStyle", entryTextBoxStyle);
 
 			var socialIconButtonStyle = new Style(typeof(SfButton));
 			socialIconButtonStyle.Setters.Add(new Setter { Property = SfButton.FontSizeProperty, Value = new FontSizeConverter().ConvertFromInvariantString("18") });
@@ -181,7 +180,7 @@ namespace Belletor.App.Views.Forms {
 			socialIconButtonStyle.Setters.Add(new Setter { Property = SfButton.HorizontalTextAlignmentProperty, Value = new TextAlignmentConverter().ConvertFromInvariantString("Center") });
 			socialIconButtonStyle.Setters.Add(new Setter { Property = SfButton.FontFamilyProperty, Value = FindStaticResource("FontIcons") });
 			socialIconButtonStyle.Setters.Add(new Setter { Property = SfButton.TextColorProperty, Value = new DynamicResource("Gray-White") });
-			styles.Add("SocialIconButtonStyle", socialIconButtonStyle);
+			Add("SocialIconButtonStyle", socialIconButtonStyle);
 		}
 
 		/// <summary>

@@ -18,10 +18,10 @@ namespace PrinoTec.App.Helpers
             // across launches.
             if (string.IsNullOrWhiteSpace(Settings.DeviceId))
             {
-                Settings.DeviceId = CrossDeviceInfo.Current.GenerateAppId(true, null, null);
+                Settings.DeviceId = CrossDeviceInfo.Current.GenerateAppId(true);
             }
 
-            Settings.Aplicacion = 2;
+            Settings.Aplicacion = Aplicacion.PrinoTec;
         }
     }
 }
